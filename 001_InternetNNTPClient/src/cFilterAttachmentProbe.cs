@@ -1,0 +1,93 @@
+using System;
+using System.Collections;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+
+namespace Internet.NNTP.Client 
+  {
+  public class cFilterAttachmentProbe : cFilter
+  {
+    private Hashtable msg_table;
+    private int _count_messages;
+    private DateTime _event_time;
+    private BririVik.ASCIICodec codec;
+
+    public event eventHandlerProgressAttachmentProbe _event_progress_messages_attachment_probe;
+    /// <summary>
+    /// Handles the result of one attachment probe. It takes the message out of the pending table
+    /// and records its encoding and attachment name, or a failure when the code is negative.
+    /// </summary>
+    private void handlerAttachmentProbe(object sender, eventArgsFinishAttachmentProbe e)
+    {
+          DateTime now = DateTime.Now;
+          _event_time = now;
+          if(msg_table.ContainsKey(e.article.id))
+          {
+            cFullMessage fm =  (cFullMessage)msg_table[e.article.id];
+            msg_table.Remove(e.article.id);
+            if(e.code >= 0)
+            {
+              cMessage.Encoding encoding = e.article.getEncoding();
+              switch(encoding)
+              {
+                  case cMessage.Encoding.UUCODE:
+                      fm.setFlag(cFullMessage.Flag.EncodingUUCODE);
+                      break;
+                  case cMessage.Encoding.BASE64:
+                      fm.setFlag(cFullMessage.Flag.EncodingBASE64);
+                      break;
+                  case cMessage.Encoding.YENC:
+                      fm.setFlag(cFullMessage.Flag.EncodingYENC);
+                      break;
+                  case cMessage.Encoding.NO_ATTACHMENT:
+                      fm.setFlag(cFullMessage.Flag.EncodingNONE);
+                      break;
+              }
+              if(e.article.attachment_name != null)
+                  fm.attachment_name = e.article.attachment_name;
+                else
+                  fm.attachment_name = "";
+
+              fm.id = e.article.id;
+              fm.setAttachmentVerified(true);
+            }
+            else
+            {
+              if(fm.message_table().Contains(e.article.id))
+              {
+                ((cMessageID)fm.message_table()[e.article.id])
+                  .state = cMessageID.PartState.HasNotFoundError;
+              }
+              fm.setFlag(cFullMessage.Flag.HasNotFoundParts);
+              fm.setFlag(cFullMessage.Flag.AttachmentCheckFailed);
+              fm.setAttachmentVerified(false);
+              fm.attachment_name = "";
+            }
+          }
+      // Progress is reported each time the pending count reaches a multiple of ten, which includes
+      // zero when the last message finishes.
+      if(msg_table.Count % 10 == 0)
+        raise__event_progress_messages_attachment_probe(this, 
+          new eventArgsProgressAttachmentProbe(
+          _count_messages - msg_table.Count,
+          msg_table.Count));
+    }
+
+    /// <summary>
+    /// Synchronized so that handlers running on several connections do not raise the event at the
+    /// same moment.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.Synchronized)]
+    protected void raise__event_progress_messages_attachment_probe(object sender, eventArgsProgressAttachmentProbe e)
+    {
+      if(_event_progress_messages_attachment_probe != null)
+        _event_progress_messages_attachment_probe(sender, e);
+    }
+  
+		unsafe 	public void __dtor()
+		{
+      GC.SuppressFinalize(this);
+      GetType().GetMethod("Finalize", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(this, null);
+		 }
+    }
+	}//namespace

@@ -1,0 +1,17 @@
+using System;
+using System.Reflection;
+namespace Internet.NNTP.Client
+{
+	/// <summary>
+	/// Adds no filtering of its own, so every base filter overload returns false.
+	/// </summary>
+	public class cLargeThanFilter : cFilter
+	{
+
+		unsafe 	public void __dtor()
+		{
+      GC.SuppressFinalize(this);
+      GetType().GetMethod("Finalize", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(this, null);
+		 }
+	}
+}

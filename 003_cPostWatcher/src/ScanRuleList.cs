@@ -1,0 +1,5 @@
+using Utility.Classes;
+
+
+namespace cPostWatcher {
+}

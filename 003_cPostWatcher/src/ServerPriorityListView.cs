@@ -1,0 +1,5 @@
+using System.Windows.Forms;
+#pragma warning disable 618
+
+namespace cPostWatcher {
+}
