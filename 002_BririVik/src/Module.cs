@@ -1,4 +1,8 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
 using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
 using System.Security;
 
 /// <summary>
@@ -12,8 +16,9 @@ internal unsafe partial class Module {
 	/// </summary>
 	const int E_OUTOFMEMORY = unchecked((int)0x8007000E);
 
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public static extern void* NewArray(uint size);
+	public static void* NewArray(uint size) {
+		return (void*)Marshal.AllocHGlobal((IntPtr)size);
+	}
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
 	public static extern void DeleteArray(void* p);
@@ -21,8 +26,11 @@ internal unsafe partial class Module {
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
 	public static extern sbyte* strncpy(sbyte* dest, sbyte* src, uint count);
 
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public static extern uint strlen(sbyte* str);
+	public static uint strlen(sbyte* str) {
+		sbyte* end = str;
+		while (*end != 0) end++;
+		return (uint)(end - str);
+	}
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
 	public static extern int InterlockedExchange(int* target, int value);
@@ -72,8 +80,9 @@ internal unsafe partial class Module {
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
 	public static extern int __CxxExceptionFilter(void* exceptionPointers, void* type, int adjectives, void* buildObject);
 
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public static extern void* OperatorNew(uint size);
+	public static void* OperatorNew(uint size) {
+		return (void*)Marshal.AllocHGlobal((IntPtr)size);
+	}
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
 	public static extern void SyncObjectDestruct(CSyncObject* e);
@@ -81,14 +90,35 @@ internal unsafe partial class Module {
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
 	public static extern void DeleteCriticalSection(_RTL_CRITICAL_SECTION* section);
 
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public static extern ushort htons(ushort value);
+	public static ushort htons(ushort value) {
+		return (ushort)IPAddress.HostToNetworkOrder((short)value);
+	}
 
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public static extern ushort ntohs(ushort value);
+	public static ushort ntohs(ushort value) {
+		return (ushort)IPAddress.NetworkToHostOrder((short)value);
+	}
 
-	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
-	public static extern bool FillSockaddr(sbyte* address, int port, sockaddr_in* addr);
+	/// <summary>
+	/// Fills an IPv4 sockaddr_in with the port and the address: a dotted address or a host name
+	/// resolved to its first IPv4 address; null or empty leaves the address 0. False when the name
+	/// does not resolve.
+	/// </summary>
+	public static bool FillSockaddr(sbyte* address, int port, sockaddr_in* addr) {
+		*addr = new sockaddr_in();
+		addr->sin_family = 2;
+		addr->sin_port = htons((ushort)port);
+		if (address == null || *address == 0) return true;
+		try {
+			foreach (IPAddress ip in Dns.GetHostAddresses(new string(address))) {
+				if (ip.AddressFamily == AddressFamily.InterNetwork) {
+					addr->sin_addr = BitConverter.ToUInt32(ip.GetAddressBytes(), 0);
+					return true;
+				}
+			}
+		} catch (SocketException) {
+		}
+		return false;
+	}
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
 	public static extern sbyte* IpAddressGetAddressString(cIpAddress* e, sbyte* buffer, int length);
@@ -367,6 +397,16 @@ internal unsafe partial class Module {
 			e = pfnNT;
 		}
 		InterlockedExchange((int*)ppThunk, (int)e);
+	}
+
+	static uint ae;
+	static bool ad;
+
+	/// <summary>
+	/// The string data a copy shares: the same data.
+	/// </summary>
+	static ATL.CStringData* ed(ATL.CStringData* data) {
+		return data;
 	}
 
 	public static ATL.CFileTimeSpan* FileTimeSpanAssign(ATL.CFileTimeSpan* e, ATL.CFileTimeSpan* span) {

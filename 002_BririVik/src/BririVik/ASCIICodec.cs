@@ -23,6 +23,14 @@ namespace BririVik {
 		/// Returns at once when sz is below the current size; otherwise both buffers are replaced
 		/// with sz+1 bytes and their old contents are lost.
 		/// </summary>
+		/// <summary>
+		/// Decodes a zero-terminated native string; null gives null.
+		/// </summary>
+		unsafe public string ascii2unicode(sbyte* str) {
+			if (str == null) return null;
+			return new string(str, 0, (int)Module.strlen(str), this);
+		}
+
 		unsafe protected bool set_char(int sz) {
 			if (sz < char_size) return true;
 			else {

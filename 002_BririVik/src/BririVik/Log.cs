@@ -59,6 +59,28 @@ public partial class cLog {
 
 	object _owner;
 
+	/// <summary>
+	/// Messages are passed on only for the bits set in mask.
+	/// </summary>
+	unsafe public cLog(uint mask) {
+		m_cFlags = (cFlag*)Module.OperatorNew((uint)sizeof(cFlag));
+		Module.FlagSetValue(m_cFlags, mask);
+		_codec = new ASCIICodec();
+	}
+
+	/// <summary>
+	/// Raises the log event when any of nFlags is in the mask; returns 1 when it did, else 0.
+	/// </summary>
+	public int write(uint nFlags, int code, string message) {
+		if (!isset_flag(nFlags)) return 0;
+		raise__event_log(this, new eventArgsLog(code, message));
+		return 1;
+	}
+
+	unsafe public int write(uint nFlags, int code, sbyte* szFmt) {
+		return writeString(nFlags, code, szFmt);
+	}
+
 
 	public int write(uint nFlags, string message) {
 		return write(nFlags, 0, message);
@@ -173,6 +195,16 @@ public partial class cLogin {
 
 	public cLogin() {
 		_init();
+	}
+
+	protected void _init() {
+		m_user = "";
+		m_password = "";
+	}
+
+	public void __dtor() {
+		m_user = null;
+		m_password = null;
 	}
 
 	public string name {

@@ -75,6 +75,32 @@ namespace BririVik
 			return m_ipaddress;
 		}
 
+		/// <summary>
+		/// Takes "host" or "host:port": keeps the host as the name and resolves it into the address;
+		/// without a port the current one stays.
+		/// </summary>
+		public unsafe void address (string value)
+		{
+			int colon = value.LastIndexOf (':');
+			_name = colon < 0 ? value : value.Substring (0, colon);
+			IntPtr host = Marshal.StringToHGlobalAnsi (_name);
+			if (colon < 0)
+				Module.IpAddressSetAddress (m_ipaddress, (sbyte*)host);
+			else
+				Module.IpAddressSetAddressPort (m_ipaddress, (sbyte*)host, int.Parse (value.Substring (colon + 1)));
+			Marshal.FreeHGlobal (host);
+		}
+
+		/// <summary>
+		/// The name with its port, "host:port", as address(string) takes it; null before an address is set.
+		/// </summary>
+		public unsafe string toStringExt ()
+		{
+			if (_name == null)
+				return null;
+			return _name + ":" + Module.IpAddressGetPort (m_ipaddress);
+		}
+
 
 	}
 }

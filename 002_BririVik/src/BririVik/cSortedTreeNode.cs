@@ -22,6 +22,11 @@ namespace BririVik
 			tag = _tag;
 		}
 
+		public cSortedTreeNode ()
+		{
+			_items = (System.Collections.SortedList)System.Collections.SortedList.Synchronized (new System.Collections.SortedList ());
+		}
+
 		public cSortedTreeNode (string Key)
 		{
 			_items = (System.Collections.SortedList)System.Collections.SortedList.Synchronized (new System.Collections.SortedList ());
