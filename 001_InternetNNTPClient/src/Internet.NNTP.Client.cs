@@ -106,6 +106,26 @@ namespace Internet.NNTP.Client {
         }
         
         /// <summary>
+        /// The server's own tables, queue, log and locks; connections come with the connections
+        /// setting.
+        /// </summary>
+        protected new void _init() {
+            this._groups_table = Hashtable.Synchronized(new Hashtable());
+            this._sub_groups_table = Hashtable.Synchronized(new Hashtable());
+            this._synList = new ArrayList();
+            this._array_connections = new ArrayList();
+            this._log = new BririVik.cLog(0);
+            this._codec = new BririVik.ASCIICodec();
+            this._invoke_lock = new object();
+            this._sublist_lock = new object();
+            this._proxy_address = new BririVik.cServerAddress();
+            this._active = true;
+            this.m_name = "";
+            this._pool_path = "";
+            bindEventHandlers();
+        }
+
+        /// <summary>
         /// The flag values match LOG_MASK. Each writer logs under its own bit.
         /// </summary>
         public unsafe void logNntpError(sbyte* str) {
@@ -911,6 +931,117 @@ namespace Internet.NNTP.Client {
             }
         }
         
+        /// <summary>
+        /// Raises the event that goes with the argument's type, one event at a time.
+        /// </summary>
+        public void invoke_event(eventArgsSubQueryMessagesList e) {
+            lock (_invoke_lock) raise__event_subquery_messages_list_update(this, e);
+        }
+
+        public void invoke_event(eventArgsSubQueryStartMessagesList e) {
+            lock (_invoke_lock) raise__event_subquery_start_messages_list_update(this, e);
+        }
+
+        public void invoke_event(eventArgsSubVerifyMessage e) {
+            lock (_invoke_lock) raise__event_subquery_verify_message_list(this, e);
+        }
+
+        public void invoke_event(eventArgsVerifyMessage e) {
+            lock (_invoke_lock) raise__event_verify_message_list(this, e);
+        }
+
+        public void invoke_event(eventArgsFinishAttachmentProbe e) {
+            lock (_invoke_lock) raise__event_finish__message_attachment_probe(this, e);
+        }
+
+        public void invoke_event(eventArgsProgressAttachmentProbe e) {
+            lock (_invoke_lock) raise__event_progress__messages_attachment_probe(this, e);
+        }
+
+        public void invoke_event(eventArgsStartMessagesList e) {
+            lock (_invoke_lock) raise__event_start_messages_list_update(this, e);
+        }
+
+        public void invoke_event(eventArgsProgressMessagesList e) {
+            lock (_invoke_lock) raise__event_progress_messages_list_update(this, e);
+        }
+
+        public void invoke_event(eventArgsFinishMessagesList e) {
+            lock (_invoke_lock) raise__event_finish_messages_list_update(this, e);
+        }
+
+        public void invoke_event(eventArgsStartGroupsUpdate e) {
+            lock (_invoke_lock) raise__event_start_groups_update(this, e);
+        }
+
+        public void invoke_event(eventArgsProgressGroupsUpdate e) {
+            lock (_invoke_lock) raise__event_progress_groups_update(this, e);
+        }
+
+        public void invoke_event(eventArgsFinishGroupsUpdate e) {
+            lock (_invoke_lock) raise__event_finish_groups_update(this, e);
+        }
+
+        public void invoke_event(eventArgsStartMessagesPoolLoad e) {
+            lock (_invoke_lock) raise__event_start_messages_pool_load(this, e);
+        }
+
+        public void invoke_event(eventArgsProgressMessagesPoolLoad e) {
+            lock (_invoke_lock) raise__event_progress_messages_pool_load(this, e);
+        }
+
+        public void invoke_event(eventArgsFinishMessagesPoolLoad e) {
+            lock (_invoke_lock) raise__event_finish_messages_pool_load(this, e);
+        }
+
+        public void invoke_event(eventArgsStartDownloadMultipartMessage e) {
+            lock (_invoke_lock) raise__event_start_download_multipart_message(this, e);
+        }
+
+        public void invoke_event(eventArgsProgressDownloadMultipartMessage e) {
+            lock (_invoke_lock) raise__event_progress_download_multipart_message(this, e);
+        }
+
+        public void invoke_event(eventArgsFinishDownloadMultipartMessage e) {
+            lock (_invoke_lock) raise__event_finish_download_multipart_message(this, e);
+        }
+
+        public void invoke_event(eventArgsStartDownloadMessage e) {
+            lock (_invoke_lock) raise__event_start_download_message(this, e);
+        }
+
+        public void invoke_event(eventArgsProgressDownloadMessage e) {
+            lock (_invoke_lock) raise__event_progress_download_message(this, e);
+        }
+
+        public void invoke_event(eventArgsFinishDownloadMessage e) {
+            lock (_invoke_lock) raise__event_finish_download_message(this, e);
+        }
+
+        public void invoke_event(eventArgsStartPostUpdate e) {
+            lock (_invoke_lock) raise__event_start_update_post(this, e);
+        }
+
+        public void invoke_event(eventArgsProgressPostUpdate e) {
+            lock (_invoke_lock) raise__event_progress_update_post(this, e);
+        }
+
+        public void invoke_event(eventArgsFinishPostUpdate e) {
+            lock (_invoke_lock) raise__event_finish_update_post(this, e);
+        }
+
+        public void invoke_event(eventArgsStartReadMessage e) {
+            lock (_invoke_lock) raise__event_start_read_message(this, e);
+        }
+
+        public void invoke_event(eventArgsProgressReadMessage e) {
+            lock (_invoke_lock) raise__event_progress_read_message(this, e);
+        }
+
+        public void invoke_event(eventArgsFinishReadMessage e) {
+            lock (_invoke_lock) raise__event_finish_read_message(this, e);
+        }
+
         public enum LOG_MASK {
             
             QUERY_DETAIL = 16384,

@@ -136,7 +136,7 @@ namespace Internet.NNTP.Client
 			{
         // The running flag is set before the thread starts, so IsRunning is already true while Run
         // begins.
-        Ole32.CoSetEvent(_flag, FLG_RUNNING, 0);
+        Module.FlagSet(_flag, FLG_RUNNING, 0);
 				_thread = new Thread(new ThreadStart(Run));
 				int hash = _thread.GetHashCode();
         _thread.Name = "Connection for Server: " + _creator.name 
@@ -160,51 +160,51 @@ namespace Internet.NNTP.Client
 		}
     unsafe public void shutdown()
     {
-      Ole32.CoSetEvent(_flag, FLG_STOPPING, 0);
+      Module.FlagSet(_flag, FLG_STOPPING, 0);
     }
     unsafe public void pause()
 		{
-			Ole32.CoSetEvent(_flag, FLG_PAUSING, 0);
+			Module.FlagSet(_flag, FLG_PAUSING, 0);
 		}
     unsafe public void resume()
 		{
 			// Clears the pausing and paused flags together, so resume works from either state.
-			Ole32.CoResetEvent(_flag, FLG_PAUSING | FLG_PAUSED);
+			Module.FlagClean(_flag, FLG_PAUSING | FLG_PAUSED);
 		}
     [return: MarshalAs(UnmanagedType.U1)]
     unsafe public bool IsRunning()
     {
-      return Ole32._CoIsEventSet(_flag, FLG_RUNNING);
+      return Module.FlagIsSet(_flag, FLG_RUNNING);
     }
     [return: MarshalAs(UnmanagedType.U1)]
     unsafe public bool IsStopping()
     {
-      return Ole32._CoIsEventSet(_flag, FLG_STOPPING);
+      return Module.FlagIsSet(_flag, FLG_STOPPING);
     }
     [return: MarshalAs(UnmanagedType.U1)]
     unsafe public bool IsStopped()
     {
-      return Ole32._CoIsEventSet(_flag, FLG_STOPPED);
+      return Module.FlagIsSet(_flag, FLG_STOPPED);
     }
     [return: MarshalAs(UnmanagedType.U1)]
     unsafe public bool IsBusy()
     {
-      return Ole32._CoIsEventSet(_flag, FLG_BUSY);
+      return Module.FlagIsSet(_flag, FLG_BUSY);
     }
     [return: MarshalAs(UnmanagedType.U1)]
     unsafe public bool IsConnected()
     {
-      return Ole32._CoIsEventSet(_flag, FLG_CONNECTED);
+      return Module.FlagIsSet(_flag, FLG_CONNECTED);
     }
     [return: MarshalAs(UnmanagedType.U1)]
     unsafe public bool IsPausing()
     {
-      return Ole32._CoIsEventSet(_flag, FLG_PAUSING);
+      return Module.FlagIsSet(_flag, FLG_PAUSING);
     }
     [return: MarshalAs(UnmanagedType.U1)]
     unsafe public bool IsPaused()
     {
-      return Ole32._CoIsEventSet(_flag, FLG_PAUSED);
+      return Module.FlagIsSet(_flag, FLG_PAUSED);
     }
     [return: MarshalAs(UnmanagedType.U1)]
     public bool IsIdle()

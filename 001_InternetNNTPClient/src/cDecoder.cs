@@ -72,7 +72,7 @@ namespace Internet.NNTP.Client
               fl = uu_decode(id);
               break;
       }
-      id.state = fl ? cMessageID.PartState.Decoded : cMessageID.PartState.HasDecodeError;
+      id.state = (int)(fl ? cMessageID.State.Decoded : cMessageID.State.Error);
     }
     while(p_enum.MoveNext());
         
@@ -102,13 +102,13 @@ namespace Internet.NNTP.Client
   {
     cMessageID first = full_message.get_first_part();
       
-    if(first != null && first.state == cMessageID.PartState.Decoded)
+    if(first != null && first.state == (int)cMessageID.State.Decoded)
     {
       int end_part = first.part + (int)full_message.parts - 1;
       for(int i = first.part + 1; i <= end_part; i++)
       {
         cMessageID m = full_message.get_part(i);
-        if(m == null || m.state != cMessageID.PartState.Decoded)
+        if(m == null || m.state != (int)cMessageID.State.Decoded)
           return false;
       }
         
@@ -231,6 +231,13 @@ namespace Internet.NNTP.Client
     yenc_crc_val = -1;
     yenc_crc_anz = 0;
   }
+    // PLACEHOLDER
+    int verify_type_name() { throw new NotImplementedException(); }
+    bool yenc_decode(cMessageID id) { throw new NotImplementedException(); }
+    bool uu_decode(cMessageID id) { throw new NotImplementedException(); }
+    bool assemble() { throw new NotImplementedException(); }
+    public bool decode(ArrayList body, ref object buf, ref string name, bool isBase64) { throw new NotImplementedException(); }
+  
   unsafe 	public void __dtor()
   {
     GC.SuppressFinalize(this);

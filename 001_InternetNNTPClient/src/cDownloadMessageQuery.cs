@@ -30,6 +30,18 @@ namespace Internet.NNTP.Client
         /// </summary>
         ArrayList _groups;
         #endregion
+        #region Constructor
+        public cDownloadMessageQuery(cQuery creator, cMessage msg, ArrayList servers_list, ArrayList groups_list)
+        {
+            cmd = (int)CMD_DOWNLOAD_MESSAGE;
+            creator_query = creator;
+            _message = msg;
+            _body = new ArrayList();
+            _servers = new ArrayList();
+            servers = servers_list;
+            _groups = groups_list;
+        }
+        #endregion
         #region Accessors
         /// <summary>
         /// The message object being processed.

@@ -25,6 +25,19 @@ namespace Internet.NNTP.Client
         /// </summary>
         ArrayList _groups;
         #endregion
+        #region Constructor
+        /// <summary>
+        /// A download of the file's parts that are not downloaded yet, one sub-query a part.
+        /// </summary>
+        public cDownloadMultipartMessageQuery(cFullMessage fmsg, ArrayList servers_list)
+        {
+            cmd = (int)CMD_DOWNLOAD_FILE;
+            _file = fmsg;
+            _servers = servers_list;
+            _groups = fmsg.groups();
+            make_download_queries();
+        }
+        #endregion
         #region Accessors
         /// <summary>
         /// The multi-part message that's is being downloaded.

@@ -56,7 +56,7 @@ namespace Internet.NNTP.Client
               if(fm.message_table().Contains(e.article.id))
               {
                 ((cMessageID)fm.message_table()[e.article.id])
-                  .state = cMessageID.PartState.HasNotFoundError;
+                  .state = (int)cMessageID.State.NotFound;
               }
               fm.setFlag(cFullMessage.Flag.HasNotFoundParts);
               fm.setFlag(cFullMessage.Flag.AttachmentCheckFailed);

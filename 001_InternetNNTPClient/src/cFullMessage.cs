@@ -166,6 +166,19 @@ namespace Internet.NNTP.Client
       _init();
     }
 
+    protected void _init()
+    {
+      _subject = "";
+      _username = "";
+      _address = "";
+      _id = "";
+      _attachment_name = "";
+      _message_table = Hashtable.Synchronized(new Hashtable());
+      _groups = new ArrayList();
+      _servers = new ArrayList();
+      _state = new cState();
+    }
+
     /// <summary>
     /// Merge message parts and groups together.
     /// @param msg Full message with parts and groups to merge.

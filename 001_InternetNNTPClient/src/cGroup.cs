@@ -27,7 +27,7 @@ namespace Internet.NNTP.Client
 		private Mode _mode;
 
 		/// <summary>
-		/// Status bits are read and written only through Module.ry, rx and rz; the Status values
+		/// Status bits are read and written only through Module.FlagIsSet, FlagSet and FlagClean; the Status values
 		/// are distinct bit masks so one flag word holds all three.
 		/// </summary>
 		private unsafe cFlag* _flag;
@@ -299,18 +299,18 @@ namespace Internet.NNTP.Client
 		public unsafe bool IsCacheLoaded()
 		{
 			// Tests the CacheLoaded bit.
-			return (bool) Module.ry(_flag, (uint) Status.CacheLoaded);
+			return (bool) Module.FlagIsSet(_flag, (uint) Status.CacheLoaded);
 		}
 		
 		public unsafe void SetCacheLoaded(bool value)
 		{
 			if (value)
 			{
-				Module.rx(_flag, (uint) Status.CacheLoaded, 0u);
+				Module.FlagSet(_flag, (uint) Status.CacheLoaded, 0u);
 			}
 			else
 			{
-				Module.rz(_flag, (uint) Status.CacheLoaded);
+				Module.FlagClean(_flag, (uint) Status.CacheLoaded);
 			}
 		}
 		
@@ -318,18 +318,18 @@ namespace Internet.NNTP.Client
 		{
 			// Note the pairing: IsNetLoaded and SetNetLoaded use the NetLoading bit, while
 			// IsUpdating and SetUpdating use the NetLoaded bit.
-			return (bool) Module.ry(_flag, (uint) Status.NetLoading);
+			return (bool) Module.FlagIsSet(_flag, (uint) Status.NetLoading);
 		}
 		
 		public unsafe void SetNetLoaded(bool value)
 		{
 			if (value)
 			{
-				Module.rx(_flag, (uint) Status.NetLoading, 0u);
+				Module.FlagSet(_flag, (uint) Status.NetLoading, 0u);
 			}
 			else
 			{
-				Module.rz(_flag, (uint) Status.NetLoading);
+				Module.FlagClean(_flag, (uint) Status.NetLoading);
 			}
 		}
 		/// <summary>
@@ -337,18 +337,18 @@ namespace Internet.NNTP.Client
 		/// </summary>
 		public unsafe bool IsUpdating()
 		{
-			return (bool) Module.ry(_flag, (uint) Status.NetLoaded);
+			return (bool) Module.FlagIsSet(_flag, (uint) Status.NetLoaded);
 		}
 		
 		public unsafe void SetUpdating(bool value)
 		{
 			if (value)
 			{
-				Module.rx(_flag, (uint) Status.NetLoaded, 0u);
+				Module.FlagSet(_flag, (uint) Status.NetLoaded, 0u);
 			}
 			else
 			{
-				Module.rz(_flag, (uint) Status.NetLoaded);
+				Module.FlagClean(_flag, (uint) Status.NetLoaded);
 			}
 		}
 
@@ -467,6 +467,32 @@ namespace Internet.NNTP.Client
 				ret = false;
 			}
 			return ret;
+		}
+
+		private unsafe void _init()
+		{
+			_server_info = new cServerInfoForGroup();
+			_message_table = Hashtable.Synchronized(new Hashtable());
+			_fmsg_table = Hashtable.Synchronized(new Hashtable());
+			_flag = (cFlag*)Module.OperatorNew((uint)sizeof(cFlag));
+			Module.FlagSetValue(_flag, 0u);
+			_mode = Mode.Post;
+		}
+
+		/// <summary>
+		/// Takes a line of the server's group list, "name last first posting", or a bare name.
+		/// </summary>
+		public void parse_server_info(string line)
+		{
+			string[] words = line.Trim().Split(new char[] {' ', '\t'}, StringSplitOptions.RemoveEmptyEntries);
+			name = words[0];
+			if (words.Length < 4)
+				return;
+			_server_info.last_number = uint.Parse(words[1]);
+			_server_info.first_number = uint.Parse(words[2]);
+			_server_info.messages_count = _server_info.last_number >= _server_info.first_number ?
+				_server_info.last_number - _server_info.first_number + 1 : 0;
+			_server_info.post_allowed = words[3] == "y";
 		}
 
 		/// <summary>

@@ -52,6 +52,17 @@ namespace Internet.NNTP.Client
     /// </summary>
     public cMessage() {_init();}
 
+    protected void _init()
+    {
+      _message_ident = new cMessageID();
+      _subject = "";
+      _username = "";
+      _address = "";
+      _xover = "";
+      _attachment_name = "";
+      _encoding = Encoding.UNKNOWN;
+    }
+
     /// <summary> Raw xover data from the USENET. </summary>
     public string xover {
       get { return _xover; }

@@ -121,6 +121,35 @@ namespace Internet.NNTP.Client
         {
             _init();
         }
+        void _init()
+        {
+            _message_table = new Hashtable();
+            _server_list = new SortedList();
+            _group_list = new SortedList();
+            _file_name = "";
+            _subject = "";
+            _from_name = "";
+            _from_address = "";
+            _state = new cState();
+        }
+        /// <summary>
+        /// Adds a file to the post, keyed by its id: the post takes its sender, the file's bytes
+        /// and the latest post time, and counts its files.
+        /// </summary>
+        public void add(cFullMessage msg)
+        {
+            if (_message_table.ContainsKey(msg.id))
+                return;
+            _message_table.Add(msg.id, msg);
+            if (_subject.Length == 0)
+                subject = msg.subject;
+            from_name = msg.username;
+            from_address = msg.address;
+            _byte_count += msg.byte_count;
+            _parts_in = (uint)_message_table.Count;
+            if (_date < msg.post_time)
+                _date = msg.post_time;
+        }
         #endregion
         #region Accessors
         /// <summary>

@@ -128,6 +128,17 @@ namespace Internet.NNTP.Client
     protected SortedList	_history_list;
 
     /// <summary>
+    /// A new query: created, with empty history and sub-query lists.
+    /// </summary>
+    public cQuery()
+    {
+      _cmd = (int)CMD_NONE;
+      _state = (int)ST_CREATED;
+      _subquery_list = new ArrayList();
+      _history_list = new SortedList();
+    }
+
+    /// <summary>
     /// retry attempts for this query.
     /// </summary>
     public int retry_attempts {

@@ -11,6 +11,13 @@ namespace Internet.NNTP.Client
 		protected Queue			_servers;
 		// Остающиеся для проверки группы. (Temporary SWAP)
 		protected ArrayList		_groups;
+		public cQueryAttachmentProbe(cMessage msg)
+		{
+			_init();
+			cmd=(int)CMD_ATTACHMENT_PROBE;
+			_article=msg;
+		}
+
 		public cMessage article
 		{
 			get{return _article;}

@@ -23,6 +23,14 @@ namespace Internet.NNTP.Client
 		/// </summary>
 		protected bool		_keep_attachment_only;
 
+		public cQueryMessagesList(cGroup group, Mode mode, bool keep_attachment_only)
+		{
+			cmd=(int)CMD_MESSAGES_LIST;
+			_group=group;
+			_reload_mode=mode;
+			_keep_attachment_only=keep_attachment_only;
+		}
+
 		/// <summary>
 		/// Группа, в которой обновляется список сообщений.
 		/// </summary>

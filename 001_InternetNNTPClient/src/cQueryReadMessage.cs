@@ -20,6 +20,14 @@ namespace Internet.NNTP.Client
 		string _group_name;
 		int _number;
 
+		public cQueryReadMessage(string message_id, string group, int message_number)
+		{
+			_init();
+			id=message_id;
+			group_name=group;
+			number=message_number;
+		}
+
 		public ArrayList text
 		{
 			get
@@ -81,7 +89,7 @@ namespace Internet.NNTP.Client
 		/// </summary>
 		protected void _init()
 		{
-			cmd=(int)Command.NNTPCommand.ARTICLE;
+			cmd=(int)CMD_READ_MESSAGE;
 			mode=Mode.Article;
 			id="";
 			group_name="";

@@ -10,6 +10,13 @@ namespace Internet.NNTP.Client
 		Hashtable _message_table;
 		ArrayList _groups;
 
+		public cQuerySubVerifyMessage()
+		{
+			cmd=(int)CMD_SUB_VERIFY_MESSAGE;
+			_message_table=new Hashtable();
+			_groups=new ArrayList();
+		}
+
 		public Hashtable message_table
 		{
 			get{return _message_table;}

@@ -10,6 +10,22 @@ namespace Internet.NNTP.Client
 		private ArrayList _groups;
 		private	Hashtable _message_table;
 
+		/// <summary>
+		/// Verifies the ids that are the keys of table, split into sub-queries.
+		/// </summary>
+		public cQueryVerifyMessage(Hashtable table, ArrayList groups_list)
+		{
+			cmd=(int)CMD_VERIFY_MESSAGE;
+			_groups=new ArrayList();
+			_message_table=table;
+			groups=groups_list;
+			set_subqueries();
+		}
+
+		public cQueryVerifyMessage(Hashtable table) : this(table, null)
+		{
+		}
+
 		public Hashtable message_table
 		{
 			get{return _message_table;}

@@ -19,6 +19,18 @@ namespace Internet.NNTP.Client
 		protected Hashtable		_message_table;
 
 		/// <summary>
+		/// The block from start to stop; stop -1 leaves it open at the end.
+		/// </summary>
+		public cSubQueryMessagesList(string group, int start, int stop)
+		{
+			_init();
+			cmd=(int)CMD_MESSAGES_SUB_LIST;
+			_group_name=group;
+			_start_message=start;
+			_stop_message=stop;
+		}
+
+		/// <summary>
 		/// Группа, список сообщений из которой будет запрушен у сервера.
 		/// </summary>
 		public string group_name

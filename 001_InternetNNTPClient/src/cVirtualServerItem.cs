@@ -35,6 +35,11 @@ namespace Internet.NNTP.Client
     {
       _init();
     }
+    private void _init()
+    {
+      _name = "";
+      _enabled = true;
+    }
     public string Name
     {
       // A null value is ignored, so the name keeps its previous value.

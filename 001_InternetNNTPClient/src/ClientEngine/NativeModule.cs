@@ -8,7 +8,7 @@ namespace ClientEngine
 	{
 		#region variables
 		private const int SockAddrPortOffset = 2;
-		private const int ReplayMessageOffset = 4;
+		private const int ReplayMessageOffset = 16;
 		private const int ReplayCodeOffset = 8;
 		private const int ExceptionCodeOffset = 4;
 		private const int FlagValueOffset = 4;
@@ -39,12 +39,43 @@ namespace ClientEngine
 		{
 			return CutSpaceTail(ps);
 		}
+
+		/// <summary>
+		/// The first byte that is not a space or a tab.
+		/// </summary>
+		public static sbyte* SkipSpace(sbyte* ps)
+		{
+			while (*ps == ' ' || *ps == '\t')
+				ps++;
+			return ps;
+		}
+
+		/// <summary>
+		/// The start of the next word: past the current word and the spaces after it.
+		/// </summary>
+		public static sbyte* NextWord(sbyte* ps)
+		{
+			while (*ps != 0 && *ps != ' ' && *ps != '\t')
+				ps++;
+			return SkipSpace(ps);
+		}
+
+		/// <summary>
+		/// Cuts spaces, tabs and line ends off the end of the string in place.
+		/// </summary>
+		public static sbyte* CutSpaceTail(sbyte* ps)
+		{
+			sbyte* end = ps + Module.strlen(ps);
+			while (end > ps && (end[-1] == ' ' || end[-1] == '\t' || end[-1] == '\r' || end[-1] == '\n'))
+				*--end = 0;
+			return ps;
+		}
 		#endregion
 
 		#region Ip address
 		public static cIpAddress* InitIpAddress(cIpAddress* c)
 		{
-			SetSockAddr(null, 0, (sockaddr_in*)c);
+			Module.FillSockaddr(null, 0, (sockaddr_in*)c);
 			return c;
 		}
 
@@ -57,7 +88,7 @@ namespace ClientEngine
 
 		public static void SetAddress(cIpAddress* c, sbyte* addrs, int prt)
 		{
-			SetSockAddr(addrs, prt, (sockaddr_in*)c);
+			Module.FillSockaddr(addrs, prt, (sockaddr_in*)c);
 		}
 
 		public static sockaddr_in* GetSockAddr(cIpAddress* c)
@@ -90,6 +121,11 @@ namespace ClientEngine
 			return code;
 		}
 
+		public static void SetReplayMessage(cReplay* c, sbyte* msg)
+		{
+			*(sbyte**)((byte*)c + ReplayMessageOffset) = msg;
+		}
+
 		public static sbyte* GetReplayMessage(cReplay* c)
 		{
 			return *(sbyte**)((byte*)c + ReplayMessageOffset);
@@ -107,13 +143,26 @@ namespace ClientEngine
 		public static cSocket* InitSocket(cSocket* c)
 		{
 			// Zeroing the address and port first leaves a fresh socket with no target.
-			SetSockAddr(null, 0, (sockaddr_in*)c);
+			Module.FillSockaddr(null, 0, (sockaddr_in*)c);
 			*(int*)((byte*)c + SocketOptionOffset) = DefaultSocketOption;
 			// The handle is set to invalid only after ClearSocket, so CloseSocket sees no open
 			// handle on a new socket.
 			ClearSocket(c);
 			*(int*)((byte*)c + SocketHandleOffset) = InvalidSocket;
 			return c;
+		}
+
+		/// <summary>
+		/// Forgets the handle without closing it.
+		/// </summary>
+		public static void ClearSocket(cSocket* c)
+		{
+			*(int*)((byte*)c + SocketHandleOffset) = InvalidSocket;
+		}
+
+		public static void delete(void* p)
+		{
+			Marshal.FreeHGlobal((IntPtr)p);
 		}
 
 		public static void CloseSocket(cSocket* c)
