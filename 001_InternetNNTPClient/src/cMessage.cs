@@ -52,6 +52,74 @@ namespace Internet.NNTP.Client
     /// </summary>
     public cMessage() {_init();}
 
+    /// <summary>
+    /// A message from one line of the server's overview (XOVER): number, subject, from, date,
+    /// message-id, references, bytes and lines, separated by tabs. The last "(n/m)" of the subject
+    /// gives the part and the count of parts; the subject before it is the lite subject.
+    /// </summary>
+    public cMessage(string xover)
+    {
+      _init();
+      _xover = xover;
+      string[] fields = xover.Split('\t');
+      number = uint.Parse(fields[0]);
+      _subject = fields[1];
+      parse_from(fields[2]);
+      _date = parse_date(fields[3]);
+      id = fields[4];
+      if (fields.Length > 7)
+      {
+        uint.TryParse(fields[6], out _byte_count);
+        uint.TryParse(fields[7], out _line_count);
+      }
+      _lite_subject_index = (short) _subject.Length;
+      System.Text.RegularExpressions.Match counter = System.Text.RegularExpressions.Regex.Match(_subject,
+        @"[(\[](\d+)/(\d+)[)\]]", System.Text.RegularExpressions.RegexOptions.RightToLeft);
+      if (counter.Success)
+      {
+        _attachment_part = uint.Parse(counter.Groups[1].Value);
+        _attachment_parts_all = uint.Parse(counter.Groups[2].Value);
+        _message_ident.part = (int) _attachment_part;
+        _lite_subject_index = (short) counter.Index;
+      }
+    }
+
+    /// <summary>
+    /// "Name <address>", "address (Name)" or a bare address.
+    /// </summary>
+    void parse_from(string from)
+    {
+      int lt = from.IndexOf('<');
+      int paren = from.IndexOf('(');
+      if (lt >= 0 && from.IndexOf('>', lt) > lt)
+      {
+        _address = from.Substring(lt + 1, from.IndexOf('>', lt) - lt - 1);
+        _username = from.Substring(0, lt).Trim().Trim('"');
+      }
+      else if (paren > 0 && from.IndexOf(')', paren) > paren)
+      {
+        _address = from.Substring(0, paren).Trim();
+        _username = from.Substring(paren + 1, from.IndexOf(')', paren) - paren - 1);
+      }
+      else
+        _username = _address = from.Trim();
+    }
+
+    /// <summary>
+    /// A date as articles carry it, "Mon, 14 Dec 2026 18:01:35 +0000", in local time; MinValue
+    /// when it cannot be read.
+    /// </summary>
+    static DateTime parse_date(string date)
+    {
+      date = System.Text.RegularExpressions.Regex.Replace(date, @"^\s*[A-Za-z]+,|\([^)]*\)", "").Trim();
+      date = System.Text.RegularExpressions.Regex.Replace(date, @"([+-]\d\d)(\d\d)$", "$1:$2");
+      DateTime result;
+      if (DateTime.TryParse(date, System.Globalization.CultureInfo.InvariantCulture,
+        System.Globalization.DateTimeStyles.AllowWhiteSpaces, out result))
+        return result;
+      return DateTime.MinValue;
+    }
+
     protected void _init()
     {
       _message_ident = new cMessageID();
