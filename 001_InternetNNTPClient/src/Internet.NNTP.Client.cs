@@ -68,8 +68,9 @@ namespace Internet.NNTP.Client {
         
         private BririVik.ASCIICodec _codec;
         
-        [System.Runtime.InteropServices.DllImport("kernel32.dll")]
-        private static extern void Sleep(uint dwMilliseconds);
+        private static void Sleep(uint dwMilliseconds) {
+            System.Threading.Thread.Sleep((int)dwMilliseconds);
+        }
         
         public cServer() {
             
@@ -1724,7 +1725,7 @@ namespace Internet.NNTP.Client {
         /// configured count, which is the case after shrinking.
         /// </summary>
         public void connection_stopped(cConnection con) {
-            if ((this.connections > this._array_connections.Count)) {
+            if ((this._array_connections.Count > this.connections)) {
                 this._array_connections.Remove(con);
             }
         }
