@@ -16,6 +16,30 @@ namespace cPostWatcher
 		DateTime            _time_started;
 		DateTime            _time_done;
 
+		/// <summary>
+		/// Request numbers that add_job takes: the job's Request state.
+		/// </summary>
+		public static class job_type_enum
+		{
+			public const int post_all_get = (int)PostWatch.State.RequestDownload;
+			public const int message_all_read = (int)MessageWatch.State.RequestReadMessage;
+		}
+
+		/// <summary>
+		/// Final status numbers. A scan ends in 10 (done), 11 (error) or 12 (aborted), a post
+		/// watch in 11, 12 or 13 (done, error, aborted): the job list reads them per job type.
+		/// </summary>
+		public static class job_status_enum
+		{
+			public const int finished = (int)Scan.State.Success;
+			public const int finished_OK = (int)PostWatch.State.Success;
+			public const int finished_error = (int)PostWatch.State.Error;
+			public const int finished_aborted = (int)PostWatch.State.Aborted;
+			public const int message_read_OK = (int)MessageWatch.State.Success;
+			public const int message_read_error = (int)MessageWatch.State.Error;
+			public const int message_read_aborted = (int)MessageWatch.State.Aborted;
+		}
+
 
 		#region Конструкторы
 

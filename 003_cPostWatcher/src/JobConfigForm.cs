@@ -1130,6 +1130,18 @@ namespace cPostWatcher
 			n.Parent.Nodes.Remove(n);
 		}
 
+		private void trvServersGroups_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
+		{
+			treeNodeUnderMouseToDrag=trvServersGroups.GetNodeAt(e.X, e.Y);
+			dragSizeBox=MainForm.drag_box(treeNodeUnderMouseToDrag, e);
+		}
+
+		private void lvAllGroups_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
+		{
+			listViewItemUnderMouseToDrag=lvAllGroups.GetItemAt(e.X, e.Y);
+			dragSizeBox=MainForm.drag_box(listViewItemUnderMouseToDrag, e);
+		}
+
 		private void trvServersGroups_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
 			dragSizeBox=Rectangle.Empty;

@@ -4,7 +4,6 @@ namespace cPostWatcher
 	using System.Drawing;
 	using System.ComponentModel;
 	using System.Windows.Forms;
-	using UtilityLibrary;
 	using ClientEngine;
 
 	public partial class MainForm : System.Windows.Forms.Form

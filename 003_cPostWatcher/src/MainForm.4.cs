@@ -270,6 +270,30 @@ namespace cPostWatcher
             this.btnFilter_Click(null, null);
         }
 
+        /// <summary>
+        /// Offers the file name of the post under the pointer (else the first selected one) as
+        /// the word that cmiFilterByWord_Click reads between quotes.
+        /// </summary>
+        private void cmScansList_Popup(object sender, System.EventArgs e)
+        {
+            Point p = this.listViewJob.PointToClient(Control.MousePosition);
+            ListViewItem item = this.listViewJob.GetItemAt(p.X, p.Y);
+            if (item == null && this.listViewJob.SelectedItems.Count > 0)
+            {
+                item = this.listViewJob.SelectedItems[0];
+            }
+            cPostItem pi = (item != null) ? (cPostItem)item.Tag : null;
+            if (this.btnFilter.Text.CompareTo("Filter On") == 0 && pi != null && pi.attachment.Length > 0)
+            {
+                this.cmiFilterByWord.Text = "Filter By Word '" + pi.attachment + "'";
+            }
+            else
+            {
+                this.cmiFilterByWord.Text = "Filter By Word";
+            }
+            this.cmiShowNewOnly.Checked = this.cbxNewUpdated.Checked;
+        }
+
         private void cmiShowNewOnly_Click(object sender, System.EventArgs e)
         {
             this.cbxNewUpdated.CheckState = (this.cbxNewUpdated.CheckState == CheckState.Checked) ? (CheckState.Unchecked) : (CheckState.Checked);
@@ -733,7 +757,7 @@ namespace cPostWatcher
                             if (e.tag != null)
                             {
                                 fWork = (cFullMessage)e.tag;
-                                if (fWork.state() == cFullMessage.State.Complete)
+                                if (fWork.state() == cFullMessage.State.Done)
                                 {
                                     #if DEBUG
                                     Trace.WriteLine("(!) postDownloadEvent_Handler setWanted(false) Done : " + fWork.attachment_name);
@@ -884,6 +908,26 @@ namespace cPostWatcher
                     this.listViewPost.Hide();
                 }
             }
+        }
+
+        /// <summary>
+        /// The box around the pressed point that the pointer must leave before MouseMove starts
+        /// a drag; empty when nothing was hit.
+        /// </summary>
+        internal static Rectangle drag_box(object hit, System.Windows.Forms.MouseEventArgs e)
+        {
+            if (hit == null)
+            {
+                return Rectangle.Empty;
+            }
+            Size size = SystemInformation.DragSize;
+            return new Rectangle(new Point(e.X - size.Width / 2, e.Y - size.Height / 2), size);
+        }
+
+        private void listViewJob_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
+        {
+            listViewItemUnderMouseToDrag = this.listViewJob.GetItemAt(e.X, e.Y);
+            dragSizeBox = drag_box(listViewItemUnderMouseToDrag, e);
         }
 
         private void listViewJob_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)

@@ -181,6 +181,11 @@ namespace cPostWatcher {
             sort_listViewPost.Sort(e.Column);
         }
 
+        private void listViewPost_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e) {
+            listViewItemUnderMouseToDrag = listViewPost.GetItemAt(e.X, e.Y);
+            dragSizeBox = drag_box(listViewItemUnderMouseToDrag, e);
+        }
+
         private void listViewPost_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e) {
             dragSizeBox = Rectangle.Empty;
         }

@@ -7,14 +7,8 @@ namespace cPostWatcher
 	using System.IO;
 	using System.Collections.Generic;
 
-	using CP.Windows.Forms;
 	
-	using CP.Internet;
 	
-	using UDLib;
-	using UDLib.Net;
- 	using CP.Windows.Forms.ProgressTreeView;
-	using UDLib.Win32;
 		
 	using Internet.NNTP;
 	using Internet.NNTP.Client;
@@ -522,7 +516,7 @@ namespace cPostWatcher
 							break;
 
 						case Scan.State.RequestFullLoad:
-							this.current_job.status = (int)Scan.State.ProcessLoad;
+							this.current_job.status = (int)Scan.State.ProcessFullLoad;
 							job.full_load();
 							break;
 

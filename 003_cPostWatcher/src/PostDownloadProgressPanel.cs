@@ -6,7 +6,6 @@ using System.Diagnostics;
 
 using ApprenticeControls;
 using ApprenticeLibrary.General;
-using public_domain.OpenSource;
 using Internet.NNTP.Client;
 using UtilityLibrary.WinControls;
 
@@ -551,7 +550,7 @@ namespace cPostWatcher
 				// Connection numbers are 1-based positions in the owning server's list, recomputed
 				// on every update so they follow the list order.
 				int index = 1;
-				foreach( cConnection cc in con.creator.Connections() )
+				foreach( cConnection cc in con.get_creator().Connections() )
 				{
 					if( cc == con )
 						break;

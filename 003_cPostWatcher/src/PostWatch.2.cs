@@ -148,7 +148,7 @@ namespace cPostWatcher
 
         public SortedList post_servers()
         {
-            return post.server_list;
+            return post.get_server_list();
         } // servers
 
         public cGroup[] groups
@@ -178,7 +178,7 @@ namespace cPostWatcher
 
         public SortedList groups_list()
         {
-            return post.group_list;
+            return post.get_group_list();
         } // groups
 
         // methods
@@ -381,11 +381,11 @@ namespace cPostWatcher
             }
             catch { }
             foreach (cMessageID msgid in fmsg.message_table().Values)
-                msgid.state = cMessageID.NONE;
-            fmsg.state(cFullMessage.State.None);
+                msgid.state = (int)cMessageID.State.Created;
+            fmsg.state(cFullMessage.State.Created);
             fmsg.clearFlag(cFullMessage.Flag.Assembled);
-            fmsg.clearFlag(cFullMessage.Flag.Error);
-            fmsg.clearFlag(cFullMessage.Flag.Missing);
+            fmsg.clearFlag(cFullMessage.Flag.HasErrorInParts);
+            fmsg.clearFlag(cFullMessage.Flag.HasNotFoundParts);
         } // reset
 
         public progressReport reportOnFile(cFullMessage fmsg, bool check_on_disk)
@@ -401,10 +401,10 @@ namespace cPostWatcher
             {
                 switch (msgid.state)
                 {
-                    case cMessageID.ENC: report.parts_downloaded += 1; break;
-                    case cMessageID.DEC: report.parts_done += 1; break;
-                    case cMessageID.ERROR: report.parts_error += 1; break;
-                    case cMessageID.NONEXIST: report.parts_not_found += 1; break;
+                    case (int)cMessageID.State.Downloaded: report.parts_downloaded += 1; break;
+                    case (int)cMessageID.State.Decoded: report.parts_done += 1; break;
+                    case (int)cMessageID.State.Error: report.parts_error += 1; break;
+                    case (int)cMessageID.State.NotFound: report.parts_not_found += 1; break;
                 } // switch
             }
             fmsg.verify_state();
@@ -495,7 +495,7 @@ namespace cPostWatcher
                 for (int i = 0; i < _queue_array.Count; i++)
                 {
                     q = (cQueryVerifyMessage)_queue_array[i];
-                    if (q != null && q.state != cQuery.DONE && q.state != cQuery.ERROR && q.state != cQuery.ABORTED)
+                    if (q != null && q.state != (int)cQuery.ST_DONE && q.state != (int)cQuery.ST_ERROR && q.state != (int)cQuery.ST_ABORTED)
                     {
                         _done_event.Reset();
                         break;
@@ -528,9 +528,9 @@ namespace cPostWatcher
                     q = (cQueryVerifyMessage)_queue_array[i];
                     switch (q.state)
                     {
-                        case cQuery.DONE: done_count++; break;
-                        case cQuery.ERROR: notdone_count++; break;
-                        case cQuery.ABORTED: aborted_count++; break;
+                        case (int)cQuery.ST_DONE: done_count++; break;
+                        case (int)cQuery.ST_ERROR: notdone_count++; break;
+                        case (int)cQuery.ST_ABORTED: aborted_count++; break;
                         default: notdone_count++; break;
                     } // switch
                 } // for i
@@ -697,7 +697,7 @@ namespace cPostWatcher
 						{ _download_list.Insert (i, fmsg); break; }
 					} // for i
 					if (i >= _download_list.Count) _download_list.Add (fmsg);
-					fmsg.state(cFullMessage.State.PostQueue);
+					fmsg.state(cFullMessage.State.InPostQueue);
 				} // foreach cFullMessage
 
                 VirtualServer.GetServerListByNextPriority(-1);
@@ -845,12 +845,12 @@ namespace cPostWatcher
 			foreach (cMessageID msgid in fmsg.message_table().Values)
 			{
 				state = check_part_file(msgid, dir); 
-				if (state == 1) { msgid.state = cMessageID.ENC; 	enc_count++; 		}
-				else if (state == 2) { msgid.state = cMessageID.DEC; 	dec_count++; }
-                else if ((msgid.state != cMessageID.ERROR) && (msgid.state != cMessageID.NONEXIST)) 
-                    msgid.state = cMessageID.NONE; 
+				if (state == 1) { msgid.state = (int)cMessageID.State.Downloaded; 	enc_count++; 		}
+				else if (state == 2) { msgid.state = (int)cMessageID.State.Decoded; 	dec_count++; }
+                else if ((msgid.state != (int)cMessageID.State.Error) && (msgid.state != (int)cMessageID.State.NotFound)) 
+                    msgid.state = (int)cMessageID.State.Created; 
 			} // foreach cMessageID msgid
-			if (enc_count > 0 || dec_count > 0)	fmsg.state(cFullMessage.State.Encoded);
+			if (enc_count > 0 || dec_count > 0)	fmsg.state(cFullMessage.State.Processing);
 		} // verify_files_state
 
 		public void messages_Verify(object sender, eventArgsVerifyMessage e)
@@ -1002,9 +1002,9 @@ namespace cPostWatcher
 					q = (cQueryMessagesList)_queue_array[i];
 					switch (q.state)
 					{
-						case cQuery.DONE:  done_count++; break;
-						case cQuery.ERROR:  error_count++; break;
-						case cQuery.ABORTED: aborted_count++; break;
+						case (int)cQuery.ST_DONE:  done_count++; break;
+						case (int)cQuery.ST_ERROR:  error_count++; break;
+						case (int)cQuery.ST_ABORTED: aborted_count++; break;
 						default: notdone_count++;  break;
 					} // switch
 				} // if
@@ -1080,15 +1080,15 @@ namespace cPostWatcher
 			_event_time = DateTime.Now;
 			cDownloadMultipartMessageQuery q = (cDownloadMultipartMessageQuery)e.query.creator_query;
 			string dir = store_path + "/" + ((cDownloadMultipartMessageQuery)e.query.creator_query).file.id + ".temp";
-			if (e.query.state == cQuery.DONE && e.query.body.Count > 0)
+			if (e.query.state == (int)cQuery.ST_DONE && e.query.body.Count > 0)
 			{
 				if (!Directory.Exists(dir))
 				{
 					try { Directory.CreateDirectory(dir); }
 					catch 
 					{
-						e.query.state = cQuery.ERROR;
-						((cMessageID)q.file.message_table () [e.query.article.id]).state = cMessageID.ERROR;
+						e.query.state = (int)cQuery.ST_ERROR;
+						((cMessageID)q.file.message_table () [e.query.article.id]).state = (int)cMessageID.State.Error;
 						invoke_download_event(new PostDownloadEventArg(progressReport.State.Error, "Can't create folder '" + dir + "'  for file storage", q.file));
                         Monitor.Exit(this);
                         return;
@@ -1111,30 +1111,30 @@ namespace cPostWatcher
                     }
                     catch (Exception err)
                     {
-                        e.query.state = cQuery.ERROR;
-                        ((cMessageID)q.file.message_table()[e.query.article.id]).state = cMessageID.ERROR;
+                        e.query.state = (int)cQuery.ST_ERROR;
+                        ((cMessageID)q.file.message_table()[e.query.article.id]).state = (int)cMessageID.State.Error;
                         invoke_download_event(new PostDownloadEventArg(progressReport.State.Error, "Can't write article to file '" + dir + "/" + e.query.article.id + ".dec : " + err.Message, q.file));
                         Monitor.Exit(this);
                         return;
                     } // try-catch
-                    ((cMessageID)q.file.message_table()[e.query.article.id]).state = cMessageID.DEC;
+                    ((cMessageID)q.file.message_table()[e.query.article.id]).state = (int)cMessageID.State.Decoded;
                     ulong procent_complite = (q.file.parts_decoded() * 100) / q.file.parts;
                     invoke_download_event(new PostDownloadEventArg(progressReport.State.InProgress, q.file.attachment_name + "   - " + procent_complite.ToString() + "%", q.file));
                 } 
 				else if (e.query.retry_attempts <= 0)
 				{
-					((cMessageID)q.file.message_table () [e.query.article.id]).state = cMessageID.ERROR;
+					((cMessageID)q.file.message_table () [e.query.article.id]).state = (int)cMessageID.State.Error;
 					invoke_download_event (new PostDownloadEventArg (progressReport.State.InProgress, "Error happens in file '" + q.file.attachment_name + "'", q.file));
 				}
 				else
 				{
-					((cMessageID)q.file.message_table () [e.query.article.id]).state = cMessageID.NONE;
+					((cMessageID)q.file.message_table () [e.query.article.id]).state = (int)cMessageID.State.Created;
 					if (e.query.retry_attempts > 2) e.query.retry_attempts = 2;
 					((cServer)sender).retryQuery (e.query);
 				}
                 e.query.body.Clear();
             }
-			else if (e.query.state == cQuery.ERROR)
+			else if (e.query.state == (int)cQuery.ST_ERROR)
 			{
                 // failed to read from server, try to shift load to other server now;
                 if (e.query.server != null)
@@ -1163,8 +1163,8 @@ namespace cPostWatcher
                 }
                 else
                 {
-                    e.query.state = cQuery.ERROR;
-                    ((cMessageID)q.file.message_table()[e.query.article.id]).state = cMessageID.ERROR;
+                    e.query.state = (int)cQuery.ST_ERROR;
+                    ((cMessageID)q.file.message_table()[e.query.article.id]).state = (int)cMessageID.State.Error;
                     invoke_download_event(new PostDownloadEventArg(progressReport.State.InProgress, "Error happens in file '" + q.file.attachment_name + "'", q.file));
                 }
             } // if (e.query.state == cQuery.ERROR)

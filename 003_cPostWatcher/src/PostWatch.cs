@@ -151,12 +151,12 @@ namespace cPostWatcher
 				 enumerator.MoveNext();
 				 message_id = choose_message((Internet.NNTP.Client.cFullMessage)enumerator.Value);
 				 if (message_id != null){
-					 if (post.group_list.Count > 0)
+					 if (post.get_group_list().Count > 0)
 					 {
-						 for (int j=0; j<post.group_list.Count; j++)
+						 for (int j=0; j<post.get_group_list().Count; j++)
 						 {
 							 // If there are a varities of groups we should look into group_list
-							 Internet.NNTP.Client.cGroup group =(Internet.NNTP.Client.cGroup)post.group_list.GetByIndex(j);
+							 Internet.NNTP.Client.cGroup group =(Internet.NNTP.Client.cGroup)post.get_group_list().GetByIndex(j);
 							 if (group.IsMessageInGroup(message_id))
 							 {
 								 message_group = group.name;

@@ -9,7 +9,6 @@ using System.Xml.Serialization;
 using System.Text;
 using Internet.NNTP.Client;
 using BririVik;
-using ProgressTreeViewControl;
 
 namespace  cPostWatcher
 {
@@ -837,7 +836,7 @@ namespace  cPostWatcher
                                 }
                                 else
                                 {
-                                    query = (cQueryMessagesList)server.reloadMessageList(group);
+                                    query = (cQueryMessagesList)server.reloadMessageList(group, keep_attachment_only);
                                 }
                                 if (query != null)
                                 {
@@ -1325,7 +1324,7 @@ namespace  cPostWatcher
             return out_post;
         }
 
-        private string findFileNameByPostName(string filenameStartsWith, string subject)
+        internal static string findFileNameByPostName(string filenameStartsWith, string subject)
         {
             if (filenameStartsWith == null || subject == null || subject.IndexOf(filenameStartsWith) < 0)
             {
@@ -1428,12 +1427,12 @@ namespace  cPostWatcher
                     items[i] = new cPostItem(post);
                     // Every item takes the scan's whole server list, replacing whatever servers
                     // the post had before.
-                    items[i].post.server_list = this.servers;
-                    foreach (cServer server in post.server_list.Values)
+                    items[i].post.set_server_list(this.servers);
+                    foreach (cServer server in post.get_server_list().Values)
                     {
                         items[i].servers += server != null ? server.name + " " : "";
                     }
-                    foreach (cGroup group in post.group_list.Values)
+                    foreach (cGroup group in post.get_group_list().Values)
                     {
                         items[i].groups += group != null ? group.name + " " : "";
                     }

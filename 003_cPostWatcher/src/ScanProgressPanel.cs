@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Threading;
 using System.Net.Sockets;
-using NewControls;
 
 
 namespace cPostWatcher
@@ -614,7 +613,7 @@ namespace cPostWatcher
 					for(int i=0;i < server_info.Connections().Count; i++)
 						ShowConnectionNode((Internet.NNTP.Client.cConnection)server_info.Connections()[i], node );
 
-					SortedList groups = server_info.sub_groups_table();
+					Hashtable groups = server_info.sub_groups_table();
 					foreach( Internet.NNTP.Client.cGroup group in groups.Values)
 					{
 						ShowGroupNode( group, s_node );
@@ -714,7 +713,7 @@ namespace cPostWatcher
 				System.Diagnostics.Trace.WriteLine("Exception : "+exc.Message+"\nStack : "+exc.StackTrace.ToString());
 			}
 		}
-		private void ShowConnectionNode(cPostWatcher.Internet.NNTP.Client.cConnection con, ApprenticeControls.ProgressTreeNode parent)
+		private void ShowConnectionNode(global::Internet.NNTP.Client.cConnection con, ApprenticeControls.ProgressTreeNode parent)
 		{
 			try
 			{
@@ -729,7 +728,7 @@ namespace cPostWatcher
 				// Position is 1-based within the owning server's connection list. For example, the
 				// second connection shows "# 2".
 				int i=1;
-				foreach(Internet.NNTP.Client.cConnection c in con.creator.Connections())
+				foreach(Internet.NNTP.Client.cConnection c in con.get_creator().Connections())
 				{
 					if(c==con) break;
 					i++;

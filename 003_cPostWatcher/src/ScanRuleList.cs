@@ -1,5 +1,0 @@
-using Utility.Classes;
-
-
-namespace cPostWatcher {
-}

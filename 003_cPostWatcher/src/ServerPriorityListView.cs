@@ -1,5 +1,0 @@
-using System.Windows.Forms;
-#pragma warning disable 618
-
-namespace cPostWatcher {
-}
