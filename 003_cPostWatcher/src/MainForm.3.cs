@@ -160,6 +160,7 @@ namespace cPostWatcher {
 
 			Globals.Load();
 			_loading_thread = new Thread(new ThreadStart(this.threadrun_startup_load));
+			_loading_thread.Start();
 
 			this.txtLogFileName.Text = _logfile_name;
 			

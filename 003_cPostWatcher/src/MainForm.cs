@@ -15,8 +15,11 @@ namespace cPostWatcher
 		/// <summary>
 		/// Win32 MessageBeep plays a system sound; its argument selects which sound.
 		/// </summary>
-		[DllImport("user32.dll", EntryPoint="MessageBeep")]
-		public static extern int MessageBeep( uint n );
+		public static int MessageBeep( uint n )
+		{
+			System.Media.SystemSounds.Beep.Play();
+			return 1;
+		}
 
 		private System.Windows.Forms.MainMenu mainMenu1;
 		private System.Windows.Forms.MenuItem menuItem1;

@@ -15,8 +15,11 @@ namespace cPostWatcher
 {
 	public class PostWatch : Job
 	{
-        [DllImport("user32.dll", EntryPoint = "MessageBeep", CharSet = CharSet.Auto, ExactSpelling = false, CallingConvention = CallingConvention.Winapi)]
-        public static extern Int32 MessageBeep(uint n);
+        public static Int32 MessageBeep(uint n)
+        {
+            System.Media.SystemSounds.Beep.Play();
+            return 1;
+        }
         public enum State { Created, RequestWatch, ProcessWatch, RequestDownload, ProcessDownload, RequestWatch_Download, ProcessWatch_Download,
                            RequestFilenameCheck,ProcessFilenameCheck, RequestVerification, ProcessVerification, Success, Error, Aborted };
         // properties
