@@ -2,6 +2,8 @@ using System;
 using System.Collections;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Threading;
 
 namespace Internet.NNTP.Client 
   {
@@ -13,6 +15,54 @@ namespace Internet.NNTP.Client
     private BririVik.ASCIICodec codec;
 
     public event eventHandlerProgressAttachmentProbe _event_progress_messages_attachment_probe;
+    public cFilterAttachmentProbe()
+    {
+      name = "Attachment Probe";
+      msg_table = Hashtable.Synchronized(new Hashtable());
+    }
+    /// <summary>
+    /// Probes the first part of each full message (in_value) on a server of param that holds it,
+    /// else on the first server, and waits until every probe is answered or none came for 31
+    /// seconds. A message already verified is probed again only when out_value is true. Returns
+    /// true when all were answered.
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    public override bool filter(object in_value, object param, object out_value)
+    {
+      SortedList servers = (SortedList)param;
+      ArrayList probes = new ArrayList();
+      msg_table.Clear();
+      foreach(cFullMessage fm in (ArrayList)in_value)
+      {
+        cMessageID part = fm.get_first_part();
+        if(part == null || (fm.IsAttachmentVerified() && !(bool)out_value) || msg_table.ContainsKey(part.id))
+          continue;
+        msg_table.Add(part.id, fm);
+        probes.Add(new cMessage(part));
+      }
+      _count_messages = msg_table.Count;
+      if(servers.Count == 0)
+        return _count_messages == 0;
+      for(int i = 0; i < servers.Count; i++)
+        ((cServer)servers.GetByIndex(i))._event_finish__message_attachment_probe += new eventHandlerAttachmentProbe(handlerAttachmentProbe);
+      _event_time = DateTime.Now;
+      foreach(cMessage article in probes)
+      {
+        cServer server = (cServer)servers.GetByIndex(0);
+        for(int i = 0; i < servers.Count; i++)
+          if(((cServer)servers.GetByIndex(i)).whereArticleIs(article.id) != null)
+          {
+            server = (cServer)servers.GetByIndex(i);
+            break;
+          }
+        server.readAttachemntName(article);
+      }
+      while(msg_table.Count > 0 && DateTime.Now.Subtract(_event_time).TotalSeconds < 31)
+        Thread.Sleep(100);
+      for(int i = 0; i < servers.Count; i++)
+        ((cServer)servers.GetByIndex(i))._event_finish__message_attachment_probe -= new eventHandlerAttachmentProbe(handlerAttachmentProbe);
+      return msg_table.Count == 0;
+    }
     /// <summary>
     /// Handles the result of one attachment probe. It takes the message out of the pending table
     /// and records its encoding and attachment name, or a failure when the code is negative.

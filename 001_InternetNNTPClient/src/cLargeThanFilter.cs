@@ -7,6 +7,10 @@ namespace Internet.NNTP.Client
 	/// </summary>
 	public class cLargeThanFilter : cFilter
 	{
+    public cLargeThanFilter()
+    {
+      name = "Large Than Filter";
+    }
 
 		unsafe 	public void __dtor()
 		{

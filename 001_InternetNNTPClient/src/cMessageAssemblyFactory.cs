@@ -8,6 +8,10 @@ namespace Internet.NNTP.Client
 	/// </summary>
 	public class cMessageAssemblyFactory : cFilter
 	{
+    public cMessageAssemblyFactory()
+    {
+      name = "Message Assembly Factory";
+    }
 		unsafe 	public void __dtor()
 		{
       GC.SuppressFinalize(this);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Reflection;
+using System.Runtime.InteropServices;
 
 namespace Internet.NNTP.Client
 {
@@ -10,6 +11,53 @@ namespace Internet.NNTP.Client
 	public class cPostFilter : cFilter
 	{
     BririVik.ASCIICodec codec;
+    public cPostFilter()
+    {
+      name = "Post Filter";
+    }
+    /// <summary>
+    /// Groups the full messages (in_value) into posts, added to param: by the attachment name
+    /// before its first dot ("abc" for "abc.part01.rar"), which becomes the post's file name. A
+    /// message without an attachment name goes by its subject, or is left out when attachmentOnly
+    /// (out_value). A post found with a verified attachment has its messages checked on that name,
+    /// and those that do not fit make one more post.
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    public override bool filter(object in_value, object param, object out_value)
+    {
+      ArrayList posts = (ArrayList)param;
+      ArrayList grouped = new ArrayList();
+      Hashtable by_name = new Hashtable();
+      cPost names = new cPost();
+      foreach(cFullMessage fm in (ArrayList)in_value)
+      {
+        string key = fm.attachment_name;
+        if(key.Length > 0)
+          key = names.parse_for_filename(key) ?? key;
+        else if((bool)out_value)
+          continue;
+        else
+          key = fm.subject;
+        cPost post = (cPost)by_name[key];
+        if(post == null)
+        {
+          post = new cPost();
+          if(fm.attachment_name.Length > 0)
+            post.file_name = key;
+          by_name.Add(key, post);
+          grouped.Add(post);
+        }
+        post.add(fm);
+      }
+      foreach(cPost post in grouped)
+      {
+        posts.Add(post);
+        cPost rest = verify_post_on_attachment(post);
+        if(rest != null)
+          posts.Add(rest);
+      }
+      return posts.Count > 0;
+    }
     /// <summary>
     /// Takes the file name from the first message with a verified attachment. Messages whose
     /// subject does not contain that name are moved out of the post into a new post, which is

@@ -8,6 +8,10 @@ namespace Internet.NNTP.Client
   /// </summary>
   public class cPostTimeFilter : cFilter
   {
+    public cPostTimeFilter()
+    {
+      name = "Post Time Filter";
+    }
 		unsafe 	public void __dtor()
 		{
       GC.SuppressFinalize(this);
