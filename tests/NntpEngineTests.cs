@@ -60,6 +60,43 @@ public class NntpEngineTests
 	}
 
 	[Fact]
+	public void DownloadedYencPartsDecodeToThePostedFile()
+	{
+		cServer server = Server(null);
+		cGroup group = server.subscribe_group("alt.binaries.test");
+		ManualResetEvent done = new ManualResetEvent(false);
+		server._event_finish_messages_list_update += delegate(object s, eventArgsFinishMessagesList e) { done.Set(); };
+		server.updateMessageList(group, false);
+		Await(done);
+		cFullMessage file = null;
+		foreach (cFullMessage message in group.full_message_table().Values)
+			if (message.subject.IndexOf("\"yenc-sample.bin\" yEnc") > 0)
+				file = message;
+
+		SortedList parts = new SortedList();
+		done.Reset();
+		server._event_finish_download_message += delegate(object s, eventArgsFinishDownloadMessage e)
+		{
+			object bytes = null;
+			string name = null;
+			Assert.True(new cDecoder().decode(e.query.body, ref bytes, ref name, false));
+			lock (parts)
+			{
+				parts.Add((int)e.query.article.attachment_part, bytes);
+				if (parts.Count == 3)
+					done.Set();
+			}
+		};
+		server.downloadMultipartMessage(file, null);
+		Await(done);
+		server.stop();
+		System.IO.MemoryStream joined = new System.IO.MemoryStream();
+		foreach (byte[] part in parts.Values)
+			joined.Write(part, 0, part.Length);
+		Assert.Equal(System.IO.File.ReadAllBytes(AppDomain.CurrentDomain.BaseDirectory + "../../../../newsserver/samples/yenc-sample.bin"), joined.ToArray());
+	}
+
+	[Fact]
 	public void VerifyTellsPresentFromAbsentArticles()
 	{
 		cServer server = Server(null);
