@@ -93,7 +93,7 @@ public class NntpEngineTests
 		System.IO.MemoryStream joined = new System.IO.MemoryStream();
 		foreach (byte[] part in parts.Values)
 			joined.Write(part, 0, part.Length);
-		Assert.Equal(System.IO.File.ReadAllBytes(AppDomain.CurrentDomain.BaseDirectory + "../../../../newsserver/samples/yenc-sample.bin"), joined.ToArray());
+		Assert.Equal(System.IO.File.ReadAllBytes(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../newsserver/samples/yenc-sample.bin")), joined.ToArray());
 	}
 
 	[Fact]
