@@ -1471,7 +1471,7 @@ namespace Internet.NNTP.Client {
 
         public void start() {
             for (int i = 0; (this._array_connections != null) && (i < this._array_connections.Count); i = (i + 1)) {
-                if (!this.get_connection_at_indx(i).IsRunning()) {
+                if (!this.get_connection_at_indx(i).IsRunning() || this.get_connection_at_indx(i).IsStopping()) {
                     this.get_connection_at_indx(i).start();
                 }
             }

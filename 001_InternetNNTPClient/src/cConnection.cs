@@ -132,6 +132,9 @@ namespace Internet.NNTP.Client
 			// The lock makes the check and the thread creation one step, so two callers cannot
 			// both start a thread. An exception before Exit would leave the lock held.
 			Monitor.Enter(this);
+			// A worker past its decision to stop (Run) is let finish, so only one thread runs.
+			if (_thread != null && !IsRunning() && _thread.IsAlive && _thread != Thread.CurrentThread)
+				_thread.Join();
 			if (_thread == null || (!IsRunning() && _thread.ThreadState != ThreadState.Running))
 			{
         // The running flag is set before the thread starts, so IsRunning is already true while Run
@@ -143,6 +146,8 @@ namespace Internet.NNTP.Client
 					+ " Handler : " + hash;
 				_thread.Start();
 			}
+			else if (IsStopping()) // new work keeps a stopping worker on, as a new one
+				Module.FlagClean(_flag, FLG_STOPPING | FLG_PAUSING | FLG_PAUSED);
 
       Monitor.Exit(this);
 		}

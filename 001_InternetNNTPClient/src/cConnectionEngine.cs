@@ -47,8 +47,15 @@ namespace Internet.NNTP.Client
       int idle_since = Environment.TickCount;
       try
       {
-        while (!IsStopping())
+        while (true)
         {
+          // Decided under the lock of start(), which may take back a stop for queries queued meanwhile.
+          lock (this)
+            if (IsStopping())
+            {
+              Module.FlagClean(_flag, FLG_RUNNING);
+              break;
+            }
           if (IsPausing())
           {
             Module.FlagSet(_flag, FLG_PAUSED, 0);

@@ -315,7 +315,9 @@ namespace cPostWatcher
 		public virtual 
 		  void  cleanup()
 		{
-
+			// The queue's next job waits for the worker's last steps (its servers shut down).
+			if(_thread != null && _thread != System.Threading.Thread.CurrentThread)
+				_thread.Join();
 
 		}
 

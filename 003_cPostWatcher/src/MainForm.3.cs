@@ -46,7 +46,7 @@ namespace cPostWatcher {
 			for(int i=0; i<Globals.servers.Count; i++) {
 				((cServer)Globals.servers.GetByIndex(i)).log().mask = (uint)flags;			
 			}
-			Globals.log.mask=(uint)flags;	
+			Globals.log.mask=(uint)(flags | _log_level);	
 		}
 
 		public void load_jobs() {
@@ -159,6 +159,7 @@ namespace cPostWatcher {
 				Directory.CreateDirectory("./pool");
 
 			Globals.Load();
+			Globals.config = this.config; // one copy of the settings: the dialogs edit and save the same
 			_loading_thread = new Thread(new ThreadStart(this.threadrun_startup_load));
 			_loading_thread.Start();
 
@@ -240,6 +241,10 @@ namespace cPostWatcher {
 			if(current_job!=null)
 				current_job.job.abort();
 
+			// the stopping threads' last log lines find no window
+			Globals.log._event_log -= new eventHandlerLog(this.formLogEventHandler);
+			for(int i=0; i<Globals.servers.Count; i++)
+				((cServer)Globals.servers.GetByIndex(i)).log()._event_log -= new eventHandlerLog(this.formLogEventHandler);
 			for(int i=0; i<Globals.servers.Count; i++)
 				((cServer)Globals.servers.GetByIndex(i)).abort(true,0);
 
@@ -530,6 +535,7 @@ namespace cPostWatcher {
 		private void miStop_Click(object sender, System.EventArgs e) {
 			if(current_job!=null) 
 				current_job.job.abort();
+			this.tbbPause.Pushed=false;
 		}
 
 		private void miPause_Click(object sender, System.EventArgs e) {
@@ -667,6 +673,9 @@ namespace cPostWatcher {
 					this.tabControlResult.TabPages.Add(this.tpProgress);
 
 				this.tabControlResult.SelectedTab = this.tpProgress;
+				// drawn now: a paused job sends no updates
+				if(current_job!=null && current_job.job is Scan)
+					this.scanProgressPanel.ScanUpdatedDataHandler(current_job.job, EventArgs.Empty);
 			}
 		}
 

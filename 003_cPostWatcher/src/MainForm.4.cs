@@ -54,7 +54,7 @@ namespace cPostWatcher
             }
             job_req = (JobRequest)trSelectedNode.Tag;
             i = this.jobs_list.IndexOf(job_req);
-            if ((job_req.job == null) || (i < 0))
+            if ((job_req.job == null) || (i <= 0))
             { // Current active Job cannot be reordered
                 return;
             }
@@ -430,11 +430,13 @@ namespace cPostWatcher
 
         public void formLogEventHandler(Object sender, eventArgsLog e)
         {
+            if (this.InvokeRequired) { this.BeginInvoke(new eventHandlerLog(this.formLogEventHandler), new object[] { sender, e }); return; }
             this.add_log_line(e.message);
         }
 
         public void Scan_EventHandler(object sender, JobEventArg e)
         {
+            if (this.InvokeRequired) { this.BeginInvoke(new JobEventHandler(this.Scan_EventHandler), new object[] { sender, e }); return; }
             int i = 0;
             string msg = "";
             try

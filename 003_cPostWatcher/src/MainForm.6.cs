@@ -212,6 +212,7 @@ namespace cPostWatcher
 
 				this._log_filestream = new FileStream( this._logfile_name, FileMode.Append, FileAccess.Write, FileShare.Read);
 				this._log_textwriter = new StreamWriter(this._log_filestream);
+				this._log_textwriter.AutoFlush = true;
 			}
 			else
 			{
@@ -225,7 +226,6 @@ namespace cPostWatcher
 						this._log_textwriter.Close();
 						this._log_textwriter = null;
 						
-						this._log_filestream.Flush();
 						this._log_filestream.Close();
 					}
 				}
@@ -689,7 +689,7 @@ namespace cPostWatcher
 			this.config.mainWidth						= this.Width;
 			this.config.mainHeight						= this.Height;
 
-			this.config.splHorizontalPosition			= this.splHorizontal.SplitPosition;
+			this.config.splHorizontalPosition			= this.listViewPost.Height; // the split's own value is -1 while the list is hidden
 			this.config.splVerticalPosition				= this.splVertical.SplitPosition; 
 
 			this.config.wordFilterItems					= new string[this.cbxJobWordFilter.Items.Count];
