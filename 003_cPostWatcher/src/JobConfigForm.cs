@@ -606,6 +606,7 @@ namespace cPostWatcher
 
 		private void groupUpdate_Started(object sender, eventArgsStartGroupsUpdate e)
 		{
+			if (this.InvokeRequired) { this.BeginInvoke(new eventHandlerStartGroupsUpdate(this.groupUpdate_Started), new object[] { sender, e }); return; }
 			statusBarJobConfig.Panels[0].Text=((cServer)sender).name;
 			if(e.status!=0)
 			{
@@ -621,6 +622,7 @@ namespace cPostWatcher
 
 		private void groupUpdate_Progress(object sender, eventArgsProgressGroupsUpdate e)
 		{
+			if (this.InvokeRequired) { this.BeginInvoke(new eventHandlerProgressGroupsUpdate(this.groupUpdate_Progress), new object[] { sender, e }); return; }
 			statusBarJobConfig.Panels[0].Text=((cServer)sender).name;
 			statusBarJobConfig.Panels[1].Text="Groups update";
 			statusBarJobConfig.Panels[2].Text=e.groups.ToString("d")+" groups readed. Current - "+e.group.name;
@@ -628,6 +630,7 @@ namespace cPostWatcher
 
 		private void groupUpdate_Finish(object sender, eventArgsFinishGroupsUpdate e)
 		{
+			if (this.InvokeRequired) { this.BeginInvoke(new eventHandlerFinishGroupsUpdate(this.groupUpdate_Finish), new object[] { sender, e }); return; }
 			statusBarJobConfig.Panels[0].Text=((cServer)sender).name;
 
 			if(e.code!=0)

@@ -435,6 +435,7 @@ namespace cPostWatcher
 
         public void Scan_EventHandler(object sender, JobEventArg e)
         {
+            if (this.InvokeRequired) { this.BeginInvoke(new JobEventHandler(this.Scan_EventHandler), new object[] { sender, e }); return; }
             int i = 0;
             string msg = "";
             try
@@ -818,6 +819,7 @@ namespace cPostWatcher
 
         public void readMessageEvent_Handler(object sender, readMessageEventArg e)
         {
+            if (this.InvokeRequired) { this.BeginInvoke(new readMessageEventHandler(this.readMessageEvent_Handler), new object[] { sender, e }); return; }
             try
             {
                 MessageWatch mw = (MessageWatch)sender;
@@ -838,12 +840,11 @@ namespace cPostWatcher
                             this.sbpOps.Text = "Done Succesfully";
                             ArrayList lines = (ArrayList)e.tag;
                             this.lvMessage.Tag = lines;
-                            System.Text.ASCIIEncoding asc = new System.Text.ASCIIEncoding();
                             this.lvMessage.BeginUpdate();
                             this.lvMessage.Items.Clear();
                             for (int i = 0; i < lines.Count; i++)
                             {
-                                this.lvMessage.Items.Add(new ListViewItem(asc.GetString((byte[])lines[i])));
+                                this.lvMessage.Items.Add(new ListViewItem((string)lines[i]));
                             }
                             this.lvMessage.EndUpdate();
                             this.start_next_job();

@@ -94,7 +94,7 @@ namespace cPostWatcher
 				BinaryWriter bw = new BinaryWriter( fs ) ;
 				
 				for ( int i = 0 ; i < mfile.Count; i++ )
-					bw.Write( (byte[])mfile[i] );
+					bw.Write( System.Text.Encoding.UTF8.GetBytes( (string)mfile[i] + "\r\n" ) );
 				
 				bw.Close();
 				fs.Close();

@@ -239,6 +239,7 @@ namespace  cPostWatcher
             set { _timeout_Ticks = value*10000000; }
         }
 
+        [XmlIgnore]
         public ArrayList message_pool
         {
             get { return _message_pool; }
@@ -938,6 +939,7 @@ namespace  cPostWatcher
                 // modified_time is the start of this run, not its end, so the next run's
                 // previous_modified_time marks the moment this scan began.
                 modified_time = time_started;
+                set_complation_time(time_started, on_compilation, State.Success);
 
                 // The result file is written only on success; the catch blocks below leave the
                 // last saved result in place.

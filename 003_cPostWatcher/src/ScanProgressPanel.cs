@@ -627,7 +627,7 @@ namespace cPostWatcher
 				int percent = ms != 0 ? (int) Math.Min(100,ps*100/ms) : 0;
 				panelProgressGroupsUpdate.Show("%"+percent.ToString(),percent);
 				{
-					if(scan.message_pool != null || scan.message_pool.Count > 0 )
+					if(scan.message_pool != null && scan.message_pool.Count > 0 )
 					{
 						int attachments_count = 0;
 						int verified_attachments_count = 0;
