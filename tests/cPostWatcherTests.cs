@@ -14,12 +14,13 @@ public class CurrentFolderCollection
 [Collection("current folder")]
 public class cPostWatcherTests
 {
-	// Runs the test in a new folder with an empty config/, as on a first start.
-	static void InNewFolder(Action test)
+	// Runs the test in a new folder with empty config/ and pool/, as on a first start.
+	internal static void InNewFolder(Action test)
 	{
 		string old = Directory.GetCurrentDirectory();
 		string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 		Directory.CreateDirectory(Path.Combine(dir, "config"));
+		Directory.CreateDirectory(Path.Combine(dir, "pool"));
 		Directory.SetCurrentDirectory(dir);
 		try
 		{

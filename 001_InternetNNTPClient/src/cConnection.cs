@@ -132,6 +132,10 @@ namespace Internet.NNTP.Client
 			// The lock makes the check and the thread creation one step, so two callers cannot
 			// both start a thread. An exception before Exit would leave the lock held.
 			Monitor.Enter(this);
+			// A worker told to shut down may be past taking new queries: it is let end first (not from
+			// a worker, which may hold the server's lock and goes on with the queue itself).
+			if (IsStopping() && _thread != null && !_worker)
+				_thread.Join();
 			if (_thread == null || (!IsRunning() && _thread.ThreadState != ThreadState.Running))
 			{
         // The running flag is set before the thread starts, so IsRunning is already true while Run

@@ -24,6 +24,7 @@ namespace Internet.NNTP.Client
     private int _in_len;
     private ArrayList _lines;
     private string _selected_group;
+    [ThreadStatic] static bool _worker;
 
     unsafe public cConnection(cServer server)
     {
@@ -43,11 +44,13 @@ namespace Internet.NNTP.Client
     unsafe void Run()
     {
       Thread.CurrentThread.IsBackground = true;
+      _worker = true;
       Module.FlagClean(_flag, FLG_STOPPING | FLG_STOPPED | FLG_PAUSED);
       int idle_since = Environment.TickCount;
       try
       {
-        while (!IsStopping())
+        // Told to shut down, the worker still takes what is queued, as a next job may have queued it.
+        while (!IsStopping() || _creator.queryCount() > 0)
         {
           if (IsPausing())
           {

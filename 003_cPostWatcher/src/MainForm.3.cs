@@ -796,6 +796,7 @@ namespace cPostWatcher {
 				s = (Scan)(tn.Parent.Tag);
 				s.root.items().Remove(((cSortedTreeNode)(tn.Tag)).key);
 				tn.Parent.Nodes.Remove(tn);
+				s.Save();
 				return;
 			}
 
@@ -803,6 +804,7 @@ namespace cPostWatcher {
 				s = (Scan)(tn.Parent.Parent.Tag);
 				((cSortedTreeNode)(tn.Parent.Tag)).items().Remove(((cSortedTreeNode)(tn.Tag)).key);
 				tn.Parent.Nodes.Remove(tn);
+				s.Save();
 				return;
 			}
 		}
