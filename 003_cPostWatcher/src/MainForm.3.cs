@@ -805,6 +805,7 @@ namespace cPostWatcher {
 				s = (Scan)(tn.Parent.Tag);
 				s.root.items().Remove(((cSortedTreeNode)(tn.Tag)).key);
 				tn.Parent.Nodes.Remove(tn);
+				s.Save();
 				return;
 			}
 
@@ -812,6 +813,7 @@ namespace cPostWatcher {
 				s = (Scan)(tn.Parent.Parent.Tag);
 				((cSortedTreeNode)(tn.Parent.Tag)).items().Remove(((cSortedTreeNode)(tn.Tag)).key);
 				tn.Parent.Nodes.Remove(tn);
+				s.Save();
 				return;
 			}
 		}
