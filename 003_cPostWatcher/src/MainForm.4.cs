@@ -613,6 +613,7 @@ namespace cPostWatcher
 
         public void postEvent_Handler(object sender, postEventArg e)
         {
+            if (this.InvokeRequired) { this.BeginInvoke(new postEventHandler(this.postEvent_Handler), new object[] { sender, e }); return; }
             object[] param = new object[3];
             try
             {
@@ -678,6 +679,7 @@ namespace cPostWatcher
 
         public void postUpdateEvent_Handler(object sender, PostUpdateEventArg e)
         {
+            if (this.InvokeRequired) { this.BeginInvoke(new PostUpdateEventHandler(this.postUpdateEvent_Handler), new object[] { sender, e }); return; }
             object[] param = new object[3];
             try
             {
@@ -743,6 +745,7 @@ namespace cPostWatcher
 
         public void postDownloadEvent_Handler(object sender, PostDownloadEventArg e)
         {
+            if (this.InvokeRequired) { this.BeginInvoke(new PostDownloadEventHandler(this.postDownloadEvent_Handler), new object[] { sender, e }); return; }
             try
             {
                 PostWatch pw = (PostWatch)sender;

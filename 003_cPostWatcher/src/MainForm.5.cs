@@ -353,6 +353,7 @@ namespace cPostWatcher {
                         if(message == null)continue;
                         post.add((Internet.NNTP.Client.cFullMessage)drop_list[i]);
                     }
+                    post.file_name = post.choose_filename();
                     post.set_server_list(Globals.servers, true);
                 }
                 postw = create_postwatch(post);
@@ -517,7 +518,7 @@ namespace cPostWatcher {
             // Assembled wins over error and missing state: a file assembled without all its parts
             // is shown DarkOliveGreen, not pink.
             if(fmessage.IsAssembled()) {
-                file_node.BackColor = fmessage.HasAllParts() ? Color.LightGreen : Color.DarkOliveGreen;
+                file_node.BackColor = fmessage.HasAllParts() && !fmessage.HasMissing() ? Color.LightGreen : Color.DarkOliveGreen;
             } else if(fmessage.HasError()) {
                 file_node.BackColor = Color.LightPink;
             } else if(fmessage.HasMissing()) {

@@ -565,7 +565,7 @@ namespace cPostWatcher
 					{
 						foreach (cMessageID mid in ((Hashtable)fmsg.message_table().Clone()).Values)
 						{
-							if (!id_all_table.Contains(mid.id)) fmsg.message_table().Remove(mid);
+							if (!id_all_table.Contains(mid.id)) fmsg.message_table().Remove(mid.id);
 						}
 						if (fmsg.message_table().Count <= 0)
 							post.message_table.Remove(fmsg.id);
@@ -597,9 +597,10 @@ namespace cPostWatcher
 				
 				foreach (cPostItem vscan in _update_scan.items)
 				{
+					if (vscan.post == null) continue; // a result loaded alone has no messages
 					foreach (cFullMessage old_msg in vscan.post.message_table.Values)
 					{
-						if (old_msg.subject.IndexOf (keyword) != 0 || msg_id_table.Contains (old_msg.id)) continue;
+						if (old_msg.subject.IndexOf (keyword) < 0 || msg_id_table.Contains (old_msg.id)) continue;
 						msg_id_table.Add (old_msg.id, old_msg);
 					} // foreach msg
 				} // foreach cPostItem vscan
@@ -1037,7 +1038,7 @@ namespace cPostWatcher
                 {
                     try { Directory.Delete(dir, true); }
                     catch { };
-                    e.query.file.setDone();
+                    if (!e.query.file.HasMissing()) e.query.file.setDone();
                 } // if
 			} // if
 			if (e.query.file.IsAssembled ())

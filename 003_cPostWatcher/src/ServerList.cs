@@ -214,6 +214,7 @@ public class ServerPriorityListView : System.Windows.Forms.ListView {
 		this.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {this.clmnServerName, this.clmnPriority});
 		this.View = System.Windows.Forms.View.Details;
 		this.ItemCheck += new System.Windows.Forms.ItemCheckEventHandler(this.ServerPriorityListView_ItemCheck);
+		this.ItemChecked += new System.Windows.Forms.ItemCheckedEventHandler(this.ServerPriorityListView_ItemChecked);
 	}
 	private void CmbKeyPress(object sender, KeyPressEventArgs e) {
 		if (e.KeyChar == '\r' || e.KeyChar == (char)Keys.Escape) {
@@ -295,6 +296,13 @@ public class ServerPriorityListView : System.Windows.Forms.ListView {
 		// Putting back the current value cancels the check toggle that a click on the priority
 		// cell would cause.
 		if (!EnableCheckChange) e.NewValue = e.CurrentValue;
+	}
+	private void ServerPriorityListView_ItemChecked(object sender, System.Windows.Forms.ItemCheckedEventArgs e) {
+		// Mono changes the check even when ItemCheck put back the current value; undo it here.
+		if (EnableCheckChange) return;
+		EnableCheckChange = true;
+		e.Item.Checked = !e.Item.Checked;
+		EnableCheckChange = false;
 	}
 	
 	static internal bool IsVerticalScrollBarVisible(Control ctrl) {
