@@ -15,7 +15,7 @@ public class CurrentFolderCollection
 public class cPostWatcherTests
 {
 	// Runs the test in a new folder with an empty config/, as on a first start.
-	static void InNewFolder(Action test)
+	internal static void InNewFolder(Action test)
 	{
 		string old = Directory.GetCurrentDirectory();
 		string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());

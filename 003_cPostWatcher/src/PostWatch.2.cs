@@ -550,7 +550,7 @@ namespace cPostWatcher
                 if (state == State.Success)
 				{
 					invoke_post_event(new postEventArg(postEventArg.State.InProgress,  "Online check complited, Sorting messages now ..."));
-					id_all_table.Clear();
+					id_all_table = new Hashtable(); // the old one is the query's own table
 					for (int i = 0; i < _queue_array.Count; i++)
 					{
 						q = (cQueryVerifyMessage)_queue_array[i];
