@@ -75,8 +75,10 @@ public class PostWatchTests
 		Assert.True(done.WaitOne(60000), "the job did not end");
 	}
 
-	static string Download(PostWatch pw)
+	// Like the job queue, the jobs run on a copy of the watched post, which shares its files.
+	static string Download(PostWatch watched)
 	{
+		PostWatch pw = (PostWatch)watched.Copy();
 		ManualResetEvent done = new ManualResetEvent(false);
 		string end = null;
 		pw.download_event += delegate(object s, PostDownloadEventArg e)
@@ -89,11 +91,12 @@ public class PostWatchTests
 	}
 
 	// Verify names and availability end on post_event.
-	static void Check(PostWatch pw, Func<bool> start)
+	static void Check(PostWatch watched, Func<PostWatch, bool> start)
 	{
+		PostWatch pw = (PostWatch)watched.Copy();
 		ManualResetEvent done = new ManualResetEvent(false);
 		pw.post_event += delegate(object s, postEventArg e) { if (e.state != postEventArg.State.InProgress) done.Set(); };
-		Assert.True(start());
+		Assert.True(start(pw));
 		Await(done);
 		Assert.Equal(PostWatch.State.Success, pw.state);
 	}
@@ -158,9 +161,10 @@ public class PostWatchTests
 			Scan scan = new Scan();
 			scan.items = new cPostItem[] { new cPostItem(new cPost(scanned)) };
 
+			PostWatch job = (PostWatch)pw.Copy();
 			ManualResetEvent done = new ManualResetEvent(false);
-			pw.update_event += delegate(object s, PostUpdateEventArg e) { if (e.state != PostUpdateEventArg.State.InProgress) done.Set(); };
-			Assert.True(pw.start_update(scan));
+			job.update_event += delegate(object s, PostUpdateEventArg e) { if (e.state != PostUpdateEventArg.State.InProgress) done.Set(); };
+			Assert.True(job.start_update(scan));
 			Await(done);
 			Assert.Equal(3, TheFile(Reloaded(pw)).message_table().Count);
 		});
@@ -174,7 +178,7 @@ public class PostWatchTests
 			cFullMessage scanned = Scanned();
 			scanned.attachment_name = "wrong.bin";
 			PostWatch pw = Watch(scanned);
-			Check(pw, pw.start_filename_check);
+			Check(pw, job => job.start_filename_check());
 			Assert.Equal("yenc-sample.bin", TheFile(Reloaded(pw)).attachment_name);
 		});
 	}
@@ -185,7 +189,7 @@ public class PostWatchTests
 		cPostWatcherTests.InNewFolder(() =>
 		{
 			PostWatch pw = WithAbsentPart(Watch(Scanned()));
-			Check(pw, pw.start_online_verification);
+			Check(pw, job => job.start_online_verification());
 			cFullMessage file = TheFile(Reloaded(pw));
 			int[] parts = Array.ConvertAll(file.message_array, part => part.part);
 			Array.Sort(parts);

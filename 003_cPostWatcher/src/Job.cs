@@ -193,6 +193,7 @@ namespace cPostWatcher
 		public bool             paused          {   get { return _paused;       }       set { _paused = value; }    }
 		protected bool   _paused;               // задание находится в паузе
 
+		[System.Xml.Serialization.XmlIgnoreAttribute]
 		public Job original            {   get { return _original;     }       set {   _original = value;   }   }
 		protected Job   _original;              // если объект является копией, здесь будет указатель на оригинал
 

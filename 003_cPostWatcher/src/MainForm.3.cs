@@ -865,9 +865,9 @@ namespace cPostWatcher {
 				} catch {
 				}
 			else
-				pw.hide_message(file_watch.id);
+				pw.hide_message(file_watch.id); pw.Save();
 
-			this.trvPosts.Nodes.Remove(trvPosts.SelectedNode);
+			this.trvPosts.SelectedNode.Remove();
 		}
 
 		private void cmiRemoveAndCleanPost_Click(object sender, System.EventArgs e) {
@@ -919,7 +919,7 @@ namespace cPostWatcher {
 							} catch {
 								fail++;
 							}
-							foreach(cMessageID mi in fm.message_table()) {
+							foreach(cMessageID mi in fm.message_table().Values) {
 								s=pw.store_path + "/" + fm.GetIdString() + ".temp/" + mi.id + ".enc";
 								if(File.Exists(s) && is_inside_folder(pw.store_path, s)) {
 									try {
@@ -934,7 +934,7 @@ namespace cPostWatcher {
 					}
 				}
 			} else {
-				pw.hide_message(file_watch.id);
+				pw.hide_message(file_watch.id); pw.Save();
 				string s;
 
 				s=pw.store_path + "/" + file_watch.attachment_name;
@@ -947,10 +947,10 @@ namespace cPostWatcher {
 				} else
 					fail++;
 
-				s=s + ".temp";
+				s=pw.store_path + "/" + file_watch.id + ".temp";
 				if(is_inside_folder(pw.store_path, s)) {
 					try {
-						Directory.Delete(s,true);
+						if(Directory.Exists(s)) Directory.Delete(s,true);
 					} catch {								
 						fail++;
 					}
@@ -959,7 +959,7 @@ namespace cPostWatcher {
 									
 			}
 
-			this.trvPosts.Nodes.Remove(trvPosts.SelectedNode);
+			this.trvPosts.SelectedNode.Remove();
 
 			show_progress_job(pw.name, 0);
 			this.sbpOps.Text="Remove & Clean";
@@ -1012,12 +1012,12 @@ namespace cPostWatcher {
 					pw=(PostWatch)this.trvPosts.SelectedNode.Parent.Tag;
 				}
 
-				string path = pw.store_path.Replace("/","\\");
+				string path = pw.store_path.Replace('/', Path.DirectorySeparatorChar);
 				if(this.trvPosts.SelectedNode.Tag is PostWatch && Directory.Exists(path)) {
-					Process.Start("explorer", "\"" + path + "\"");
+					Process.Start(Path.GetFullPath(path));
 				} else if(this.trvPosts.SelectedNode.Tag is cFullMessage) {
 					cFullMessage fm = (cFullMessage)(this.trvPosts.SelectedNode.Tag);
-					path = path + "\\" + fm.attachment_name;
+					path = path + Path.DirectorySeparatorChar + fm.attachment_name;
 					if(fm.IsAssembled() && File.Exists(path) && is_inside_folder(pw.store_path, path)) {
 						Process myProcess = new Process();
 						myProcess.StartInfo.FileName = path;

@@ -225,6 +225,7 @@ namespace cPostWatcher
             hidden_messages = pw.hidden_messages;
             this.download = pw.download;
             auto_download_new = pw.auto_download_new;
+            assemble_incomplete = pw.assemble_incomplete;
             state = pw.state;
             update_keyword = pw.update_keyword;
             servers = Globals.servers;
