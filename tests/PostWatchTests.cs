@@ -166,7 +166,9 @@ public class PostWatchTests
 			job.update_event += delegate(object s, PostUpdateEventArg e) { if (e.state != PostUpdateEventArg.State.InProgress) done.Set(); };
 			Assert.True(job.start_update(scan));
 			Await(done);
-			Assert.Equal(3, TheFile(Reloaded(pw)).message_table().Count);
+			cFullMessage file = TheFile(Reloaded(pw));
+			Assert.Equal(3, file.message_table().Count);
+			Assert.True(file.IsWanted());
 		});
 	}
 

@@ -1012,12 +1012,12 @@ namespace cPostWatcher {
 					pw=(PostWatch)this.trvPosts.SelectedNode.Parent.Tag;
 				}
 
-				string path = pw.store_path.Replace('/', Path.DirectorySeparatorChar);
+				string path = pw.store_path.Replace("/","\\");
 				if(this.trvPosts.SelectedNode.Tag is PostWatch && Directory.Exists(path)) {
-					Process.Start(Path.GetFullPath(path));
+					Process.Start("explorer", "\"" + path + "\"");
 				} else if(this.trvPosts.SelectedNode.Tag is cFullMessage) {
 					cFullMessage fm = (cFullMessage)(this.trvPosts.SelectedNode.Tag);
-					path = path + Path.DirectorySeparatorChar + fm.attachment_name;
+					path = path + "\\" + fm.attachment_name;
 					if(fm.IsAssembled() && File.Exists(path) && is_inside_folder(pw.store_path, path)) {
 						Process myProcess = new Process();
 						myProcess.StartInfo.FileName = path;

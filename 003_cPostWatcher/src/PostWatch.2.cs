@@ -631,6 +631,7 @@ namespace cPostWatcher
 						{
 							post.message_table.Remove(new_message.id);
 							post.message_table.Add(new_message.id,new_message);
+							new_message.setWanted(old_message.IsWanted());
 						} 
 						else 
 						{
