@@ -876,9 +876,9 @@ namespace cPostWatcher {
 				} catch {
 				}
 			else
-				pw.hide_message(file_watch.id);
+				pw.hide_message(file_watch.id); pw.Save();
 
-			this.trvPosts.Nodes.Remove(trvPosts.SelectedNode);
+			this.trvPosts.SelectedNode.Remove();
 		}
 
 		private void cmiRemoveAndCleanPost_Click(object sender, System.EventArgs e) {
@@ -930,7 +930,7 @@ namespace cPostWatcher {
 							} catch {
 								fail++;
 							}
-							foreach(cMessageID mi in fm.message_table()) {
+							foreach(cMessageID mi in fm.message_table().Values) {
 								s=pw.store_path + "/" + fm.GetIdString() + ".temp/" + mi.id + ".enc";
 								if(File.Exists(s) && is_inside_folder(pw.store_path, s)) {
 									try {
@@ -945,7 +945,7 @@ namespace cPostWatcher {
 					}
 				}
 			} else {
-				pw.hide_message(file_watch.id);
+				pw.hide_message(file_watch.id); pw.Save();
 				string s;
 
 				s=pw.store_path + "/" + file_watch.attachment_name;
@@ -958,10 +958,10 @@ namespace cPostWatcher {
 				} else
 					fail++;
 
-				s=s + ".temp";
+				s=pw.store_path + "/" + file_watch.id + ".temp";
 				if(is_inside_folder(pw.store_path, s)) {
 					try {
-						Directory.Delete(s,true);
+						if(Directory.Exists(s)) Directory.Delete(s,true);
 					} catch {								
 						fail++;
 					}
@@ -970,7 +970,7 @@ namespace cPostWatcher {
 									
 			}
 
-			this.trvPosts.Nodes.Remove(trvPosts.SelectedNode);
+			this.trvPosts.SelectedNode.Remove();
 
 			show_progress_job(pw.name, 0);
 			this.sbpOps.Text="Remove & Clean";

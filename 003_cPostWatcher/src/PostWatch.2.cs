@@ -225,6 +225,7 @@ namespace cPostWatcher
             hidden_messages = pw.hidden_messages;
             this.download = pw.download;
             auto_download_new = pw.auto_download_new;
+            assemble_incomplete = pw.assemble_incomplete;
             state = pw.state;
             update_keyword = pw.update_keyword;
             servers = Globals.servers;
@@ -550,7 +551,7 @@ namespace cPostWatcher
                 if (state == State.Success)
 				{
 					invoke_post_event(new postEventArg(postEventArg.State.InProgress,  "Online check complited, Sorting messages now ..."));
-					id_all_table.Clear();
+					id_all_table = new Hashtable(); // the old one is the query's own table
 					for (int i = 0; i < _queue_array.Count; i++)
 					{
 						q = (cQueryVerifyMessage)_queue_array[i];
@@ -565,7 +566,7 @@ namespace cPostWatcher
 					{
 						foreach (cMessageID mid in ((Hashtable)fmsg.message_table().Clone()).Values)
 						{
-							if (!id_all_table.Contains(mid.id)) fmsg.message_table().Remove(mid);
+							if (!id_all_table.Contains(mid.id)) fmsg.message_table().Remove(mid.id);
 						}
 						if (fmsg.message_table().Count <= 0)
 							post.message_table.Remove(fmsg.id);
@@ -597,9 +598,10 @@ namespace cPostWatcher
 				
 				foreach (cPostItem vscan in _update_scan.items)
 				{
+					if (vscan.post == null) continue; // a result loaded alone has no messages
 					foreach (cFullMessage old_msg in vscan.post.message_table.Values)
 					{
-						if (old_msg.subject.IndexOf (keyword) != 0 || msg_id_table.Contains (old_msg.id)) continue;
+						if (old_msg.subject.IndexOf (keyword) < 0 || msg_id_table.Contains (old_msg.id)) continue;
 						msg_id_table.Add (old_msg.id, old_msg);
 					} // foreach msg
 				} // foreach cPostItem vscan
@@ -629,6 +631,7 @@ namespace cPostWatcher
 						{
 							post.message_table.Remove(new_message.id);
 							post.message_table.Add(new_message.id,new_message);
+							new_message.setWanted(old_message.IsWanted());
 						} 
 						else 
 						{
@@ -1037,7 +1040,7 @@ namespace cPostWatcher
                 {
                     try { Directory.Delete(dir, true); }
                     catch { };
-                    e.query.file.setDone();
+                    if (!e.query.file.HasMissing()) e.query.file.setDone();
                 } // if
 			} // if
 			if (e.query.file.IsAssembled ())
