@@ -29,8 +29,8 @@ public class BririVikTests
 		Assert.Equal("localhost:119", address.netAddress);
 
 		// Without a port the one set before stays.
-		address.netNameAddress = "127.0.0.1";
-		Assert.Equal("127.0.0.1:119", address.netAddress);
+		address.netNameAddress = "localhost";
+		Assert.Equal("localhost:119", address.netAddress);
 	}
 
 	[Fact]

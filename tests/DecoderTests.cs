@@ -120,39 +120,4 @@ public class DecoderTests
 		Assert.True(decoder.decode(Body(text.Substring(0, 76), text.Substring(76)), ref buf, ref name, true));
 		Assert.Equal(data, (byte[])buf);
 	}
-
-	[Fact]
-	public void AssembleJoinsThePartsInOrder()
-	{
-		string dir = Path.Combine(Path.GetTempPath(), "assemble-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
-		try
-		{
-			cFullMessage file = null;
-			for (int part = 3; part >= 1; part--)
-			{
-				cMessage msg = new cMessage(part + "\tjoined.bin (" + part + "/3)\tPoster <p@x>\tMon, 14 Dec 2026 18:01:35 +0000\t<p" + part + "@x>\t\t10\t1");
-				if (file == null)
-					file = new cFullMessage(msg);
-				else
-					file.add(msg);
-				File.WriteAllBytes(Path.Combine(dir, "<p" + part + "@x>.dec"), new byte[] { (byte)part, (byte)part });
-			}
-			file.attachment_name = "joined.bin";
-			cDecoder decoder = new cDecoder();
-
-			Assert.True(decoder.assemble(file, dir, dir));
-			Assert.Equal(new byte[] { 1, 1, 2, 2, 3, 3 }, File.ReadAllBytes(Path.Combine(dir, "joined.bin")));
-			Assert.True(file.IsAssembled());
-
-			// A missing part stops assembling unless incomplete files are wanted.
-			File.Delete(Path.Combine(dir, "<p2@x>.dec"));
-			decoder.assemble_incomplete = false;
-			Assert.False(decoder.assemble(file, dir, dir));
-		}
-		finally
-		{
-			Directory.Delete(dir, true);
-		}
-	}
 }

@@ -132,7 +132,7 @@ public class ScanTests
 			Scan scan = NewScan("binaries", "alt.binaries.test");
 			Assert.Equal(3, Run(scan, s => s.net_reload()).items.Length);
 			// Cached Messages read pool/ only: a server that answers no more does not matter.
-			((cServer)Globals.servers["test"]).netAddress = "127.0.0.1:1";
+			((cServer)Globals.servers["test"]).netAddress = NntpEngineTests.DeadAddress;
 			Assert.Equal(3, Run(scan, s => s.full_load()).items.Length);
 			Assert.True(scan.lite_load());
 			Assert.Equal(3, scan.items.Length);

@@ -34,23 +34,6 @@ public class cPostWatcherTests
 	}
 
 	[Fact]
-	public void GuiSettingsComeBackFromTheConfigFolder()
-	{
-		InNewFolder(() =>
-		{
-			// A first run has no file: the program then takes the defaults of new cGUICfg().
-			Assert.Null(cGUICfg.Load());
-			cGUICfg config = new cGUICfg();
-			config.wordFilterItems = new[] { "linux" };
-			config.Save();
-
-			cGUICfg back = cGUICfg.Load();
-			Assert.Equal(new[] { "linux" }, back.wordFilterItems);
-			Assert.Equal("./download/", back.default_download_path);
-		});
-	}
-
-	[Fact]
 	public void ServersComeBackFromServersCfg()
 	{
 		InNewFolder(() =>

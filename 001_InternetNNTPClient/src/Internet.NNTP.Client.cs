@@ -1471,7 +1471,9 @@ namespace Internet.NNTP.Client {
 
         public void start() {
             for (int i = 0; (this._array_connections != null) && (i < this._array_connections.Count); i = (i + 1)) {
-                if (!this.get_connection_at_indx(i).IsRunning() || this.get_connection_at_indx(i).IsStopping()) {
+                // A stopping connection takes new work back, unless it is one too many after the count went down.
+                if (!this.get_connection_at_indx(i).IsRunning()
+                    || (this.get_connection_at_indx(i).IsStopping() && this._array_connections.Count <= this._connections)) {
                     this.get_connection_at_indx(i).start();
                 }
             }

@@ -129,13 +129,16 @@ namespace Internet.NNTP.Client
       string error;
       try
       {
-        if (connect(out error))
+        if (!connect(out error))
         {
-          query.state = (int)cQuery.ST_PROCESSING;
-          run_query(query);
-          logQuery(false, "Query " + query.GetType().Name + " finished");
+          logQuery(true, "Query " + query.GetType().Name + " failed: " + error);
+          fail(query, error);
           return;
         }
+        query.state = (int)cQuery.ST_PROCESSING;
+        run_query(query);
+        logQuery(false, "Query " + query.GetType().Name + " finished");
+        return;
       }
       catch (Exception e) when (e is IOException || e is SocketException)
       {
@@ -271,7 +274,7 @@ namespace Internet.NNTP.Client
     }
 
     /// <summary>
-    /// Reads the article until its attachment starts: yEnc, UU or a base64 MIME part.
+    /// Scans the article for its attachment as the decoder reads it: yEnc, UU or a base64 MIME part.
     /// </summary>
     unsafe void do_attachment_probe(cQueryAttachmentProbe query)
     {
@@ -284,43 +287,24 @@ namespace Internet.NNTP.Client
         finish_probe(query, -1, reply_message(), "");
         return;
       }
+      cDecoder decoder = new cDecoder();
+      object bytes = null;
+      string name = null;
+      int start;
       cMessage.Encoding encoding = cMessage.Encoding.NO_ATTACHMENT;
-      string name = "";
-      bool base64 = false;
-      foreach (byte[] bytes in _lines)
-      {
-        string line = Encoding.UTF8.GetString(bytes);
-        string[] words = line.Split(new char[] {' '}, 3);
-        if (line.StartsWith("=ybegin ") && line.IndexOf(" name=") > 0)
+      if (decoder.decode(_lines, ref bytes, ref name, false) && name != null)
+        switch (decoder.body_type(_lines, false, out start))
         {
-          encoding = cMessage.Encoding.YENC;
-          name = line.Substring(line.IndexOf(" name=") + 6).Trim();
-          break;
-        }
-        if (words.Length == 3 && words[0] == "begin" && words[1].Length == 3 && char.IsDigit(words[1][0]))
-        {
-          encoding = cMessage.Encoding.UUCODE;
-          name = words[2].Trim();
-          break;
-        }
-        string lower = line.ToLowerInvariant();
-        if (lower.StartsWith("content-transfer-encoding:") && lower.IndexOf("base64") > 0)
-          base64 = true;
-        System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(line, "name=\"?([^\";]+)",
-          System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-        if (m.Success && (lower.StartsWith("content-") || line.StartsWith(" ") || line.StartsWith("\t")))
-          name = m.Groups[1].Value.Trim();
-        if (line.Length == 0)
-        {
-          if (base64 && name.Length > 0)
-          {
+          case cDecoder.Type.YENC:
+            encoding = cMessage.Encoding.YENC;
+            break;
+          case cDecoder.Type.UUENCODE:
+            encoding = cMessage.Encoding.UUCODE;
+            break;
+          case cDecoder.Type.BASE64:
             encoding = cMessage.Encoding.BASE64;
             break;
-          }
-          base64 = false;
-          name = "";
         }
-      }
       article.setEncoding(encoding);
       article.attachment_name = encoding == cMessage.Encoding.NO_ATTACHMENT ? "" : name;
       query.state = (int)cQuery.ST_DONE;
@@ -479,7 +463,7 @@ namespace Internet.NNTP.Client
           Thread.Sleep(_reconnect_timeout);
         try
         {
-          int port = NativeModule.GetPort(target.address());
+          int port = Module.IpAddressGetPort(target.address());
           _tcp = new TcpClient();
           IAsyncResult pending = _tcp.BeginConnect(target.netNameAddress, port == 0 ? DEFAULT_PORT : port, null, null);
           if (!pending.AsyncWaitHandle.WaitOne(_current_timeout))
@@ -488,7 +472,6 @@ namespace Internet.NNTP.Client
           _tcp.ReceiveTimeout = _current_timeout;
           _stream = _tcp.GetStream();
           _in_pos = _in_len = 0;
-          *(int*)((byte*)_socket + 16) = (int)_tcp.Client.Handle;
           Module.FlagSet(_flag, FLG_CONNECTED, 0);
           int code = read_reply();
           if (code != 200 && code != 201)
@@ -545,7 +528,6 @@ namespace Internet.NNTP.Client
         _tcp = null;
         _stream = null;
         _selected_group = null;
-        NativeModule.ClearSocket(_socket);
         Module.FlagClean(_flag, FLG_CONNECTED);
       }
     }
@@ -556,9 +538,11 @@ namespace Internet.NNTP.Client
     unsafe int command(string cmd)
     {
       byte[] bytes = Encoding.UTF8.GetBytes(cmd + "\r\n");
-      to_buffer(Encoding.UTF8.GetBytes(cmd.StartsWith("AUTHINFO PASS") ? "AUTHINFO PASS *" : cmd));
       if (_creator.IsLogNntpSession())
+      {
+        to_buffer(Encoding.UTF8.GetBytes(cmd.StartsWith("AUTHINFO PASS") ? "AUTHINFO PASS *" : cmd));
         _creator.logNntpSession(_buffer);
+      }
       _stream.Write(bytes, 0, bytes.Length);
       return read_reply();
     }
@@ -607,7 +591,7 @@ namespace Internet.NNTP.Client
     /// </summary>
     byte[] read_line()
     {
-      MemoryStream line = new MemoryStream();
+      MemoryStream head = null;
       while (true)
       {
         if (_in_pos >= _in_len)
@@ -621,16 +605,22 @@ namespace Internet.NNTP.Client
         int end = Array.IndexOf(_in, (byte)'\n', _in_pos, _in_len - _in_pos);
         if (end < 0)
         {
-          line.Write(_in, _in_pos, _in_len - _in_pos);
+          if (head == null)
+            head = new MemoryStream();
+          head.Write(_in, _in_pos, _in_len - _in_pos);
           _in_pos = _in_len;
           continue;
         }
-        line.Write(_in, _in_pos, end - _in_pos);
+        int tail = end > _in_pos && _in[end - 1] == '\r' ? end - 1 : end;
+        int length = (head == null ? 0 : (int)head.Length) + tail - _in_pos;
+        byte[] line = new byte[length];
+        if (head != null)
+          head.ToArray().CopyTo(line, 0);
+        Array.Copy(_in, _in_pos, line, length - (tail - _in_pos), tail - _in_pos);
         _in_pos = end + 1;
-        byte[] result = line.ToArray();
-        if (result.Length > 0 && result[result.Length - 1] == '\r')
-          Array.Resize(ref result, result.Length - 1);
-        return result;
+        if (head != null && tail == end && length > 0 && line[length - 1] == '\r')
+          Array.Resize(ref line, length - 1);
+        return line;
       }
     }
 

@@ -369,7 +369,7 @@ namespace Internet.NNTP.Client
   /// The first =ybegin, UU begin or MIME base64 line tells the type. A body with none of them
   /// is base64 when the article said so, else a UU part after the first.
   /// </summary>
-  Type body_type(ArrayList body, bool isBase64, out int start)
+  internal Type body_type(ArrayList body, bool isBase64, out int start)
   {
     for(start = 0; !isBase64 && start < body.Count; start++)
     {

@@ -243,10 +243,10 @@ namespace cPostWatcher {
 
 			// the stopping threads' last log lines find no window
 			Globals.log._event_log -= new eventHandlerLog(this.formLogEventHandler);
-			for(int i=0; i<Globals.servers.Count; i++)
+			for(int i=0; i<Globals.servers.Count; i++) {
 				((cServer)Globals.servers.GetByIndex(i)).log()._event_log -= new eventHandlerLog(this.formLogEventHandler);
-			for(int i=0; i<Globals.servers.Count; i++)
 				((cServer)Globals.servers.GetByIndex(i)).abort(true,0);
+			}
 
 			bandwidth_timer.Dispose();
 			{
@@ -875,8 +875,10 @@ namespace cPostWatcher {
 					File.Delete("./config/" + pw.name + ".post");
 				} catch {
 				}
-			else
-				pw.hide_message(file_watch.id); pw.Save();
+			else {
+				pw.hide_message(file_watch.id);
+				pw.Save();
+			}
 
 			this.trvPosts.SelectedNode.Remove();
 		}
@@ -945,7 +947,8 @@ namespace cPostWatcher {
 					}
 				}
 			} else {
-				pw.hide_message(file_watch.id); pw.Save();
+				pw.hide_message(file_watch.id);
+				pw.Save();
 				string s;
 
 				s=pw.store_path + "/" + file_watch.attachment_name;

@@ -13,7 +13,7 @@ namespace cPostWatcher
 	public partial class MainForm : System.Windows.Forms.Form
 	{
 		/// <summary>
-		/// Win32 MessageBeep plays a system sound; its argument selects which sound.
+		/// Plays the system beep; the argument, which picks the sound under Win32, is not used.
 		/// </summary>
 		public static int MessageBeep( uint n )
 		{

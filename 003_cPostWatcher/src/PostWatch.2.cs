@@ -17,8 +17,7 @@ namespace cPostWatcher
 	{
         public static Int32 MessageBeep(uint n)
         {
-            System.Media.SystemSounds.Beep.Play();
-            return 1;
+            return MainForm.MessageBeep(n);
         }
         public enum State { Created, RequestWatch, ProcessWatch, RequestDownload, ProcessDownload, RequestWatch_Download, ProcessWatch_Download,
                            RequestFilenameCheck,ProcessFilenameCheck, RequestVerification, ProcessVerification, Success, Error, Aborted };

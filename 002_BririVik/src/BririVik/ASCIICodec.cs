@@ -20,10 +20,6 @@ namespace BririVik {
 		}
 
 		/// <summary>
-		/// Returns at once when sz is below the current size; otherwise both buffers are replaced
-		/// with sz+1 bytes and their old contents are lost.
-		/// </summary>
-		/// <summary>
 		/// Decodes a zero-terminated native string; null gives null.
 		/// </summary>
 		unsafe public string ascii2unicode(sbyte* str) {
@@ -31,6 +27,10 @@ namespace BririVik {
 			return new string(str, 0, (int)Module.strlen(str), this);
 		}
 
+		/// <summary>
+		/// Returns at once when sz is below the current size; otherwise both buffers are replaced
+		/// with sz+1 bytes and their old contents are lost.
+		/// </summary>
 		unsafe protected bool set_char(int sz) {
 			if (sz < char_size) return true;
 			else {
