@@ -113,6 +113,25 @@ public class MainWindowTests
 	}
 
 	[Fact]
+	public void RemovedPostStaysRemoved()
+	{
+		cPostWatcherTests.InNewFolder(() =>
+		{
+			PostWatch pw = PostWatchTests.Watch(PostWatchTests.Scanned());
+			pw.Save();
+			Globals.Save();
+			MainForm form = NewMainForm();
+			form.Show();
+			TreeView posts = Field<TreeView>(form, "trvPosts");
+			posts.SelectedNode = posts.Nodes[0];
+			Call(form, "cmiRemovePost_Click", null, null);
+			form.Close();
+			Assert.Empty(posts.Nodes);
+			Assert.False(File.Exists("config/" + pw.name + ".post"));
+		});
+	}
+
+	[Fact]
 	public void ExitSavesTheLayoutAndListSettings()
 	{
 		cPostWatcherTests.InNewFolder(() =>

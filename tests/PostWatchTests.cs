@@ -15,7 +15,7 @@ public class PostWatchTests
 	static readonly byte[] Sample = File.ReadAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../newsserver/samples/yenc-sample.bin"));
 
 	// The sample's file as a scan of alt.binaries.test finds it; the test server is the program's only server.
-	static cFullMessage Scanned()
+	internal static cFullMessage Scanned()
 	{
 		cServer server = NntpEngineTests.Server(null);
 		SortedList servers = new SortedList();
@@ -36,7 +36,7 @@ public class PostWatchTests
 	}
 
 	// Watch Post: the post of the scan with its file wanted, stored under download/.
-	static PostWatch Watch(cFullMessage message)
+	internal static PostWatch Watch(cFullMessage message)
 	{
 		cPost post = new cPost(message);
 		post.file_name = "yenc-sample";
