@@ -119,14 +119,19 @@ public class PostWatchTests
 	}
 
 	[Fact]
-	public void DownloadAssemblesThePostedFileAndRemovesTheTemporaryFolder()
+	public void DownloadAssemblesTheCompleteFileWhateverAssembleIncompleteSays()
 	{
 		cPostWatcherTests.InNewFolder(() =>
 		{
-			PostWatch pw = Watch(Scanned());
-			Assert.Equal("Download Completed Succesfully", Download(pw));
-			Assert.Equal(Sample, File.ReadAllBytes("download/yenc-sample.bin"));
-			Assert.Empty(Directory.GetDirectories("download"));
+			foreach (bool incomplete in new[] { false, true })
+			{
+				PostWatch pw = Watch(Scanned());
+				pw.assemble_incomplete = incomplete;
+				Assert.Equal("Download Completed Succesfully", Download(pw));
+				Assert.Equal(Sample, File.ReadAllBytes("download/yenc-sample.bin"));
+				Assert.Empty(Directory.GetDirectories("download"));
+				File.Delete("download/yenc-sample.bin");
+			}
 		});
 	}
 

@@ -125,6 +125,32 @@ public class ScanTests
 	}
 
 	[Fact]
+	public void PausedOnlineAttachmentCheckWaitsForResume()
+	{
+		cPostWatcherTests.InNewFolder(() =>
+		{
+			Scan scan = NewScan("binaries", "alt.binaries.test");
+			scan.attachment_control = Scan.AttachmentControl.Online;
+			Scan job = (Scan)scan.Copy();
+			ManualResetEvent done = new ManualResetEvent(false);
+			JobEventArg.State end = JobEventArg.State.StartedJob;
+			job.job_event += delegate(object s, JobEventArg e)
+			{
+				// Paused as the headers are assembled, before the check queues its probes.
+				if (e.state == JobEventArg.State.FinishAssemblingMessages) job.pause();
+				if (e.state >= JobEventArg.State.FinishJob) { end = e.state; done.Set(); }
+			};
+			Assert.True(job.net_update());
+			Assert.False(done.WaitOne(35000), "the paused job ended");
+			Assert.False(File.Exists("pool/binaries.result"));
+			job.resume();
+			NntpEngineTests.Await(done);
+			Assert.Equal(JobEventArg.State.FinishJob, end);
+			Assert.Equal(3, Scan.Load("pool/binaries.result").items.Length);
+		});
+	}
+
+	[Fact]
 	public void AllCachedAndResultOnlyGiveTheSamePosts()
 	{
 		cPostWatcherTests.InNewFolder(() =>

@@ -1509,6 +1509,7 @@ namespace Internet.NNTP.Client {
             // The lock is taken on the list before the null check in the loop, so a null list
             // throws here.
             System.Threading.Monitor.Enter(this._array_connections);
+            this._state = cServer.State.Pausing;
             for (int i = 0; (this._array_connections != null) && (i < this._array_connections.Count); i = (i + 1)) {
                 this.get_connection_at_indx(i).pause();
             }
@@ -1518,6 +1519,7 @@ namespace Internet.NNTP.Client {
         
         public void resume() {
             System.Threading.Monitor.Enter(this._array_connections);
+            this._state = cServer.State.Running;
             for (int i = 0; (this._array_connections != null) && (i < this._array_connections.Count); i = (i + 1)) {
                 this.get_connection_at_indx(i).resume();
             }
@@ -1531,6 +1533,7 @@ namespace Internet.NNTP.Client {
         public bool abort([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]bool Synchro, int wait_timeout) {
             this._synList.Clear();
             System.Threading.Monitor.Enter(this._array_connections);
+            this._state = cServer.State.Aborting;
 
             for (int i = 0; (this._array_connections != null) && (i < this._array_connections.Count); i = (i + 1)) {
                 this.get_connection_at_indx(i).shutdown();

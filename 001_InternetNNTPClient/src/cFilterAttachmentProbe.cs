@@ -23,8 +23,8 @@ namespace Internet.NNTP.Client
     /// <summary>
     /// Probes the first part of each full message (in_value) on a server of param that holds it,
     /// else on the first server, and waits until every probe is answered or none came for 31
-    /// seconds. A message already verified is probed again only when out_value is true. Returns
-    /// true when all were answered.
+    /// seconds; time while a server is paused does not count. A message already verified is
+    /// probed again only when out_value is true. Returns true when all were answered.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool filter(object in_value, object param, object out_value)
@@ -58,7 +58,12 @@ namespace Internet.NNTP.Client
         server.readAttachemntName(article);
       }
       while(msg_table.Count > 0 && DateTime.Now.Subtract(_event_time).TotalSeconds < 31)
+      {
         Thread.Sleep(100);
+        for(int i = 0; i < servers.Count; i++)
+          if(((cServer)servers.GetByIndex(i)).IsPaused() || ((cServer)servers.GetByIndex(i)).IsPausing())
+            _event_time = DateTime.Now;
+      }
       for(int i = 0; i < servers.Count; i++)
         ((cServer)servers.GetByIndex(i))._event_finish__message_attachment_probe -= new eventHandlerAttachmentProbe(handlerAttachmentProbe);
       return msg_table.Count == 0;

@@ -1033,7 +1033,7 @@ namespace cPostWatcher
 			_event_time = DateTime.Now;
 			string dir = store_path + "/" + e.query.file.id + ".temp";
 
-			if (((e.query.file.IsDecoded()) && (e.query.file.HasAllParts())) || assemble_incomplete)
+			if (((e.query.file.IsDecoded() || (e.query.file.IsDone() && !e.query.file.HasMissing() && !e.query.file.HasError())) && (e.query.file.HasAllParts())) || assemble_incomplete)
 			{
                 if (_decoder.assemble(e.query.file, dir, store_path))
                 {
