@@ -250,6 +250,14 @@ namespace cPostWatcher
             mw.name = "Message From " + work_post.from_name + " " + work_post.from_address;
             mw.choose_message(work_post);
             mw.servers = Globals.servers;
+            // The Message tab comes up empty now, when asked for, not when the queue reaches the
+            // read; it shows only the article of the last read asked for.
+            this.tpMessage.Tag = mw;
+            this.lvMessage.Items.Clear();
+            this.lvMessage.Tag = null;
+            if (this.tabControlResult.TabPages.IndexOf(this.tpMessage) < 0)
+                this.tabControlResult.TabPages.Add(this.tpMessage);
+            this.tabControlResult.SelectedTab = this.tpMessage;
             this.add_job(mw, JobRequest.job_type_enum.message_all_read);
             this.start_next_job();
         }
@@ -842,15 +850,18 @@ namespace cPostWatcher
                             }
                             mw.read_event -= new readMessageEventHandler(this.readMessageEvent_Handler);
                             this.sbpOps.Text = "Done Succesfully";
-                            ArrayList lines = (ArrayList)e.tag;
-                            this.lvMessage.Tag = lines;
-                            this.lvMessage.BeginUpdate();
-                            this.lvMessage.Items.Clear();
-                            for (int i = 0; i < lines.Count; i++)
+                            if (this.tpMessage.Tag == mw)
                             {
-                                this.lvMessage.Items.Add(new ListViewItem((string)lines[i]));
+                                ArrayList lines = (ArrayList)e.tag;
+                                this.lvMessage.Tag = lines;
+                                this.lvMessage.BeginUpdate();
+                                this.lvMessage.Items.Clear();
+                                for (int i = 0; i < lines.Count; i++)
+                                {
+                                    this.lvMessage.Items.Add(new ListViewItem((string)lines[i]));
+                                }
+                                this.lvMessage.EndUpdate();
                             }
-                            this.lvMessage.EndUpdate();
                             this.start_next_job();
                             break;
                         }

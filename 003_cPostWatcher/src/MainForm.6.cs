@@ -609,7 +609,6 @@ namespace cPostWatcher
 						case MessageWatch.State.RequestReadMessage:
 							if(this.tabControlResult.TabPages.IndexOf(this.tpMessage) < 0) 
 								this.tabControlResult.TabPages.Add(this.tpMessage);
-							this.tabControlResult.SelectedTab = this.tpMessage;
 							this.current_job.status = (int)MessageWatch.State.ProcessReadMessage;
 							job.read_event += new readMessageEventHandler(this.readMessageEvent_Handler);
 							job.start_read_message();
