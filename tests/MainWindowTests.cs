@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Reflection;
 using System.Threading;
@@ -16,8 +17,14 @@ public class MainWindowTests
 {
 	static Process xvfb;
 
-	// The window needs an X display: without one, an Xvfb of its own for the test run.
 	static MainForm NewMainForm()
+	{
+		Display();
+		return new MainForm();
+	}
+
+	// The window needs an X display: without one, an Xvfb of its own for the test run.
+	static void Display()
 	{
 		if (Environment.GetEnvironmentVariable("DISPLAY") == null && xvfb == null)
 		{
@@ -27,17 +34,16 @@ public class MainWindowTests
 			AppDomain.CurrentDomain.DomainUnload += stop;
 			AppDomain.CurrentDomain.ProcessExit += stop;
 		}
-		return new MainForm();
 	}
 
-	static T Field<T>(MainForm form, string name)
+	static T Field<T>(Form form, string name)
 	{
-		return (T)typeof(MainForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+		return (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
 	}
 
-	static void Call(MainForm form, string name, params object[] args)
+	static void Call(Form form, string name, params object[] args)
 	{
-		typeof(MainForm).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, args);
+		form.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, args);
 	}
 
 	[Fact]
@@ -87,7 +93,6 @@ public class MainWindowTests
 				Application.DoEvents();
 			Application.DoEvents();
 			Field<CheckBox>(form, "cbxEnableHD").Checked = false;
-			form.Close();
 
 			string[] log = File.ReadAllLines("postcatcher.log");
 			Assert.Contains("Start Next Job entry", log);
@@ -95,6 +100,19 @@ public class MainWindowTests
 			Assert.Contains(log, line => line.StartsWith("215 "));
 			// Lines of the group list are the Details level, not chosen.
 			Assert.DoesNotContain(log, line => line.StartsWith("alt.test "));
+
+			// A folder choice that is cancelled keeps the log file.
+			System.Windows.Forms.Timer cancel = new System.Windows.Forms.Timer();
+			cancel.Interval = 500;
+			cancel.Tick += delegate
+			{
+				foreach (Form dialog in Application.OpenForms)
+					if (dialog.Modal) { cancel.Stop(); dialog.DialogResult = DialogResult.Cancel; break; }
+			};
+			cancel.Start();
+			Call(form, "btnLogFolderSelect_Click", null, null);
+			Assert.Equal("postcatcher.log", Field<TextBox>(form, "txtLogFileName").Text);
+			form.Close();
 		});
 	}
 
@@ -123,11 +141,83 @@ public class MainWindowTests
 			MainForm form = NewMainForm();
 			form.Show();
 			TreeView posts = Field<TreeView>(form, "trvPosts");
+			// Verify Filenames and Check availability take a post, not one of its files.
+			posts.Nodes[0].Expand();
+			posts.SelectedNode = posts.Nodes[0].Nodes[0];
+			Call(form, "cmiVerifyPost_Click", null, null);
+			Call(form, "cmiPost_CheckAvailability_Click", null, null);
+			Assert.Empty(Field<TreeView>(form, "trvJobs").Nodes);
 			posts.SelectedNode = posts.Nodes[0];
 			Call(form, "cmiRemovePost_Click", null, null);
 			form.Close();
 			Assert.Empty(posts.Nodes);
 			Assert.False(File.Exists("config/" + pw.name + ".post"));
+		});
+	}
+
+	[Fact]
+	public void ScansDialogListsTheScanItSaved()
+	{
+		cPostWatcherTests.InNewFolder(() =>
+		{
+			Globals.servers.Clear();
+			JobConfigForm dialog = new JobConfigForm(NewMainForm(), Globals.servers);
+			dialog.Show();
+			dialog.load_controls();
+			ComboBox scans = Field<ComboBox>(dialog, "cbJobs");
+			TextBox keywords = Field<TextBox>(dialog, "txtKeywords");
+			Call(dialog, "btnNew_Click", null, null);
+			scans.Text = "binaries";
+			keywords.Text = "first";
+			Call(dialog, "btSave_Click", null, null);
+			keywords.Text = "second";
+			Call(dialog, "btSave_Click", null, null);
+			Assert.Single(scans.Items);
+			scans.SelectedIndex = 0;
+			dialog.Close();
+			Assert.Equal("second", keywords.Text);
+		});
+	}
+
+	[Fact]
+	public void GroupProgressReachesAScanQueuedBehindAPostJob()
+	{
+		cPostWatcherTests.InNewFolder(() =>
+		{
+			PostWatch pw = PostWatchTests.Watch(PostWatchTests.Scanned());
+			cServer server = (cServer)Globals.servers["test"];
+			MainForm form = NewMainForm();
+			Call(form, "add_job", pw, (int)PostWatch.State.RequestDownload);
+			Call(form, "add_job", ScanTests.NewScan("binaries", "alt.binaries.test"), (int)Scan.State.RequestNetUpdate);
+			TreeView jobs = Field<TreeView>(form, "trvJobs");
+			cGroup group = server.subscribe_group("alt.binaries.test");
+			group.server_info.server = server;
+			form.Scan_EventHandler(((JobRequest)jobs.Nodes[1].Tag).job, new JobEventArg(JobEventArg.State.FinishGroupUpdate, group));
+			Assert.Equal(Color.LightGreen, jobs.Nodes[1].Nodes[0].Nodes[0].BackColor);
+		});
+	}
+
+	[Fact]
+	public void DownloadPanelListsTheWantedFilesOnly()
+	{
+		cPostWatcherTests.InNewFolder(() =>
+		{
+			PostWatch pw = PostWatchTests.Watch(PostWatchTests.Scanned());
+			Display();
+			Form window = new Form();
+			PostDownloadProgressPanel panel = new PostDownloadProgressPanel();
+			window.Controls.Add(panel);
+			window.Show();
+			TreeView files = (TreeView)typeof(PostDownloadProgressPanel).GetField("treeViewFiles", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel);
+			panel.PostUpdatedDataHandler(pw, EventArgs.Empty);
+			for (int i = 0; i < 100 && files.Nodes.Count == 0; i++) { Application.DoEvents(); Thread.Sleep(20); }
+			Assert.Single(files.Nodes);
+			foreach (cFullMessage file in pw.post.message_table.Values)
+				file.setWanted(false); // unticked in the post tree
+			panel.PostUpdatedDataHandler(pw, EventArgs.Empty);
+			for (int i = 0; i < 100 && files.Nodes.Count > 0; i++) { Application.DoEvents(); Thread.Sleep(20); }
+			window.Close();
+			Assert.Empty(files.Nodes);
 		});
 	}
 

@@ -13,12 +13,12 @@ public class NntpEngineTests
 	// The news server's host on a port where nothing listens.
 	public static readonly string DeadAddress = Address.Split(':')[0] + ":9";
 
-	public static cServer Server(string address)
+	public static cServer Server(string address, int connections = 2)
 	{
 		cServer server = new cServer();
 		server.name = "test";
 		server.netAddress = address ?? Address;
-		server.connections = 2;
+		server.connections = connections;
 		return server;
 	}
 
@@ -48,5 +48,19 @@ public class NntpEngineTests
 		Await(done);
 		dead.stop();
 		Assert.True(groups.code < 0);
+	}
+
+	[Fact]
+	public void BandwidthOfAFastLinkDoesNotWrap()
+	{
+		cConnection connection = new cConnection(Server(null));
+		long before_start = Environment.TickCount;
+		connection.update_bandwidth(0); // starts a measuring window
+		long after_start = Environment.TickCount;
+		Thread.Sleep(1100);
+		long before_end = Environment.TickCount;
+		connection.update_bandwidth(5000000);
+		long after_end = Environment.TickCount;
+		Assert.InRange((long)connection.bandwidth, 5000000000L / (after_end - before_start), 5000000000L / (before_end - after_start));
 	}
 }

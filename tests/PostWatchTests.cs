@@ -203,6 +203,20 @@ public class PostWatchTests
 			Assert.Equal(new[] { 1, 3 }, parts);
 			file.verify_state();
 			Assert.False(file.HasAllParts());
+
+			// A server that does not answer: the check fails and the post takes the next job.
+			cServer dead = NntpEngineTests.Server(NntpEngineTests.DeadAddress);
+			Globals.servers.Clear();
+			Globals.servers.Add(dead.name, dead);
+			PostWatch failed = (PostWatch)pw.Copy();
+			ManualResetEvent done = new ManualResetEvent(false);
+			string end = null;
+			failed.post_event += delegate(object s, postEventArg e) { if (e.state != postEventArg.State.InProgress) { end = e.message; done.Set(); } };
+			Assert.True(failed.start_online_verification());
+			Await(done);
+			Assert.DoesNotContain("timeout", end);
+			Assert.Equal(PostWatch.State.Error, failed.state);
+			Assert.False(failed.IsBusy());
 		});
 	}
 

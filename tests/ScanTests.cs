@@ -14,9 +14,14 @@ using Xunit;
 public class ScanTests
 {
 	// A scan as the Scans dialog saves it: the test server (the only one known) with its groups, all checked.
-	static Scan NewScan(string name, params string[] groups)
+	internal static Scan NewScan(string name, params string[] groups)
 	{
-		cServer server = NntpEngineTests.Server(null);
+		return NewScan(name, 2, groups);
+	}
+
+	static Scan NewScan(string name, int connections, params string[] groups)
+	{
+		cServer server = NntpEngineTests.Server(null, connections);
 		Globals.servers.Clear();
 		Globals.servers.Add(server.name, server);
 		Scan scan = new Scan();
@@ -121,6 +126,11 @@ public class ScanTests
 			Scan result = Scan.Load("pool/binaries.result");
 			Assert.Equal(3, result.items.Length);
 			Assert.Equal(job.update_time, result.update_time);
+
+			// Again on one connection, with every article of the group held from the last time.
+			Scan one = NewScan("binaries", 1, "alt.binaries.test");
+			Assert.Equal(3, Run(one, s => s.net_update()).items.Length);
+			Assert.Equal(3, Run(one, s => s.net_update()).items.Length);
 		});
 	}
 
@@ -204,6 +214,26 @@ public class ScanTests
 			Assert.True(read.start_read_message());
 			NntpEngineTests.Await(done);
 			Assert.Contains("begin 644 uu-sample.bin", lines.ToArray());
+
+			// Two reads queued on one connection: each ends with its own article.
+			cServer server = NntpEngineTests.Server(null, 1);
+			Globals.servers.Clear();
+			Globals.servers.Add(server.name, server);
+			MessageWatch first = new MessageWatch(), second = new MessageWatch();
+			first.choose_message(Item(job, "uu-sample.bin").post);
+			second.choose_message(Item(job, "b64-sample.bin").post);
+			readMessageEventArg.State[] ends = new readMessageEventArg.State[2];
+			CountdownEvent both = new CountdownEvent(2);
+			first.read_event += delegate(object s, readMessageEventArg e) { if (e.state > readMessageEventArg.State.InProcess) { ends[0] = e.state; both.Signal(); } };
+			second.read_event += delegate(object s, readMessageEventArg e) { if (e.state > readMessageEventArg.State.InProcess) { ends[1] = e.state; both.Signal(); } };
+			first.servers = second.servers = Globals.servers;
+			server.pause(false, 0);
+			Assert.True(first.start_read_message() && second.start_read_message());
+			for (int i = 0; i < 100 && server.queryCount() < 2; i++)
+				Thread.Sleep(50);
+			server.resume();
+			Assert.True(both.Wait(20000), "no answer from the server");
+			Assert.Equal(new[] { readMessageEventArg.State.Success, readMessageEventArg.State.Success }, ends);
 		});
 	}
 }

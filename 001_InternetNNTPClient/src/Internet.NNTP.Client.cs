@@ -410,6 +410,10 @@ namespace Internet.NNTP.Client {
                 // download counter starts at the local count, so progress includes what is already
                 // stored.
                 max_msgs = (max_msgs - ((int)(group.messages_count)));
+                // All articles held locally outnumber the span by one; nothing is left to split.
+                if ((max_msgs < 0)) {
+                    max_msgs = 0;
+                }
                 e.query.count_downloaded = ((int)(group.messages_count));
                 // Each sub-query covers step article numbers. Adding 1 keeps step at least 1 when
                 // max_msgs is below the connection count. Example: max_msgs 10000 with 4
@@ -1540,10 +1544,11 @@ namespace Internet.NNTP.Client {
             }
             System.Threading.Monitor.Exit(this._array_connections);
 
+            bool running = false;
             if (Synchro) {
                 int j;
-                // The wait runs in steps of at most 100 ms until wait_timeout reaches zero or
-                // below. Example: 250 waits 100, 100, then 50, leaving -50.
+                // The wait runs in steps of at most 100 ms until no connection runs or
+                // wait_timeout reaches zero or below. Example: 250 waits 100, 100, then 50.
                 do {
                     int sleep_time;
                     if ((wait_timeout < 100)) {
@@ -1555,18 +1560,19 @@ namespace Internet.NNTP.Client {
                     Sleep(((uint)(sleep_time)));
                     wait_timeout = (wait_timeout - 100);
                     System.Threading.Monitor.Enter(this._array_connections);
+                    running = false;
                     for (j = 0; (this._array_connections != null) && (j < this._array_connections.Count); j = (j + 1)) {
-                        if (!this.get_connection_at_indx(j).IsStopping()) {
-                            this.get_connection_at_indx(j).IsRunning();
+                        if (this.get_connection_at_indx(j).IsRunning()) {
+                            running = true;
                         }
                     }
                     System.Threading.Monitor.Exit(this._array_connections);
                 }
-                while ((wait_timeout > 0));
+                while (running && (wait_timeout > 0));
             }
-            // If the wait ran out below zero, connections are stopped outright. The return value
-            // is true only while time is left over.
-            if ((wait_timeout < 0)) {
+            // Connections still running when the wait ran out are stopped outright. The return
+            // value is true when none had to be.
+            if (running) {
                 int k;
                 System.Threading.Monitor.Enter(this._array_connections);
                 for (k = 0; (this._array_connections != null) && (k < this._array_connections.Count); k = (k + 1)) {
@@ -1574,7 +1580,7 @@ namespace Internet.NNTP.Client {
                 }
                 System.Threading.Monitor.Exit(this._array_connections);
             }
-            return (wait_timeout > 0);
+            return !running;
         }
         
         /// <summary>
@@ -1588,15 +1594,15 @@ namespace Internet.NNTP.Client {
         }
         
         /// <summary>
-        /// This moves Starting to Running once every connection runs. In any state other than
-        /// Starting or Running, serv_running stays true, so the state is still set to Running.
+        /// This moves Starting to Running once every connection runs. Any other state is left as
+        /// it is and is not running.
         /// </summary>
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public bool IsRunning() {
             if ((this._state == cServer.State.Running)) {
                 return true;
             }
-            bool serv_running = true;
+            bool serv_running = (this._state == cServer.State.Starting);
             if ((this._state == cServer.State.Starting)) {
                 System.Threading.Monitor.Enter(this._array_connections);
                 for (int i = 0; (this._array_connections != null) && (i < this._array_connections.Count); i = (i + 1)) {

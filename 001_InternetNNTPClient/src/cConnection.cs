@@ -114,7 +114,7 @@ namespace Internet.NNTP.Client
       // over 1500 ms gives 3000 * 1000 / 1500 = 2000 bytes per second.
       if(time_ellapsed > 1000)
       {
-        _bandwidth = _readed_bytes * 1000 / time_ellapsed;
+        _bandwidth = (uint)((ulong)_readed_bytes * 1000 / time_ellapsed);
         _start_bandwidth_count_msec = cur_time;
         _readed_bytes = 0;
       }

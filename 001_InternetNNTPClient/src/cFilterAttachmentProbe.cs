@@ -71,7 +71,9 @@ namespace Internet.NNTP.Client
     /// <summary>
     /// Handles the result of one attachment probe. It takes the message out of the pending table
     /// and records its encoding and attachment name, or a failure when the code is negative.
+    /// Synchronized, as results arrive on several connections at once.
     /// </summary>
+    [MethodImpl(MethodImplOptions.Synchronized)]
     private void handlerAttachmentProbe(object sender, eventArgsFinishAttachmentProbe e)
     {
           DateTime now = DateTime.Now;

@@ -71,7 +71,7 @@ namespace Internet.NNTP.Client
 				return _count;
 			do
 			{
-				if(_enum.Key!=null)
+				if(_enum.Value!=null)
 				{
 					if((bool)_enum.Value==value)
 						_count++;

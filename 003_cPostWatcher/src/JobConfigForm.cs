@@ -812,6 +812,11 @@ namespace cPostWatcher
 			}
 
 			job.Save("config/"+job.name+".job");
+			int index=cbJobs.FindStringExact(job.name);
+			if(index>=0)
+				cbJobs.Items[index]=job;
+			else
+				cbJobs.Items.Add(job);
 			main_frm.load_jobs();
 		}
 

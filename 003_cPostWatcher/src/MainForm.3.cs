@@ -832,6 +832,7 @@ namespace cPostWatcher {
 		private void cmiVerifyPost_Click(object sender, System.EventArgs e) {
 			
 			if( this.trvPosts.SelectedNode==null
+				|| trvPosts.SelectedNode.Parent!=null
 				|| (PostWatch)this.trvPosts.SelectedNode.Tag==null )
 				return;
 
@@ -842,6 +843,7 @@ namespace cPostWatcher {
 		private void cmiPost_CheckAvailability_Click(object sender, System.EventArgs e) {
 			
 			if( this.trvPosts.SelectedNode==null
+				|| trvPosts.SelectedNode.Parent!=null
 				|| (PostWatch)this.trvPosts.SelectedNode.Tag==null )
 				return;
 

@@ -865,9 +865,8 @@ namespace cPostWatcher {
             Internet.NNTP.Client.cServer server = group.server_info.server;
             for(int index = 0; scan_node == null && index < trvJobs.Nodes.Count; index++) {
                 JobRequest jr = (JobRequest)trvJobs.Nodes[index].Tag;
-                // Every job node's Tag is cast to JobRequest and then to Scan without a null
-                // check, so a job of another type here throws.
-                if(scan != (Scan)((JobRequest)trvJobs.Nodes[index].Tag).job)continue;
+                // Jobs of other types never match the scan.
+                if(scan != jr.job)continue;
                 scan_node = trvJobs.Nodes[index];
             }
             TreeNode server_node = null;

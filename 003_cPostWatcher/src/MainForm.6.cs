@@ -239,7 +239,11 @@ namespace cPostWatcher
 		{
 			this.FolderBrowserStorePath = new CP.Windows.Forms.ShellFolderBrowser();
 
-			this.FolderBrowserStorePath.ShowDialog();
+			if(this.FolderBrowserStorePath.ShowDialog() != DialogResult.OK)
+			{
+				this.FolderBrowserStorePath.Dispose();
+				return;
+			}
 			
 			this.txtLogFileName.Text = this.FolderBrowserStorePath.FolderPath + "/postchatcher.log";
 			// Backslashes become forward slashes and doubled slashes are collapsed. This covers a
@@ -252,11 +256,10 @@ namespace cPostWatcher
 
 		private void btnLogClear_Click(object sender, System.EventArgs e)
 		{
-			// Calling the handler while the box is still checked would reopen the file. So the
-			// file is closed directly through the handler before deleting. Clearing the check
-			// afterwards runs the disable path again, and it finds nothing open.
+			// Clearing the check runs the disable path, which closes the file before it is
+			// deleted.
 			if(this.cbxEnableHD.Checked)
-				this.cbxEnableHD_CheckedChanged(null, null);
+				this.cbxEnableHD.Checked = false;
 
 			try
 			{

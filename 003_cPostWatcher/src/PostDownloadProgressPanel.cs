@@ -390,9 +390,9 @@ namespace cPostWatcher
 				if( msg.IsWanted() )
 					ShowMessageNode( msg );
 			//remove the one which are no more wanted
-			foreach( System.Windows.Forms.TreeNode node in treeViewFiles.Nodes )
-				if( !((cFullMessage) node.Tag).IsWanted() )
-					ShowMessageNode( (cFullMessage) node.Tag );
+			for( int i = treeViewFiles.Nodes.Count - 1; i >= 0; i-- )
+				if( !((cFullMessage) treeViewFiles.Nodes[i].Tag).IsWanted() )
+					treeViewFiles.Nodes.RemoveAt( i );
 
 			//let's compute speed
 			try
@@ -429,7 +429,7 @@ namespace cPostWatcher
 				lbFinishTime.Text = ( ts.Hours > 0 ? ts.Hours.ToString( "D02" ) + ":" : "" ) + ts.Minutes.ToString( "D02" ) + ":" + ts.Seconds.ToString( "D02" );
 
 				//show progress bar
-				ulong percent = byte_count_done * 100L / ( byte_count_done + byte_count_wanted );
+				ulong percent = ( byte_count_done + byte_count_wanted ) > 0 ? byte_count_done * 100L / ( byte_count_done + byte_count_wanted ) : 0;
 				show_progress_download("% " + percent.ToString(), (int) percent);
 			}
 			catch( Exception ex )
@@ -479,7 +479,9 @@ namespace cPostWatcher
 
 				// Widens the file list so the longest name plus 96 pixels fits; it only ever
 				// grows, never shrinks.
-				Size s = TextUtil.GetTextSize( treeViewFiles.CreateGraphics(), nmsg.Text, treeViewFiles.Font );
+				Size s;
+				using( Graphics g = treeViewFiles.CreateGraphics() )
+					s = TextUtil.GetTextSize( g, nmsg.Text, treeViewFiles.Font );
 				if( panelWantedList.Width < ( s.Width + 96 ) )
 					panelWantedList.Width = s.Width + 96;
 				//is appended in alphabetical order

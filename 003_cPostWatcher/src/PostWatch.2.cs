@@ -545,7 +545,10 @@ namespace cPostWatcher
                 else if (done_count == _queue_array.Count)
                     state = State.Success;
                 else
+                {
+                    state = State.Error;
                     invoke_post_event(new postEventArg(postEventArg.State.Error, "Where was error during verification."));
+                }
 
                 if (state == State.Success)
 				{
@@ -717,7 +720,7 @@ namespace cPostWatcher
                     } // if
                 } // foreach
                 _event_time = DateTime.Now;
-                _done_event = new AutoResetEvent(!(cnt > 0));
+                if (!(cnt > 0)) _done_event.Set(); // a download that ends early has set it already
                 while (!_done_event.WaitOne(12000, false))
                 {
                     if (paused)
@@ -758,7 +761,7 @@ namespace cPostWatcher
 			}
 			finally
 			{
-				_download_list.Clear () ;
+				lock (this) _download_list.Clear () ; // the finish handlers walk it under this lock
                 foreach (cServer server in servers.Values) if (server != null) server.stop();
                 unsubscribe_handlers ();
 			}
@@ -867,7 +870,7 @@ namespace cPostWatcher
                 id_table = new Hashtable();
                 foreach (object key in e.query.message_table.Keys)
                 {
-                    if (!((bool)e.query.message_table[key])) id_table.Add(key, null);
+                    if (e.query.message_table[key] == null || !((bool)e.query.message_table[key])) id_table.Add(key, null); // null: not asked, the server failed
                 } // foreach
 				if (id_table.Count > 0)
 				{

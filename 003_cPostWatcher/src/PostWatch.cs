@@ -217,8 +217,9 @@ namespace cPostWatcher
 
 				 Internet.NNTP.Client.cServer server =(Internet.NNTP.Client.cServer)servers.GetByIndex(0);
 
-				 _read_query = (Internet.NNTP.Client.cQueryReadMessage)server.addQuery(
-					 new Internet.NNTP.Client.cQueryReadMessage(message_id, message_group, message_number));
+				 // Known before it is queued, so its finish is told from other reads' finishes.
+				 _read_query = new Internet.NNTP.Client.cQueryReadMessage(message_id, message_group, message_number);
+				 server.addQuery(_read_query);
 
 				 _event_time = DateTime.Now;
 
@@ -313,9 +314,10 @@ namespace cPostWatcher
 			 Monitor.Enter(this);
 			
 			_event_time = DateTime.Now;
-			 // Releases the waiting worker thread; whether the read succeeded is decided there
-			 // from the query, not here.
-			 _done_event.Set();
+			 // Releases the waiting worker thread when its own read is finished; whether the read
+			 // succeeded is decided there from the query, not here.
+			 if (e.query == _read_query)
+				 _done_event.Set();
 			
 			Monitor.Exit(this);
 

@@ -573,7 +573,7 @@ namespace cPostWatcher
 
 				elapsed_time = DateTime.Now - scan.time_started;
 
-				lblElapsed.Text = ( elapsed_time.Hours>0 ? elapsed_time.Hours.ToString("##:") : "")
+				lblElapsed.Text = ( elapsed_time.TotalHours>=1 ? ((int)elapsed_time.TotalHours).ToString("##:") : "")
 					+ elapsed_time.Minutes.ToString("00:")
 					+ elapsed_time.Seconds.ToString("00");
 

@@ -73,15 +73,15 @@ public class ServerList {
 		cServer[,]	tmp;
 		ArrayList	list;
 
-		// Starting at 1000 means any server whose priority is 1000 or more never sets pr. With an
-		// empty list, pr stays 1000, n is 0 and the matrix comes back with no rows.
+		// Starting at 1000 means any server whose priority is 1000 or more never sets pr. With no
+		// active server, pr stays 1000, n is 0 and the matrix comes back with no rows.
 		pr = 1000;
 		foreach(cServer srv in servs.Values) {
-			if (srv.priority < pr) pr = srv.priority;
+			if (srv.active && srv.priority < pr) pr = srv.priority;
 		}
 		n = 0;
 		foreach(cServer srv in servs.Values) {
-			if (srv.priority == pr) n++;
+			if (srv.active && srv.priority == pr) n++;
 		}
 		// Rows hold only active servers, so when some are inactive the trailing cells of each row
 		// stay null.
@@ -94,9 +94,7 @@ public class ServerList {
 			}
 			// Rotates the list by moving the first top-priority name to index n, just past the
 			// other n-1 top-priority names, so each row starts with a different one. Example: with
-			// three servers at priority 1 and n = 3, rows begin with A, then B, then C. This
-			// assumes every lowest-priority server is active; an inactive one still counts toward
-			// n.
+			// three servers at priority 1 and n = 3, rows begin with A, then B, then C.
 			list.Insert(n, list[0]);
 			list.RemoveAt(0);
 		}
@@ -313,6 +311,7 @@ public class ServerPriorityListView : System.Windows.Forms.ListView {
 	public void SetColumnSize() {
 		System.Drawing.Graphics g = this.CreateGraphics();
 		System.Drawing.SizeF fs = g.MeasureString(clmnPriority.Text, this.Font);
+		g.Dispose();
 		int w = (int)(fs.Width * 1.2);
 		clmnPriority.Width = w;
 		// Five pixels are reserved in addition to the scroll-bar width, when a bar is visible, so

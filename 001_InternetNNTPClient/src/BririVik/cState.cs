@@ -30,7 +30,7 @@ namespace BririVik
     public void state( uint value) { _data &= 0xFFFFFF00; _data |= value & MAX_STATE; }
     public uint state() { uint retval = _data & MAX_STATE; return retval; }
 
-    public void flag( int value) { _data = (_data | 0xFFFFFF00) & (uint) value; }
+    public void flag( int value) { _data = (_data & MAX_STATE) | ((uint) value & 0xFFFFFF00); }
     public uint flag(){ uint retval = _data & 0xFFFFFF00; return retval;}
 
     /// <summary>
