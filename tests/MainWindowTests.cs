@@ -36,12 +36,12 @@ public class MainWindowTests
 		}
 	}
 
-	static T Field<T>(Form form, string name)
+	static T Field<T>(Control form, string name)
 	{
 		return (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
 	}
 
-	static void Call(Form form, string name, params object[] args)
+	static void Call(Control form, string name, params object[] args)
 	{
 		form.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, args);
 	}
@@ -208,7 +208,7 @@ public class MainWindowTests
 			PostDownloadProgressPanel panel = new PostDownloadProgressPanel();
 			window.Controls.Add(panel);
 			window.Show();
-			TreeView files = (TreeView)typeof(PostDownloadProgressPanel).GetField("treeViewFiles", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel);
+			TreeView files = Field<TreeView>(panel, "treeViewFiles");
 			panel.PostUpdatedDataHandler(pw, EventArgs.Empty);
 			for (int i = 0; i < 100 && files.Nodes.Count == 0; i++) { Application.DoEvents(); Thread.Sleep(20); }
 			Assert.Single(files.Nodes);

@@ -90,15 +90,18 @@ public class PostWatchTests
 		return end;
 	}
 
-	// Verify names and availability end on post_event.
-	static void Check(PostWatch watched, Func<PostWatch, bool> start)
+	// Verify names and availability end on post_event, in the state given and free for the next job; gives the last message.
+	static string Check(PostWatch watched, Func<PostWatch, bool> start, PostWatch.State expected)
 	{
 		PostWatch pw = (PostWatch)watched.Copy();
 		ManualResetEvent done = new ManualResetEvent(false);
-		pw.post_event += delegate(object s, postEventArg e) { if (e.state != postEventArg.State.InProgress) done.Set(); };
+		string end = null;
+		pw.post_event += delegate(object s, postEventArg e) { if (e.state != postEventArg.State.InProgress) { end = e.message; done.Set(); } };
 		Assert.True(start(pw));
 		Await(done);
-		Assert.Equal(PostWatch.State.Success, pw.state);
+		Assert.Equal(expected, pw.state);
+		Assert.False(pw.IsBusy());
+		return end;
 	}
 
 	[Fact]
@@ -185,7 +188,7 @@ public class PostWatchTests
 			cFullMessage scanned = Scanned();
 			scanned.attachment_name = "wrong.bin";
 			PostWatch pw = Watch(scanned);
-			Check(pw, job => job.start_filename_check());
+			Check(pw, job => job.start_filename_check(), PostWatch.State.Success);
 			Assert.Equal("yenc-sample.bin", TheFile(Reloaded(pw)).attachment_name);
 		});
 	}
@@ -196,7 +199,7 @@ public class PostWatchTests
 		cPostWatcherTests.InNewFolder(() =>
 		{
 			PostWatch pw = WithAbsentPart(Watch(Scanned()));
-			Check(pw, job => job.start_online_verification());
+			Check(pw, job => job.start_online_verification(), PostWatch.State.Success);
 			cFullMessage file = TheFile(Reloaded(pw));
 			int[] parts = Array.ConvertAll(file.message_array, part => part.part);
 			Array.Sort(parts);
@@ -208,15 +211,7 @@ public class PostWatchTests
 			cServer dead = NntpEngineTests.Server(NntpEngineTests.DeadAddress);
 			Globals.servers.Clear();
 			Globals.servers.Add(dead.name, dead);
-			PostWatch failed = (PostWatch)pw.Copy();
-			ManualResetEvent done = new ManualResetEvent(false);
-			string end = null;
-			failed.post_event += delegate(object s, postEventArg e) { if (e.state != postEventArg.State.InProgress) { end = e.message; done.Set(); } };
-			Assert.True(failed.start_online_verification());
-			Await(done);
-			Assert.DoesNotContain("timeout", end);
-			Assert.Equal(PostWatch.State.Error, failed.state);
-			Assert.False(failed.IsBusy());
+			Assert.DoesNotContain("timeout", Check(pw, job => job.start_online_verification(), PostWatch.State.Error));
 		});
 	}
 
