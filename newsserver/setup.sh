@@ -3,6 +3,7 @@
 set -e
 export NNTP_SERVER=${NNTP_SERVER:-127.0.0.1:119} DEBIAN_FRONTEND=noninteractive
 news() { su news -s /bin/sh -c "/usr/lib/news/bin/$1"; }
+answers() { (exec 3<>"/dev/tcp/${NNTP_SERVER%:*}/${NNTP_SERVER##*:}") 2>/dev/null; }
 
 if ! dpkg -s inn2 2>/dev/null | grep -q 'Status: install ok installed'; then
     apt-get update
@@ -10,10 +11,15 @@ if ! dpkg -s inn2 2>/dev/null | grep -q 'Status: install ok installed'; then
     grep -q '^domain:' /etc/news/inn.conf || echo 'domain: localdomain' >> /etc/news/inn.conf
     dpkg --configure -a
 fi
-pgrep -x innd >/dev/null || news 'rc.news start'
+if ! answers; then
+    # /run/news may be gone after a restart, or hold pid files of an innd that no longer runs
+    install -d -o news -g news /run/news
+    rm -f /run/news/*.pid /run/news/LOCK.*
+    news 'rc.news start'
+fi
 for i in $(seq 30); do
-    (exec 3<>"/dev/tcp/${NNTP_SERVER%:*}/${NNTP_SERVER##*:}") 2>/dev/null && break
-    [ "$i" = 30 ] && { echo "no NNTP server answers on $NNTP_SERVER after 30 s" >&2; exit 1; }
+    answers && break
+    [ "$i" = 30 ] && { echo "no NNTP server answers on $NNTP_SERVER after 30 s" >&2; tail /var/log/news/news.crit /var/log/news/news.err >&2; exit 1; }
     sleep 1
 done
 for g in alt.test alt.binaries.test; do
