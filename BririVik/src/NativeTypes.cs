@@ -1,3 +1,4 @@
+using System.Net.Sockets;
 using System.Runtime.InteropServices;
 
 /// <summary>
@@ -24,7 +25,7 @@ public struct cIpAddress {
 	/// </summary>
 	public cIpAddress(int address, int port) {
 		_sockaddr = new sockaddr_in();
-		_sockaddr.sin_family = 2;
+		_sockaddr.sin_family = (ushort)AddressFamily.InterNetwork;
 		_sockaddr.sin_port = Module.htons((ushort)port);
 		_sockaddr.sin_addr = (uint)address;
 	}
@@ -60,12 +61,12 @@ namespace ATL {
 	internal struct IAtlStringMgr { }
 	internal struct CStringData { }
 	internal struct CFileTimeSpan { }
-	internal struct a { }
-	internal struct c { }
-	internal struct n { }
-	internal struct o { }
+	internal struct CStringA { }
+	internal struct CStringW { }
+	internal struct CW2AEX { }
+	internal struct CTempBuffer { }
 	internal static class _ATL_SAFE_ALLOCA_IMPL {
-		internal struct m {
+		internal struct CAtlSafeAllocBufferManager {
 			internal struct CAtlSafeAllocBufferNode { }
 		}
 	}

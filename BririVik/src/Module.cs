@@ -105,7 +105,7 @@ internal unsafe partial class Module {
 	/// </summary>
 	public static bool FillSockaddr(sbyte* address, int port, sockaddr_in* addr) {
 		*addr = new sockaddr_in();
-		addr->sin_family = 2;
+		addr->sin_family = (ushort)AddressFamily.InterNetwork;
 		addr->sin_port = htons((ushort)port);
 		if (address == null || *address == 0) return true;
 		try {
@@ -386,26 +386,26 @@ internal unsafe partial class Module {
 	/// choose the Win9x or NT entry point once and store it in the thunk
 	/// </summary>
 	public static void ThunkConstruct(void** ppThunk, void* pfnWin9x, void* pfnNT) {
-		if ((ae & 1u) == 0u) {
-			ae = ae | 1u;
-			ad = ((GetVersion() >> 31) & 1u) != 0u;
+		if ((thunkGuard & 1u) == 0u) {
+			thunkGuard = thunkGuard | 1u;
+			isWin9x = ((GetVersion() >> 31) & 1u) != 0u;
 		}
-		void* e;
-		if (ad) {
-			e = pfnWin9x;
+		void* entryPoint;
+		if (isWin9x) {
+			entryPoint = pfnWin9x;
 		} else {
-			e = pfnNT;
+			entryPoint = pfnNT;
 		}
-		InterlockedExchange((int*)ppThunk, (int)e);
+		InterlockedExchange((int*)ppThunk, (int)entryPoint);
 	}
 
-	static uint ae;
-	static bool ad;
+	static uint thunkGuard;
+	static bool isWin9x;
 
 	/// <summary>
 	/// The string data a copy shares: the same data.
 	/// </summary>
-	static ATL.CStringData* ed(ATL.CStringData* data) {
+	static ATL.CStringData* CloneData(ATL.CStringData* data) {
 		return data;
 	}
 
@@ -418,7 +418,7 @@ internal unsafe partial class Module {
 		return e;
 	}
 
-	public static ATL._ATL_SAFE_ALLOCA_IMPL.m* SafeAllocaInit(ATL._ATL_SAFE_ALLOCA_IMPL.m* e) {
+	public static ATL._ATL_SAFE_ALLOCA_IMPL.CAtlSafeAllocBufferManager* SafeAllocaInit(ATL._ATL_SAFE_ALLOCA_IMPL.CAtlSafeAllocBufferManager* e) {
 		*(int*)e = 0;
 		return e;
 	}
@@ -427,8 +427,8 @@ internal unsafe partial class Module {
 	/// Each block gets an 8-byte node header in front. The node is linked in front of the list held
 	/// in e, and the returned pointer is just past that header.
 	/// </summary>
-	public static void* SafeAllocaAllocate(ATL._ATL_SAFE_ALLOCA_IMPL.m* e, uint nRequestedSize) {
-		ATL._ATL_SAFE_ALLOCA_IMPL.m.CAtlSafeAllocBufferNode* node = (ATL._ATL_SAFE_ALLOCA_IMPL.m.CAtlSafeAllocBufferNode*)malloc(nRequestedSize + 8u);
+	public static void* SafeAllocaAllocate(ATL._ATL_SAFE_ALLOCA_IMPL.CAtlSafeAllocBufferManager* e, uint nRequestedSize) {
+		ATL._ATL_SAFE_ALLOCA_IMPL.CAtlSafeAllocBufferManager.CAtlSafeAllocBufferNode* node = (ATL._ATL_SAFE_ALLOCA_IMPL.CAtlSafeAllocBufferManager.CAtlSafeAllocBufferNode*)malloc(nRequestedSize + 8u);
 		if (node == null) {
 			return null;
 		}
@@ -437,7 +437,7 @@ internal unsafe partial class Module {
 		return (byte*)node + 8;
 	}
 
-	public static ATL.o* TempBufferInit(ATL.o* e) {
+	public static ATL.CTempBuffer* TempBufferInit(ATL.CTempBuffer* e) {
 		*(int*)e = 0;
 		return e;
 	}
@@ -446,20 +446,20 @@ internal unsafe partial class Module {
 	/// Heap memory is freed only when the pointer does not point at the inline buffer 4 bytes into
 	/// the object.
 	/// </summary>
-	public static void TempBufferFree(ATL.o* e) {
+	public static void TempBufferFree(ATL.CTempBuffer* e) {
 		if (*(int*)e != (int)((byte*)e + 4)) {
 			TempBufferFreeHeap(e);
 		}
 	}
 
-	public static sbyte* TempBufferGet(ATL.o* e) {
+	public static sbyte* TempBufferGet(ATL.CTempBuffer* e) {
 		return (sbyte*)*(int*)e;
 	}
 
 	/// <summary>
 	/// Up to 128 elements use the inline buffer; larger requests go to the heap.
 	/// </summary>
-	public static sbyte* TempBufferAllocate(ATL.o* e, uint nElements) {
+	public static sbyte* TempBufferAllocate(ATL.CTempBuffer* e, uint nElements) {
 		if (nElements > 128u) {
 			TempBufferAllocateHeap(e, nElements);
 		} else {
@@ -471,28 +471,28 @@ internal unsafe partial class Module {
 	/// <summary>
 	/// As with the temp buffer, only a pointer outside the inline storage is freed.
 	/// </summary>
-	public static void ConverterFree(ATL.n* e) {
+	public static void ConverterFree(ATL.CW2AEX* e) {
 		void* p = (void*)*(int*)e;
 		if (p != (byte*)e + 4) {
 			free(p);
 		}
 	}
 
-	public static sbyte* ConverterGetString(ATL.n* e) {
+	public static sbyte* ConverterGetString(ATL.CW2AEX* e) {
 		return (sbyte*)*(int*)e;
 	}
 
 	/// <summary>
-	/// The string pointer points 16 bytes past its CStringData header; ed returns the data to
+	/// The string pointer points 16 bytes past its CStringData header; CloneData returns the data to
 	/// share, and the copy points past that header in turn.
 	/// </summary>
-	public static ATL.a* StringACopy(ATL.a* e, ATL.a* strSrc) {
-		ATL.CStringData* data = ed((ATL.CStringData*)(*(int*)strSrc - 16));
+	public static ATL.CStringA* StringACopy(ATL.CStringA* e, ATL.CStringA* strSrc) {
+		ATL.CStringData* data = CloneData((ATL.CStringData*)(*(int*)strSrc - 16));
 		*(int*)e = (int)((byte*)data + 16);
 		return e;
 	}
 
-	public static sbyte* TempBufferAllocateBytes(ATL.o* e, uint nBytes) {
+	public static sbyte* TempBufferAllocateBytes(ATL.CTempBuffer* e, uint nBytes) {
 		if (nBytes > 128u) {
 			TempBufferAllocateHeap(e, nBytes);
 		} else {
@@ -501,7 +501,7 @@ internal unsafe partial class Module {
 		return (sbyte*)*(int*)e;
 	}
 
-	public static void TempBufferFreeHeap(ATL.o* e) {
+	public static void TempBufferFreeHeap(ATL.CTempBuffer* e) {
 		free((void*)*(int*)e);
 	}
 
@@ -510,7 +510,7 @@ internal unsafe partial class Module {
 	/// twice the character count, for example 10 chars give 11 and 22 bytes. Above 128 bytes a heap
 	/// buffer is used and allocation failure throws out of memory.
 	/// </summary>
-	public static void ConverterInit(ATL.n* e, ushort* psz, uint nCodePage) {
+	public static void ConverterInit(ATL.CW2AEX* e, ushort* psz, uint nCodePage) {
 		if (psz == null) {
 			*(int*)e = 0;
 		} else {
@@ -530,9 +530,9 @@ internal unsafe partial class Module {
 		}
 	}
 
-	public static ATL.c* StringWCopy(ATL.c* e, ATL.c* strSrc) {
+	public static ATL.CStringW* StringWCopy(ATL.CStringW* e, ATL.CStringW* strSrc) {
 		ATL.CStringData* data = (ATL.CStringData*)(*(int*)strSrc - 16);
-		*(int*)e = (int)((byte*)ed(data) + 16);
+		*(int*)e = (int)((byte*)CloneData(data) + 16);
 		return e;
 	}
 
@@ -540,14 +540,14 @@ internal unsafe partial class Module {
 		return AfxGetStringManager();
 	}
 
-	public static void* SafeAllocNodeGetData(ATL._ATL_SAFE_ALLOCA_IMPL.m.CAtlSafeAllocBufferNode* e) {
+	public static void* SafeAllocNodeGetData(ATL._ATL_SAFE_ALLOCA_IMPL.CAtlSafeAllocBufferManager.CAtlSafeAllocBufferNode* e) {
 		return (byte*)e + 8;
 	}
 
 	/// <summary>
 	/// Throws instead of returning null when malloc fails, so callers can use the pointer directly.
 	/// </summary>
-	public static void TempBufferAllocateHeap(ATL.o* e, uint nBytes) {
+	public static void TempBufferAllocateHeap(ATL.CTempBuffer* e, uint nBytes) {
 		sbyte* buffer = (sbyte*)malloc(nBytes);
 		if (buffer == null) {
 			ThrowHResult(E_OUTOFMEMORY);
@@ -555,14 +555,14 @@ internal unsafe partial class Module {
 		*(int*)e = (int)buffer;
 	}
 
-	public static void StringAttach(ATL.c* e, ATL.CStringData* pData) {
+	public static void StringAttach(ATL.CStringW* e, ATL.CStringData* pData) {
 		*(int*)e = (int)((byte*)pData + 16);
 	}
 
 	/// <summary>
 	/// Steps back 16 bytes from the character pointer to reach the header.
 	/// </summary>
-	public static ATL.CStringData* StringGetData(ATL.c* e) {
+	public static ATL.CStringData* StringGetData(ATL.CStringW* e) {
 		return (ATL.CStringData*)(*(int*)e - 16);
 	}
 

@@ -17,19 +17,19 @@ namespace BririVik
 		/// </summary>
 		public cSortedTreeNode (string Key, object _tag)
 		{
-			_items = (System.Collections.SortedList)System.Collections.SortedList.Synchronized (new System.Collections.SortedList ());
+			_items = SortedList.Synchronized (new SortedList ());
 			key = Key;
 			tag = _tag;
 		}
 
 		public cSortedTreeNode ()
 		{
-			_items = (System.Collections.SortedList)System.Collections.SortedList.Synchronized (new System.Collections.SortedList ());
+			_items = SortedList.Synchronized (new SortedList ());
 		}
 
 		public cSortedTreeNode (string Key)
 		{
-			_items = (System.Collections.SortedList)System.Collections.SortedList.Synchronized (new System.Collections.SortedList ());
+			_items = SortedList.Synchronized (new SortedList ());
 			key = Key;
 		}
 
@@ -42,7 +42,7 @@ namespace BririVik
 			cSortedTreeNode Val = new cSortedTreeNode ();
 			Val.key = key;
 			Val.tag = tag;
-			Val.items ((System.Collections.SortedList)System.Collections.SortedList.Synchronized (new System.Collections.SortedList ()));
+			Val.items (SortedList.Synchronized (new SortedList ()));
 			int i = 0;
 			// Guarded do-while, so an empty node yields a copy with an empty list.
 			if (0 < items ().Count)
