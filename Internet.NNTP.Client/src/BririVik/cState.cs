@@ -20,7 +20,7 @@ namespace BririVik
     }
 
     public uint data {
-      get { uint data = _data; return data; }
+      get { return _data; }
       set { _data = value;}
     }
 
@@ -28,15 +28,15 @@ namespace BririVik
     /// Replaces the state and keeps the flags; with data 0x00002003, state(4) gives 0x00002004.
     /// </summary>
     public void state( uint value) { _data &= 0xFFFFFF00; _data |= value & MAX_STATE; }
-    public uint state() { uint retval = _data & MAX_STATE; return retval; }
+    public uint state() { return _data & MAX_STATE; }
 
     public void flag( int value) { _data = (_data & MAX_STATE) | ((uint) value & 0xFFFFFF00); }
-    public uint flag(){ uint retval = _data & 0xFFFFFF00; return retval;}
+    public uint flag(){ return _data & 0xFFFFFF00;}
 
     /// <summary>
     /// True if any bit of the given mask is set.
     /// </summary>
-    public bool IsFlagSet( uint flag) { byte retval = ( (_data & flag) !=0) ? (byte) 1 : (byte) 0; return (retval != 0);}
+    public bool IsFlagSet( uint flag) { return (_data & flag) != 0;}
     /// <summary>
     /// The mask drops the low byte, so setting or clearing a flag can never change the state.
     /// </summary>

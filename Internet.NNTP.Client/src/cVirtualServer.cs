@@ -41,7 +41,6 @@ namespace Internet.NNTP.Client
       // An unknown name gets the largest priority value, so it sorts after every real one.
       return uint.MaxValue;
     }
-    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     public bool IsEnabled(string name)
     {
       if(_servers.Contains(name))

@@ -53,9 +53,7 @@ namespace Internet.NNTP.Client
     }
     public bool Enabled
     {
-      [param: MarshalAs(UnmanagedType.U1)]
       set{_enabled = value;}
-      [return: MarshalAs(UnmanagedType.U1)]
       get{return _enabled;}
     }
     public cServer Server
@@ -68,7 +66,6 @@ namespace Internet.NNTP.Client
       }
       get{return _server;}
     }
-    [return: MarshalAs(UnmanagedType.U1)]
     public bool IsAvailable()
     {
       return _enabled && _server != null && _server.active == true;

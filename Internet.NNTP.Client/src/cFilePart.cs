@@ -55,12 +55,10 @@ namespace Internet.NNTP.Client
     
     public bool Wanted
     {
-      [return: MarshalAs(UnmanagedType.U1)]
       get
       {
         return _requested;
       }
-      [param: MarshalAs(UnmanagedType.U1)]
       set
       {
         _requested = value;
@@ -69,7 +67,7 @@ namespace Internet.NNTP.Client
    	/// <summary>
    	/// Returns the live list, not a copy, so changes made by the caller go straight into it.
    	/// </summary>
-   	public new SortedList StatusOnServerList()
+   	public SortedList StatusOnServerList()
     {
       return _servers;
     }

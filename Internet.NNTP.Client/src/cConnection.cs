@@ -26,7 +26,7 @@ namespace Internet.NNTP.Client
     protected uint _start_bandwidth_count_msec;
     protected uint _bandwidth;
     protected uint _readed_bytes;
-    unsafe protected cReplay* _replay;
+    unsafe protected cReply* _reply;
     unsafe protected sbyte* _buffer;
     protected cServer _creator;
     protected Thread _thread;
@@ -176,42 +176,34 @@ namespace Internet.NNTP.Client
 			// Clears the pausing and paused flags together, so resume works from either state.
 			Module.FlagClean(_flag, FLG_PAUSING | FLG_PAUSED);
 		}
-    [return: MarshalAs(UnmanagedType.U1)]
     unsafe public bool IsRunning()
     {
       return Module.FlagIsSet(_flag, FLG_RUNNING);
     }
-    [return: MarshalAs(UnmanagedType.U1)]
     unsafe public bool IsStopping()
     {
       return Module.FlagIsSet(_flag, FLG_STOPPING);
     }
-    [return: MarshalAs(UnmanagedType.U1)]
     unsafe public bool IsStopped()
     {
       return Module.FlagIsSet(_flag, FLG_STOPPED);
     }
-    [return: MarshalAs(UnmanagedType.U1)]
     unsafe public bool IsBusy()
     {
       return Module.FlagIsSet(_flag, FLG_BUSY);
     }
-    [return: MarshalAs(UnmanagedType.U1)]
     unsafe public bool IsConnected()
     {
       return Module.FlagIsSet(_flag, FLG_CONNECTED);
     }
-    [return: MarshalAs(UnmanagedType.U1)]
     unsafe public bool IsPausing()
     {
       return Module.FlagIsSet(_flag, FLG_PAUSING);
     }
-    [return: MarshalAs(UnmanagedType.U1)]
     unsafe public bool IsPaused()
     {
       return Module.FlagIsSet(_flag, FLG_PAUSED);
     }
-    [return: MarshalAs(UnmanagedType.U1)]
     public bool IsIdle()
     {
       // A connection counts as idle whenever it has no current query, whatever its flags say.

@@ -31,7 +31,7 @@ namespace Internet.NNTP.Client
       _creator = server;
       _flag = (cFlag*)Module.OperatorNew((uint)sizeof(cFlag));
       Module.FlagSetValue(_flag, 0u);
-      _replay = (cReplay*)Module.OperatorNew((uint)sizeof(cReplay));
+      _reply = (cReply*)Module.OperatorNew((uint)sizeof(cReply));
       _socket = (cSocket*)Module.OperatorNew((uint)sizeof(cSocket));
       NativeModule.InitSocket(_socket);
       _buffer = (sbyte*)Module.NewArray(BUFFER_SIZE);
@@ -456,7 +456,7 @@ namespace Internet.NNTP.Client
       error = "";
       if (IsConnected())
         return true;
-      BririVik.cServerAddress target = _creator.use_proxy ? _creator.proxy : (BririVik.cServerAddress)_creator;
+      BririVik.cServerAddress target = _creator.use_proxy ? _creator.proxy : _creator;
       for (int attempt = 0; attempt <= _number_of_retry && !IsStopping(); attempt++)
       {
         if (attempt > 0)
@@ -553,7 +553,7 @@ namespace Internet.NNTP.Client
       to_buffer(line);
       if (_creator.IsLogNntpSession())
         _creator.logNntpSession(_buffer);
-      return NativeModule.ParseReplay(_replay, _buffer);
+      return NativeModule.ParseReply(_reply, _buffer);
     }
 
     /// <summary>
@@ -561,7 +561,7 @@ namespace Internet.NNTP.Client
     /// </summary>
     unsafe string reply_message()
     {
-      return _codec.ascii2unicode(NativeModule.GetReplayMessage(_replay));
+      return _codec.ascii2unicode(NativeModule.GetReplyMessage(_reply));
     }
 
     /// <summary>

@@ -30,17 +30,14 @@ namespace Internet.NNTP.Client
     /// <summary>
     /// By default every filter overload rejects its input. Subclasses override the ones they need.
     /// </summary>
-    [return: MarshalAs(UnmanagedType.U1)]
     public virtual bool filter(object in_value, object param, object out_value)
     {
       return false;
     }
-    [return: MarshalAs(UnmanagedType.U1)]
     public virtual bool filter(object in_value, object param)
     {
       return false;
     }
-    [return: MarshalAs(UnmanagedType.U1)]
     public virtual bool filter(object in_value)
     {
       return false;

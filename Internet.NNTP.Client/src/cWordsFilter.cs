@@ -17,7 +17,6 @@ namespace Internet.NNTP.Client
       /// Adds to found (out_value) the posts (in_value) whose subject or file name holds every
       /// keyword of param; keywords are split at blanks, commas and semicolons, case is ignored.
       /// </summary>
-      [return: MarshalAs(UnmanagedType.U1)]
       public override bool filter(object in_value, object param, object out_value)
       {
         ArrayList found = (ArrayList)out_value;

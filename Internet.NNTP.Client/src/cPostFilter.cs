@@ -22,18 +22,17 @@ namespace Internet.NNTP.Client
     /// (out_value). A post found with a verified attachment has its messages checked on that name,
     /// and those that do not fit make one more post.
     /// </summary>
-    [return: MarshalAs(UnmanagedType.U1)]
     public override bool filter(object in_value, object param, object out_value)
     {
       ArrayList posts = (ArrayList)param;
       ArrayList grouped = new ArrayList();
       Hashtable by_name = new Hashtable();
-      cPost names = new cPost();
+      cPost parser = new cPost();
       foreach(cFullMessage fm in (ArrayList)in_value)
       {
         string key = fm.attachment_name;
         if(key.Length > 0)
-          key = names.parse_for_filename(key) ?? key;
+          key = parser.parse_for_filename(key) ?? key;
         else if((bool)out_value)
           continue;
         else

@@ -47,7 +47,6 @@ namespace Internet.NNTP.Client
   /// the result only when all parts decoded. Returns false for an unsupported type or when any part
   /// failed.
   /// </summary>
-  [return: MarshalAs(UnmanagedType.U1)]
   public bool decode(cFullMessage msg, string in_path, string out_path)
   {
     cMessageID id = null;
@@ -90,7 +89,6 @@ namespace Internet.NNTP.Client
     _cleanup();
     return this.assemble();	
   }
-  [return: MarshalAs(UnmanagedType.U1)]
   public bool assemble(cFullMessage msg, string in_path, string out_path)
   {
     full_message = msg;
@@ -101,7 +99,6 @@ namespace Internet.NNTP.Client
     msg.state(cFullMessage.State.Done);
     return res;
   }
-  [return: MarshalAs(UnmanagedType.U1)]
  public bool verify_decode()
   {
     cMessageID first = full_message.get_first_part();
@@ -133,9 +130,7 @@ namespace Internet.NNTP.Client
   }
   public bool assemble_incomplete
   {
-    [return: MarshalAs(UnmanagedType.U1)]
     get{ return _assemble_incomplete; }
-    [param: MarshalAs(UnmanagedType.U1)]
     set{ _assemble_incomplete = value; }
   }
   public string file_name
@@ -196,7 +191,7 @@ namespace Internet.NNTP.Client
     bool bCR = false;
     while(_in_cursor < _in_size && i < size-1)
     {
-      ch = (int)_in_buffer[_in_cursor++];
+      ch = _in_buffer[_in_cursor++];
       if(ch == '\0')
         break;
       if(ch == '\n')
@@ -343,7 +338,6 @@ namespace Internet.NNTP.Client
   /// isBase64: the article was found to be base64, so a body without MIME headers is all data.
   /// Returns false when nothing decodes, a yEnc part has no =yend or its CRC does not match.
   /// </summary>
-  [return: MarshalAs(UnmanagedType.U1)]
   public bool decode(ArrayList body, ref object buf, ref string name, bool isBase64)
   {
     MemoryStream data = new MemoryStream();

@@ -15,7 +15,7 @@ public struct cSocket {
 /// A server reply: its code at 8 and a pointer to its message text at 16.
 /// </summary>
 [StructLayout(LayoutKind.Explicit, Size = 24)]
-public struct cReplay {
+public struct cReply {
 	[FieldOffset(8)] int _code;
 	[FieldOffset(16)] IntPtr _message;
 }

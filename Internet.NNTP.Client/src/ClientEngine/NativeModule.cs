@@ -8,8 +8,8 @@ namespace ClientEngine
 	{
 		#region variables
 		private const int SockAddrPortOffset = 2;
-		private const int ReplayMessageOffset = 16;
-		private const int ReplayCodeOffset = 8;
+		private const int ReplyMessageOffset = 16;
+		private const int ReplyCodeOffset = 8;
 		private const int ExceptionCodeOffset = 4;
 		private const int FlagValueOffset = 4;
 		private const int SocketHandleOffset = 16;
@@ -97,38 +97,38 @@ namespace ClientEngine
 		}
 		#endregion
 
-		#region Replay
-		public static int SetReplayCode(cReplay* c, int cd)
+		#region Reply
+		public static int SetReplyCode(cReply* c, int cd)
 		{
-			*(int*)((byte*)c + ReplayCodeOffset) = cd;
+			*(int*)((byte*)c + ReplyCodeOffset) = cd;
 			return cd;
 		}
 
-		public static int GetReplayCode(cReplay* c)
+		public static int GetReplyCode(cReply* c)
 		{
-			return *(int*)((byte*)c + ReplayCodeOffset);
+			return *(int*)((byte*)c + ReplyCodeOffset);
 		}
 
-		public static int ParseReplay(cReplay* c, sbyte* msg)
+		public static int ParseReply(cReply* c, sbyte* msg)
 		{
 			msg = SkipSpace(msg);
 			// atoi reads the leading digits only, so "250 OK" gives 250; a line with no leading
 			// number gives 0.
 			int code = atoi(msg);
 			// The message starts at the word after the code, so for "250 OK" it points at "OK".
-			SetReplayMessage(c, NextWord(msg));
-			*(int*)((byte*)c + ReplayCodeOffset) = code;
+			SetReplyMessage(c, NextWord(msg));
+			*(int*)((byte*)c + ReplyCodeOffset) = code;
 			return code;
 		}
 
-		public static void SetReplayMessage(cReplay* c, sbyte* msg)
+		public static void SetReplyMessage(cReply* c, sbyte* msg)
 		{
-			*(sbyte**)((byte*)c + ReplayMessageOffset) = msg;
+			*(sbyte**)((byte*)c + ReplyMessageOffset) = msg;
 		}
 
-		public static sbyte* GetReplayMessage(cReplay* c)
+		public static sbyte* GetReplyMessage(cReply* c)
 		{
-			return *(sbyte**)((byte*)c + ReplayMessageOffset);
+			return *(sbyte**)((byte*)c + ReplyMessageOffset);
 		}
 		#endregion
 

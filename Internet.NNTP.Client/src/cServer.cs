@@ -68,10 +68,6 @@ namespace Internet.NNTP.Client {
         
         private BririVik.ASCIICodec _codec;
         
-        private static void Sleep(uint dwMilliseconds) {
-            System.Threading.Thread.Sleep((int)dwMilliseconds);
-        }
-        
         public cServer() {
             
             this._array_connections = null;
@@ -127,60 +123,54 @@ namespace Internet.NNTP.Client {
         }
 
         /// <summary>
-        /// The flag values match LOG_MASK. Each writer logs under its own bit.
+        /// Each writer logs under its own LOG_MASK bit.
         /// </summary>
         public unsafe void logNntpError(sbyte* str) {
-            _log.writeString(((uint)(256)), str);
+            _log.writeString((uint)LOG_MASK.NNTP_ERROR, str);
         }
         
         public unsafe void logNntpSession(sbyte* str) {
-            _log.writeString(((uint)(512)), str);
+            _log.writeString((uint)LOG_MASK.NNTP_SESSION, str);
         }
         
         public unsafe void logNntpDetail(sbyte* str) {
-            _log.writeString(((uint)(1024)), str);
+            _log.writeString((uint)LOG_MASK.NNTP_DETAIL, str);
         }
         
         public unsafe void logQueryError(sbyte* str) {
-            _log.writeString(((uint)(4096)), str);
+            _log.writeString((uint)LOG_MASK.QUERY_ERROR, str);
         }
         
         public unsafe void logQuerySession(sbyte* str) {
-            _log.writeString(((uint)(8192)), str);
+            _log.writeString((uint)LOG_MASK.QUERY_SESSION, str);
         }
         
         public unsafe void logQueryDetail(sbyte* str) {
-            _log.writeString(((uint)(16384)), str);
+            _log.writeString((uint)LOG_MASK.QUERY_DETAIL, str);
         }
         
-        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public bool IsLogNntpError() {
-            return _log.isset_flag(((uint)(256)));
+            return _log.isset_flag((uint)LOG_MASK.NNTP_ERROR);
         }
         
-        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public bool IsLogNntpSession() {
-            return _log.isset_flag(((uint)(512)));
+            return _log.isset_flag((uint)LOG_MASK.NNTP_SESSION);
         }
         
-        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public bool IsLogNntpDetail() {
-            return _log.isset_flag(((uint)(1024)));
+            return _log.isset_flag((uint)LOG_MASK.NNTP_DETAIL);
         }
         
-        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public bool IsLogQueryError() {
-            return _log.isset_flag(((uint)(4096)));
+            return _log.isset_flag((uint)LOG_MASK.QUERY_ERROR);
         }
         
-        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public bool IsLogQuerySession() {
-            return _log.isset_flag(((uint)(8192)));
+            return _log.isset_flag((uint)LOG_MASK.QUERY_SESSION);
         }
         
-        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public bool IsLogQueryDetail() {
-            return _log.isset_flag(((uint)(16384)));
+            return _log.isset_flag((uint)LOG_MASK.QUERY_DETAIL);
         }
         
         /// <summary>
@@ -199,38 +189,37 @@ namespace Internet.NNTP.Client {
         /// </summary>
         private void handlerQuerySubVerifyMessage(object sender, eventArgsSubVerifyMessage e) {
             
-            cQueryVerifyMessage parrent;
+            cQueryVerifyMessage parent;
             
             IDictionaryEnumerator enumer;
             
             if (e != null && e.query != null) {
-                // The as-cast gives null for any other query type, and the next line then throws.
-                cQuerySubVerifyMessage tmp_q = e.query as cQuerySubVerifyMessage;
-                parrent = tmp_q.creator_query as cQueryVerifyMessage;
+                cQuerySubVerifyMessage tmp_q = e.query;
+                parent = tmp_q.creator_query as cQueryVerifyMessage;
                 enumer = tmp_q.message_table.GetEnumerator();
                 while (enumer.MoveNext()) {
-                    if (parrent.message_table.Contains(enumer.Key)) {
-                        parrent.message_table[enumer.Key] = enumer.Value;
+                    if (parent.message_table.Contains(enumer.Key)) {
+                        parent.message_table[enumer.Key] = enumer.Value;
                     }
                 }
                 int finish_counter = 0;
                 int bad_counter = 0;
                 int canceled_counter = 0;
                 int i = 0;
-                // 1004, 1005 and 1006 are counted as finished, bad and cancelled. The parent state
-                // changes only once all sub-queries are in one of these.
-                while (i < parrent.subquery_list.Count) {
-                    tmp_q = ((cQuerySubVerifyMessage)(parrent.subquery_list[i]));
+                // ST_DONE, ST_ERROR and ST_ABORTED are counted as finished, bad and cancelled. The
+                // parent state changes only once all sub-queries are in one of these.
+                while (i < parent.subquery_list.Count) {
+                    tmp_q = ((cQuerySubVerifyMessage)(parent.subquery_list[i]));
                     int tmp_int = tmp_q.state;
-                    if (tmp_int == 1004) {
+                    if (tmp_int == (int)cQuery.ST_DONE) {
                         finish_counter = finish_counter + 1;
                     }
                     else {
-                        if (tmp_int == 1005) {
+                        if (tmp_int == (int)cQuery.ST_ERROR) {
                             bad_counter = bad_counter + 1;
                         }
                         else {
-                            if (tmp_int == 1006) {
+                            if (tmp_int == (int)cQuery.ST_ABORTED) {
                                 canceled_counter = canceled_counter + 1;
                             }
                         }
@@ -238,31 +227,31 @@ namespace Internet.NNTP.Client {
                     i = i + 1;
                 }
                 if ((finish_counter + canceled_counter + bad_counter) 
-                            == parrent.subquery_list.Count) {
+                            == parent.subquery_list.Count) {
                     // Cancelled outranks bad, and bad outranks finished, when the parent's final
                     // state is set.
                     if (canceled_counter > 0) {
-                        parrent.state = 1006;
+                        parent.state = (int)cQuery.ST_ABORTED;
                     }
                     else {
                         if (bad_counter > 0) {
-                            parrent.state = 1005;
+                            parent.state = (int)cQuery.ST_ERROR;
                         }
                         else {
-                            parrent.state = 1004;
+                            parent.state = (int)cQuery.ST_DONE;
                         }
                     }
                 }
                 // The verify event is raised on every sub-query report, whether or not the parent
                 // has finished.
-                invoke_event(new eventArgsVerifyMessage(parrent));
+                invoke_event(new eventArgsVerifyMessage(parent));
             }
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-        private void raise__event_subquery_messages_list_update(object i1, eventArgsSubQueryMessagesList i2) {
+        private void raise__event_subquery_messages_list_update(object sender, eventArgsSubQueryMessagesList e) {
             if ((this._handler_subquery_messages_list != null)) {
-                this._handler_subquery_messages_list(i1, i2);
+                this._handler_subquery_messages_list(sender, e);
             }
         }
 
@@ -279,31 +268,30 @@ namespace Internet.NNTP.Client {
         
         /// <summary>
         /// This runs as each range sub-query reports. Its count is added even when it failed, but
-        /// its messages are merged into the group only when its state is 1004.
+        /// its messages are merged into the group only when its state is ST_DONE.
         /// </summary>
         private void handlerSubQueryMessagesList(object sender, eventArgsSubQueryMessagesList e) {
             cFullMessage msg;
-            cQueryMessagesList parrent;
-            parrent = ((cQueryMessagesList)(e.query.creator_query));
-            cGroup groop;
+            cQueryMessagesList parent;
+            parent = ((cQueryMessagesList)(e.query.creator_query));
+            cGroup group;
             int i;
-            int curr;
-            groop = parrent.group;
+            group = parent.group;
             cSubQueryMessagesList tmp_q;
-            tmp_q = ((cSubQueryMessagesList)(e.query));
-            parrent.count_downloaded = (tmp_q.message_table.Count + parrent.count_downloaded);
-            if ((tmp_q.state == 1004)) {
-                groop.move_messages(tmp_q.message_table, parrent.keep_attachment_only);
+            tmp_q = e.query;
+            parent.count_downloaded = (tmp_q.message_table.Count + parent.count_downloaded);
+            if ((tmp_q.state == (int)cQuery.ST_DONE)) {
+                group.move_messages(tmp_q.message_table, parent.keep_attachment_only);
             }
             i = 0;
             bool is_finish = true;
-            // The parent is finished only when every sub-query is 1004 or 1005. The loop stops at
+            // The parent is finished only when every sub-query is ST_DONE or ST_ERROR. The loop stops at
             // the first one still pending.
-            while (((i < parrent.subquery_list.Count) 
+            while (((i < parent.subquery_list.Count) 
                         && is_finish)) {
-                tmp_q = ((cSubQueryMessagesList)(parrent.subquery_list[i]));
-                if (((tmp_q.state != 1004) 
-                            && (tmp_q.state != 1005))) {
+                tmp_q = ((cSubQueryMessagesList)(parent.subquery_list[i]));
+                if (((tmp_q.state != (int)cQuery.ST_DONE) 
+                            && (tmp_q.state != (int)cQuery.ST_ERROR))) {
                     is_finish = false;
                 }
                 i = (i + 1);
@@ -313,30 +301,29 @@ namespace Internet.NNTP.Client {
             // message is re-checked. Until then only a progress event is raised, with the running
             // count.
             if (is_finish) {
-                parrent.state = 1004;
-                groop.set_first_last_number();
-                groop.messages_timestamp = System.DateTime.Now;
-                groop.SetNetLoaded(true);
-                groop.SetUpdating(false);
-                enummer = groop.full_message_table().GetEnumerator();
+                parent.state = (int)cQuery.ST_DONE;
+                group.set_first_last_number();
+                group.messages_timestamp = System.DateTime.Now;
+                group.SetNetLoaded(true);
+                group.SetUpdating(false);
+                enummer = group.full_message_table().GetEnumerator();
                 while (enummer.MoveNext()) {
                     msg = ((cFullMessage)(enummer.Value));
                     msg.verify_state();
                     msg.choose_id();
                 }
-                invoke_event(new eventArgsFinishMessagesList(parrent));
+                invoke_event(new eventArgsFinishMessagesList(parent));
             }
             else {
-                parrent.state = 1003;
-                curr = parrent.count_downloaded;
-                invoke_event(new eventArgsProgressMessagesList(groop, curr));
+                parent.state = (int)cQuery.ST_PROCESSING;
+                invoke_event(new eventArgsProgressMessagesList(group, parent.count_downloaded));
             }
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-        private void raise__event_subquery_start_messages_list_update(object i1, eventArgsSubQueryStartMessagesList i2) {
+        private void raise__event_subquery_start_messages_list_update(object sender, eventArgsSubQueryStartMessagesList e) {
             if ((this._handler_subquery_start_messages_list != null)) {
-                this._handler_subquery_start_messages_list(i1, i2);
+                this._handler_subquery_start_messages_list(sender, e);
             }
         }
 
@@ -354,20 +341,18 @@ namespace Internet.NNTP.Client {
         private void handlerSubQueryStartMessagesList(object sender, eventArgsSubQueryStartMessagesList e) {
             if (((e != null) 
                         && (e.query != null))) {
-                cSubQueryMessagesList sq1;
+                cSubQueryMessagesList range_query;
                 int start_indx;
                 int step;
                 int i;
                 int max_msgs;
                 cGroup group;
                 group = e.query.group;
-                // A negative code means the group query failed. The parent is marked 1005 and
+                // A negative code means the group query failed. The parent is marked ST_ERROR and
                 // finished at once, with no sub-queries.
                 if ((e.code < 0)) {
-                    cQueryMessagesList par;
-                    par = ((cQueryMessagesList)(e.query));
-                    par.state = 1005;
-                    invoke_event(new eventArgsFinishMessagesList(e.code, e.message, par));
+                    e.query.state = (int)cQuery.ST_ERROR;
+                    invoke_event(new eventArgsFinishMessagesList(e.code, e.message, e.query));
                     return;
                 }
                 // The group is added to the subscribed table here as well, so a started update
@@ -375,13 +360,11 @@ namespace Internet.NNTP.Client {
                 if (!sub_groups_table().ContainsKey(group.name)) {
                     sub_groups_table().Add(group.name, group);
                 }
-                // An empty group on the server finishes immediately as 1004, before any local
+                // An empty group on the server finishes immediately as ST_DONE, before any local
                 // messages are cleared or removed.
                 if (group.server_info.messages_count <= 0) {
-                    cQueryMessagesList par;
-                    par = ((cQueryMessagesList)(e.query));
-                    par.state = 1004;
-                    invoke_event(new eventArgsFinishMessagesList(par));
+                    e.query.state = (int)cQuery.ST_DONE;
+                    invoke_event(new eventArgsFinishMessagesList(e.query));
                     return;
                 }
                 // Reload mode drops every stored message and resets the local range to zero, so
@@ -434,11 +417,11 @@ namespace Internet.NNTP.Client {
                 if ((group.messages_count <= 0)) {
                     start_indx = ((int)(group.server_info.first_number));
                     while ((start_indx <= ((int)(group.server_info.last_number)))) {
-                        sq1 = new cSubQueryMessagesList(e.query.group.name, start_indx, (step + start_indx));
-                        sq1.update_keyword = e.query.update_keyword;
-                        sq1.creator_query = e.query;
-                        e.query.subquery_list.Add(sq1);
-                        addQuery(sq1);
+                        range_query = new cSubQueryMessagesList(e.query.group.name, start_indx, (step + start_indx));
+                        range_query.update_keyword = e.query.update_keyword;
+                        range_query.creator_query = e.query;
+                        e.query.subquery_list.Add(range_query);
+                        addQuery(range_query);
                         start_indx = (step + start_indx);
                     }
                 }
@@ -446,43 +429,42 @@ namespace Internet.NNTP.Client {
                     // With messages already held, only the gaps are fetched. The first gap runs
                     // from the server's first number up to the local first number, and the second
                     // runs from the local last number up to the server's last number.
-                    cSubQueryMessagesList sq2;
+                    cSubQueryMessagesList lower_range_query;
                     i = ((int)(group.server_info.first_number));
                     while ((i <= ((int)(group.first_number)))) {
-                        sq2 = new cSubQueryMessagesList(e.query.group.name, i, (step + i));
-                        sq2.update_keyword = e.query.update_keyword;
-                        sq2.creator_query = e.query;
-                        e.query.subquery_list.Add(sq2);
-                        addQuery(sq2);
+                        lower_range_query = new cSubQueryMessagesList(e.query.group.name, i, (step + i));
+                        lower_range_query.update_keyword = e.query.update_keyword;
+                        lower_range_query.creator_query = e.query;
+                        e.query.subquery_list.Add(lower_range_query);
+                        addQuery(lower_range_query);
                         i = (step + i);
                     }
                     start_indx = ((int)(group.last_number));
                     while ((start_indx <= ((int)(group.server_info.last_number)))) {
-                        sq1 = new cSubQueryMessagesList(e.query.group.name, start_indx, (step + start_indx));
-                        sq1.update_keyword = e.query.update_keyword;
-                        sq1.creator_query = e.query;
-                        e.query.subquery_list.Add(sq1);
-                        addQuery(sq1);
+                        range_query = new cSubQueryMessagesList(e.query.group.name, start_indx, (step + start_indx));
+                        range_query.update_keyword = e.query.update_keyword;
+                        range_query.creator_query = e.query;
+                        e.query.subquery_list.Add(range_query);
+                        addQuery(range_query);
                         start_indx = (step + start_indx);
                     }
                 }
                 // Outside exact mode, two extra open-ended ranges probe below the server's first
                 // number and above its last. The upper range passes -1 as its end.
                 if (!e.query.IsExactMode()) {
-                    cSubQueryMessagesList sq3;
-                    sq3 = new cSubQueryMessagesList(e.query.group.name, 0, ((int)(group.server_info.first_number)));
-                    sq3.creator_query = e.query;
-                    e.query.subquery_list.Add(sq3);
-                    addQuery(sq3);
-                    sq3 = new cSubQueryMessagesList(e.query.group.name, ((int)(group.server_info.last_number)), -1);
-                    sq3.creator_query = e.query;
-                    e.query.subquery_list.Add(sq3);
-                    addQuery(sq3);
+                    cSubQueryMessagesList open_range_query;
+                    open_range_query = new cSubQueryMessagesList(e.query.group.name, 0, ((int)(group.server_info.first_number)));
+                    open_range_query.creator_query = e.query;
+                    e.query.subquery_list.Add(open_range_query);
+                    addQuery(open_range_query);
+                    open_range_query = new cSubQueryMessagesList(e.query.group.name, ((int)(group.server_info.last_number)), -1);
+                    open_range_query.creator_query = e.query;
+                    e.query.subquery_list.Add(open_range_query);
+                    addQuery(open_range_query);
                 }
-                // State 1003 marks the parent as running once all sub-queries are queued.
-                int c = e.query.count_downloaded;
-                e.query.state = 1003;
-                invoke_event(new eventArgsStartMessagesList(group, c));
+                // ST_PROCESSING marks the parent as running once all sub-queries are queued.
+                e.query.state = (int)cQuery.ST_PROCESSING;
+                invoke_event(new eventArgsStartMessagesList(group, e.query.count_downloaded));
             }
         }
         
@@ -498,9 +480,9 @@ namespace Internet.NNTP.Client {
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-        private void raise__event_subquery_verify_message_list(object i1, eventArgsSubVerifyMessage i2) {
+        private void raise__event_subquery_verify_message_list(object sender, eventArgsSubVerifyMessage e) {
             if ((this._handler_subquery_verify_message_list != null)) {
-                this._handler_subquery_verify_message_list(i1, i2);
+                this._handler_subquery_verify_message_list(sender, e);
             }
         }
 
@@ -516,13 +498,13 @@ namespace Internet.NNTP.Client {
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-        protected void raise__event_verify_message_list(object i1, eventArgsVerifyMessage i2) {
+        protected void raise__event_verify_message_list(object sender, eventArgsVerifyMessage e) {
             if ((this._handler_verify_message_list != null)) {
-                this._handler_verify_message_list(i1, i2);
+                this._handler_verify_message_list(sender, e);
             }
         }
         
-        public event eventHandlerAttachmentProbe _event_finish__message_attachment_probe {
+        public event eventHandlerAttachmentProbe _event_finish_message_attachment_probe {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             add {
                 this._handler_finish_attachment_probe = ((eventHandlerAttachmentProbe)(System.Delegate.Combine(this._handler_finish_attachment_probe, value)));
@@ -534,13 +516,13 @@ namespace Internet.NNTP.Client {
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-        protected void raise__event_finish__message_attachment_probe(object i1, eventArgsFinishAttachmentProbe i2) {
+        protected void raise__event_finish_message_attachment_probe(object sender, eventArgsFinishAttachmentProbe e) {
             if ((this._handler_finish_attachment_probe != null)) {
-                this._handler_finish_attachment_probe(i1, i2);
+                this._handler_finish_attachment_probe(sender, e);
             }
         }
         
-        public event eventHandlerProgressAttachmentProbe _event_progress__messages_attachment_probe {
+        public event eventHandlerProgressAttachmentProbe _event_progress_messages_attachment_probe {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             add {
                 this._handler_progress_attachment_probe = ((eventHandlerProgressAttachmentProbe)(System.Delegate.Combine(this._handler_progress_attachment_probe, value)));
@@ -552,9 +534,9 @@ namespace Internet.NNTP.Client {
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-        protected void raise__event_progress__messages_attachment_probe(object i1, eventArgsProgressAttachmentProbe i2) {
+        protected void raise__event_progress_messages_attachment_probe(object sender, eventArgsProgressAttachmentProbe e) {
             if ((this._handler_progress_attachment_probe != null)) {
-                this._handler_progress_attachment_probe(i1, i2);
+                this._handler_progress_attachment_probe(sender, e);
             }
         }
         
@@ -570,9 +552,9 @@ namespace Internet.NNTP.Client {
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-        protected void raise__event_start_messages_list_update(object i1, eventArgsStartMessagesList i2) {
+        protected void raise__event_start_messages_list_update(object sender, eventArgsStartMessagesList e) {
             if ((this._handler_start_messages_list != null)) {
-                this._handler_start_messages_list(i1, i2);
+                this._handler_start_messages_list(sender, e);
             }
         }
         
@@ -588,9 +570,9 @@ namespace Internet.NNTP.Client {
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-        protected void raise__event_progress_messages_list_update(object i1, eventArgsProgressMessagesList i2) {
+        protected void raise__event_progress_messages_list_update(object sender, eventArgsProgressMessagesList e) {
             if ((this._handler_progress_messages_list != null)) {
-                this._handler_progress_messages_list(i1, i2);
+                this._handler_progress_messages_list(sender, e);
             }
         }
         
@@ -606,9 +588,9 @@ namespace Internet.NNTP.Client {
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-        protected void raise__event_finish_messages_list_update(object i1, eventArgsFinishMessagesList i2) {
+        protected void raise__event_finish_messages_list_update(object sender, eventArgsFinishMessagesList e) {
             if ((this._handler_finish_messages_list != null)) {
-                this._handler_finish_messages_list(i1, i2);
+                this._handler_finish_messages_list(sender, e);
             }
         }
         
@@ -624,9 +606,9 @@ namespace Internet.NNTP.Client {
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-        protected void raise__event_start_groups_update(object i1, eventArgsStartGroupsUpdate i2) {
+        protected void raise__event_start_groups_update(object sender, eventArgsStartGroupsUpdate e) {
             if ((this._handler_start_groups_update != null)) {
-                this._handler_start_groups_update(i1, i2);
+                this._handler_start_groups_update(sender, e);
             }
         }
         
@@ -642,9 +624,9 @@ namespace Internet.NNTP.Client {
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-        protected void raise__event_progress_groups_update(object i1, eventArgsProgressGroupsUpdate i2) {
+        protected void raise__event_progress_groups_update(object sender, eventArgsProgressGroupsUpdate e) {
             if ((this._handler_progress_groups_update != null)) {
-                this._handler_progress_groups_update(i1, i2);
+                this._handler_progress_groups_update(sender, e);
             }
         }
         
@@ -660,9 +642,9 @@ namespace Internet.NNTP.Client {
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-        protected void raise__event_finish_groups_update(object i1, eventArgsFinishGroupsUpdate i2) {
+        protected void raise__event_finish_groups_update(object sender, eventArgsFinishGroupsUpdate e) {
             if ((this._handler_finish_groups_update != null)) {
-                this._handler_finish_groups_update(i1, i2);
+                this._handler_finish_groups_update(sender, e);
             }
         }
         
@@ -678,9 +660,9 @@ namespace Internet.NNTP.Client {
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-        protected void raise__event_start_messages_pool_load(object i1, eventArgsStartMessagesPoolLoad i2) {
+        protected void raise__event_start_messages_pool_load(object sender, eventArgsStartMessagesPoolLoad e) {
             if ((this._handler_start_messages_pool_load != null)) {
-                this._handler_start_messages_pool_load(i1, i2);
+                this._handler_start_messages_pool_load(sender, e);
             }
         }
         
@@ -696,9 +678,9 @@ namespace Internet.NNTP.Client {
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-        protected void raise__event_progress_messages_pool_load(object i1, eventArgsProgressMessagesPoolLoad i2) {
+        protected void raise__event_progress_messages_pool_load(object sender, eventArgsProgressMessagesPoolLoad e) {
             if ((this._handler_progress_messages_pool_load != null)) {
-                this._handler_progress_messages_pool_load(i1, i2);
+                this._handler_progress_messages_pool_load(sender, e);
             }
         }
 
@@ -714,9 +696,9 @@ namespace Internet.NNTP.Client {
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-        protected void raise__event_finish_messages_pool_load(object i1, eventArgsFinishMessagesPoolLoad i2) {
+        protected void raise__event_finish_messages_pool_load(object sender, eventArgsFinishMessagesPoolLoad e) {
             if ((this._handler_finish_messages_pool_load != null)) {
-                this._handler_finish_messages_pool_load(i1, i2);
+                this._handler_finish_messages_pool_load(sender, e);
             }
         }
         
@@ -732,9 +714,9 @@ namespace Internet.NNTP.Client {
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-        protected void raise__event_start_download_multipart_message(object i1, eventArgsStartDownloadMultipartMessage i2) {
+        protected void raise__event_start_download_multipart_message(object sender, eventArgsStartDownloadMultipartMessage e) {
             if ((this._handler_start_download_multipart_message != null)) {
-                this._handler_start_download_multipart_message(i1, i2);
+                this._handler_start_download_multipart_message(sender, e);
             }
         }
         
@@ -750,9 +732,9 @@ namespace Internet.NNTP.Client {
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-        protected void raise__event_progress_download_multipart_message(object i1, eventArgsProgressDownloadMultipartMessage i2) {
+        protected void raise__event_progress_download_multipart_message(object sender, eventArgsProgressDownloadMultipartMessage e) {
             if ((this._handler_progress_download_multipart_message != null)) {
-                this._handler_progress_download_multipart_message(i1, i2);
+                this._handler_progress_download_multipart_message(sender, e);
             }
         }
         
@@ -768,9 +750,9 @@ namespace Internet.NNTP.Client {
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-        protected void raise__event_finish_download_multipart_message(object i1, eventArgsFinishDownloadMultipartMessage i2) {
+        protected void raise__event_finish_download_multipart_message(object sender, eventArgsFinishDownloadMultipartMessage e) {
             if ((this._handler_finish_download_multipart_message != null)) {
-                this._handler_finish_download_multipart_message(i1, i2);
+                this._handler_finish_download_multipart_message(sender, e);
             }
         }
         
@@ -786,9 +768,9 @@ namespace Internet.NNTP.Client {
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-        protected void raise__event_start_download_message(object i1, eventArgsStartDownloadMessage i2) {
+        protected void raise__event_start_download_message(object sender, eventArgsStartDownloadMessage e) {
             if ((this._handler_start_download_message != null)) {
-                this._handler_start_download_message(i1, i2);
+                this._handler_start_download_message(sender, e);
             }
         }
         
@@ -804,9 +786,9 @@ namespace Internet.NNTP.Client {
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-        protected void raise__event_progress_download_message(object i1, eventArgsProgressDownloadMessage i2) {
+        protected void raise__event_progress_download_message(object sender, eventArgsProgressDownloadMessage e) {
             if ((this._handler_progress_download_message != null)) {
-                this._handler_progress_download_message(i1, i2);
+                this._handler_progress_download_message(sender, e);
             }
         }
         
@@ -822,9 +804,9 @@ namespace Internet.NNTP.Client {
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-        protected void raise__event_finish_download_message(object i1, eventArgsFinishDownloadMessage i2) {
+        protected void raise__event_finish_download_message(object sender, eventArgsFinishDownloadMessage e) {
             if ((this._handler_finish_download_message != null)) {
-                this._handler_finish_download_message(i1, i2);
+                this._handler_finish_download_message(sender, e);
             }
         }
 
@@ -840,9 +822,9 @@ namespace Internet.NNTP.Client {
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-        protected void raise__event_start_update_post(object i1, eventArgsStartPostUpdate i2) {
+        protected void raise__event_start_update_post(object sender, eventArgsStartPostUpdate e) {
             if ((this._handler_start_update_post != null)) {
-                this._handler_start_update_post(i1, i2);
+                this._handler_start_update_post(sender, e);
             }
         }
         
@@ -858,9 +840,9 @@ namespace Internet.NNTP.Client {
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-        protected void raise__event_progress_update_post(object i1, eventArgsProgressPostUpdate i2) {
+        protected void raise__event_progress_update_post(object sender, eventArgsProgressPostUpdate e) {
             if ((this._handler_progress_update_post != null)) {
-                this._handler_progress_update_post(i1, i2);
+                this._handler_progress_update_post(sender, e);
             }
         }
         
@@ -876,9 +858,9 @@ namespace Internet.NNTP.Client {
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-        protected void raise__event_finish_update_post(object i1, eventArgsFinishPostUpdate i2) {
+        protected void raise__event_finish_update_post(object sender, eventArgsFinishPostUpdate e) {
             if ((this._handler_finish_update_post != null)) {
-                this._handler_finish_update_post(i1, i2);
+                this._handler_finish_update_post(sender, e);
             }
         }
         
@@ -894,9 +876,9 @@ namespace Internet.NNTP.Client {
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-        protected void raise__event_start_read_message(object i1, eventArgsStartReadMessage i2) {
+        protected void raise__event_start_read_message(object sender, eventArgsStartReadMessage e) {
             if ((this._handler_start_read_message != null)) {
-                this._handler_start_read_message(i1, i2);
+                this._handler_start_read_message(sender, e);
             }
         }
         
@@ -912,9 +894,9 @@ namespace Internet.NNTP.Client {
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-        protected void raise__event_progress_read_message(object i1, eventArgsProgressReadMessage i2) {
+        protected void raise__event_progress_read_message(object sender, eventArgsProgressReadMessage e) {
             if ((this._handler_progress_read_message != null)) {
-                this._handler_progress_read_message(i1, i2);
+                this._handler_progress_read_message(sender, e);
             }
         }
         
@@ -930,9 +912,9 @@ namespace Internet.NNTP.Client {
         }
         
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-        protected void raise__event_finish_read_message(object i1, eventArgsFinishReadMessage i2) {
+        protected void raise__event_finish_read_message(object sender, eventArgsFinishReadMessage e) {
             if ((this._handler_finish_read_message != null)) {
-                this._handler_finish_read_message(i1, i2);
+                this._handler_finish_read_message(sender, e);
             }
         }
         
@@ -956,11 +938,11 @@ namespace Internet.NNTP.Client {
         }
 
         public void invoke_event(eventArgsFinishAttachmentProbe e) {
-            lock (_invoke_lock) raise__event_finish__message_attachment_probe(this, e);
+            lock (_invoke_lock) raise__event_finish_message_attachment_probe(this, e);
         }
 
         public void invoke_event(eventArgsProgressAttachmentProbe e) {
-            lock (_invoke_lock) raise__event_progress__messages_attachment_probe(this, e);
+            lock (_invoke_lock) raise__event_progress_messages_attachment_probe(this, e);
         }
 
         public void invoke_event(eventArgsStartMessagesList e) {
@@ -1083,7 +1065,7 @@ namespace Internet.NNTP.Client {
             return addQuery(new cQueryNewsGroups());
         }
         
-        public cQuery updateMessageList(cGroup group, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]bool with_attachment_only) {
+        public cQuery updateMessageList(cGroup group, bool with_attachment_only) {
             if ((group == null)) {
                 return null;
             }
@@ -1093,7 +1075,7 @@ namespace Internet.NNTP.Client {
             return addQuery(new cQueryMessagesList(group, cQueryMessagesList.Mode.Update, with_attachment_only));
         }
         
-        public cQuery reloadMessageList(cGroup group, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]bool with_attachment_only) {
+        public cQuery reloadMessageList(cGroup group, bool with_attachment_only) {
             if ((group == null)) {
                 return null;
             }
@@ -1106,7 +1088,7 @@ namespace Internet.NNTP.Client {
         /// <summary>
         /// This returns the queue length after adding the probe, not a query handle.
         /// </summary>
-        public int readAttachemntName(cMessage msg) {
+        public int readAttachmentName(cMessage msg) {
             addQuery(new cQueryAttachmentProbe(msg));
             return this._synList.Count;
         }
@@ -1126,11 +1108,9 @@ namespace Internet.NNTP.Client {
         }
 
         public bool use_proxy {
-            [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             get {
                 return this._use_proxy;
             }
-            [param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             set {
                 this._use_proxy = value;
             }
@@ -1214,11 +1194,9 @@ namespace Internet.NNTP.Client {
         }
         
         public bool active {
-            [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             get {
                 return this._active;
             }
-            [param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             set {
                 this._active = value;
             }
@@ -1297,7 +1275,6 @@ namespace Internet.NNTP.Client {
             return null;
         }
         
-        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public bool subscribe_group(cGroup group) {
             if (((group != null) 
                         && !this._sub_groups_table.Contains(group.name))) {
@@ -1315,7 +1292,6 @@ namespace Internet.NNTP.Client {
             return i;
         }
         
-        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public bool IsArticleOnServer(string msg_id) {
             cGroup group;
             IDictionaryEnumerator enumer = sub_groups_table().GetEnumerator();
@@ -1358,14 +1334,13 @@ namespace Internet.NNTP.Client {
             return null;
         }
         
-        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public bool IsArticleOnServer_Net(string msg_id) {
             return true;
         }
         
         /// <summary>
         /// Connections are started before the lock is taken. The query gets the server's retry
-        /// count and is marked 1001 once it is queued.
+        /// count and is marked ST_WAITING once it is queued.
         /// </summary>
         public cQuery addQuery(cQuery query) {
             this.start();
@@ -1376,7 +1351,7 @@ namespace Internet.NNTP.Client {
 
             this._synList.Add(query);
             
-            query.state = 1001;
+            query.state = (int)cQuery.ST_WAITING;
             System.Threading.Monitor.Exit(this._synList.SyncRoot);
 
             return query;
@@ -1410,7 +1385,7 @@ namespace Internet.NNTP.Client {
             }
             this._synList.Insert(item_pos, query);
             
-            query.state = 1001;
+            query.state = (int)cQuery.ST_WAITING;
             System.Threading.Monitor.Exit(this._synList.SyncRoot);
 
             return query;
@@ -1430,7 +1405,6 @@ namespace Internet.NNTP.Client {
             return tmp;
         }
         
-        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public bool retryQuery(cQuery query) {
             System.Threading.Monitor.Enter(this._synList.SyncRoot);
             bool status = true;
@@ -1449,7 +1423,7 @@ namespace Internet.NNTP.Client {
                     this._synList.Insert(9, query);
                 }
 
-                query.state = 1001;
+                query.state = (int)cQuery.ST_WAITING;
             }
             else {
                 status = false;
@@ -1508,8 +1482,7 @@ namespace Internet.NNTP.Client {
             }
         }
         
-        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-        public bool pause([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]bool Synchro, uint wait_timeout) {
+        public bool pause(bool wait, uint wait_timeout) {
             // The lock is taken on the list before the null check in the loop, so a null list
             // throws here.
             System.Threading.Monitor.Enter(this._array_connections);
@@ -1533,8 +1506,7 @@ namespace Internet.NNTP.Client {
         /// <summary>
         /// The queue is cleared before shutdown, so connections find no further work.
         /// </summary>
-        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-        public bool abort([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]bool Synchro, int wait_timeout) {
+        public bool abort(bool wait, int wait_timeout) {
             this._synList.Clear();
             System.Threading.Monitor.Enter(this._array_connections);
             this._state = cServer.State.Aborting;
@@ -1545,7 +1517,7 @@ namespace Internet.NNTP.Client {
             System.Threading.Monitor.Exit(this._array_connections);
 
             bool running = false;
-            if (Synchro) {
+            if (wait) {
                 int j;
                 // The wait runs in steps of at most 100 ms until no connection runs or
                 // wait_timeout reaches zero or below. Example: 250 waits 100, 100, then 50.
@@ -1557,7 +1529,7 @@ namespace Internet.NNTP.Client {
                     else {
                         sleep_time = 100;
                     }
-                    Sleep(((uint)(sleep_time)));
+                    System.Threading.Thread.Sleep(sleep_time);
                     wait_timeout = (wait_timeout - 100);
                     System.Threading.Monitor.Enter(this._array_connections);
                     running = false;
@@ -1597,7 +1569,6 @@ namespace Internet.NNTP.Client {
         /// This moves Starting to Running once every connection runs. Any other state is left as
         /// it is and is not running.
         /// </summary>
-        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public bool IsRunning() {
             if ((this._state == cServer.State.Running)) {
                 return true;
@@ -1618,7 +1589,6 @@ namespace Internet.NNTP.Client {
             return serv_running;
         }
         
-        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public bool IsStarting() {
             if ((this._state == cServer.State.Starting)) {
                 bool serv_running = true;
@@ -1639,7 +1609,6 @@ namespace Internet.NNTP.Client {
         /// <summary>
         /// Stopping turns into Standby once every connection reports stopped.
         /// </summary>
-        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public bool IsStopping() {
             if ((this._state == cServer.State.Stopping)) {
                 bool serv_stopped = true;
@@ -1660,7 +1629,6 @@ namespace Internet.NNTP.Client {
         /// <summary>
         /// IsStopping is called first, so a finished stop shows as Standby.
         /// </summary>
-        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public bool IsStandby() {
             this.IsStopping();
 
@@ -1670,7 +1638,6 @@ namespace Internet.NNTP.Client {
         /// <summary>
         /// Pausing turns into Paused once every connection reports stopped.
         /// </summary>
-        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public bool IsPausing() {
             if ((this._state == cServer.State.Pausing)) {
                 bool serv_stopped = true;
@@ -1691,7 +1658,6 @@ namespace Internet.NNTP.Client {
         /// <summary>
         /// IsPausing is called first, so a finished pause shows as Paused.
         /// </summary>
-        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public bool IsPaused() {
             this.IsPausing();
             return (this._state == cServer.State.Paused);
@@ -1700,7 +1666,6 @@ namespace Internet.NNTP.Client {
         /// <summary>
         /// Aborting returns to Running once every connection is idle.
         /// </summary>
-        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public bool IsAborting() {
             if ((this._state == cServer.State.Aborting)) {
                 bool serv_idle = true;
@@ -1718,7 +1683,6 @@ namespace Internet.NNTP.Client {
             return this._state == cServer.State.Aborting;
         }
         
-        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public bool IsIdle() {
             System.Threading.Monitor.Enter(this._array_connections);
             for (int i = 0; (this._array_connections != null) && (i < this._array_connections.Count); i = (i + 1)) {

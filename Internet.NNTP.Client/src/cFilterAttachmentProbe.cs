@@ -26,7 +26,6 @@ namespace Internet.NNTP.Client
     /// seconds; time while a server is paused does not count. A message already verified is
     /// probed again only when out_value is true. Returns true when all were answered.
     /// </summary>
-    [return: MarshalAs(UnmanagedType.U1)]
     public override bool filter(object in_value, object param, object out_value)
     {
       SortedList servers = (SortedList)param;
@@ -44,7 +43,7 @@ namespace Internet.NNTP.Client
       if(servers.Count == 0)
         return _count_messages == 0;
       for(int i = 0; i < servers.Count; i++)
-        ((cServer)servers.GetByIndex(i))._event_finish__message_attachment_probe += new eventHandlerAttachmentProbe(handlerAttachmentProbe);
+        ((cServer)servers.GetByIndex(i))._event_finish_message_attachment_probe += new eventHandlerAttachmentProbe(handlerAttachmentProbe);
       _event_time = DateTime.Now;
       foreach(cMessage article in probes)
       {
@@ -55,7 +54,7 @@ namespace Internet.NNTP.Client
             server = (cServer)servers.GetByIndex(i);
             break;
           }
-        server.readAttachemntName(article);
+        server.readAttachmentName(article);
       }
       while(msg_table.Count > 0 && DateTime.Now.Subtract(_event_time).TotalSeconds < 31)
       {
@@ -65,7 +64,7 @@ namespace Internet.NNTP.Client
             _event_time = DateTime.Now;
       }
       for(int i = 0; i < servers.Count; i++)
-        ((cServer)servers.GetByIndex(i))._event_finish__message_attachment_probe -= new eventHandlerAttachmentProbe(handlerAttachmentProbe);
+        ((cServer)servers.GetByIndex(i))._event_finish_message_attachment_probe -= new eventHandlerAttachmentProbe(handlerAttachmentProbe);
       return msg_table.Count == 0;
     }
     /// <summary>

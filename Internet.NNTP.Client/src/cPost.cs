@@ -261,7 +261,7 @@ namespace Internet.NNTP.Client
         /// this cPost and then assigns them to the server list.
         /// </summary>
         /// <param name="servers"></param>
-        public void set_server_list(SortedList servers, [MarshalAs(UnmanagedType.U1)] bool fullscan)
+        public void set_server_list(SortedList servers, bool fullscan)
         {
             // A null collection leaves the server list unchanged.
             if (servers != null)
@@ -293,8 +293,7 @@ namespace Internet.NNTP.Client
         /// messages that are contained with this cPost and then assigns them to the group list.
         /// </summary>
         /// <param name="server"></param>
-        [return: MarshalAs(UnmanagedType.U1)]
-        public bool set_group_list(cServer server, [MarshalAs(UnmanagedType.U1)] bool fullscan)
+        public bool set_group_list(cServer server, bool fullscan)
         {
             // A null server counts as not carrying the post, and the group list is left as it was.
             if (server == null)
@@ -355,36 +354,36 @@ namespace Internet.NNTP.Client
         /// <returns></returns>
         public string choose_subject()
         {
-            // The poll counts subject lengths, not subject texts. Two different subjects of the
+            // The poll counts subject votes, not subject texts. Two different subjects of the
             // same length vote together.
             int subcount = 0;
-            SortedList lengths = new SortedList();
+            SortedList votes = new SortedList();
             IDictionaryEnumerator mE = _message_table.GetEnumerator();
             while (mE.MoveNext())
             {
                 // first find how many messages have that length
                 int msglen = ((cFullMessage)mE.Value).subject.Length;
-                if (lengths.ContainsKey(msglen))
+                if (votes.ContainsKey(msglen))
                 {
-                    subcount = (int)lengths[msglen];
+                    subcount = (int)votes[msglen];
                     subcount++;
-                    lengths[msglen] = subcount;
+                    votes[msglen] = subcount;
                 }
                 else
-                    lengths.Add(msglen, 1);
+                    votes.Add(msglen, 1);
             }
             // find the largest one now
-            for (int i = 0; i < lengths.Count; i++)
+            for (int i = 0; i < votes.Count; i++)
             {
-                if (subcount <= (int)lengths.GetByIndex(i))
-                    subcount = (int)lengths.GetByIndex(i);
+                if (subcount <= (int)votes.GetByIndex(i))
+                    subcount = (int)votes.GetByIndex(i);
             }
             // get the largest size, use this to determine which subject is the agreed-upon
-            int largest = lengths.IndexOfValue(subcount);
+            int largest = votes.IndexOfValue(subcount);
             if (largest >= 0)
             {
                 // found it
-                int sizecheck = (int)lengths.GetKey(largest);
+                int sizecheck = (int)votes.GetKey(largest);
                 // A winning length of zero leaves the current subject unchanged.
                 if (sizecheck > 0)
                 {
@@ -414,8 +413,8 @@ namespace Internet.NNTP.Client
         public string choose_filename()
         {
             string filename = null;
-            int checksum, largest;
-            SortedList lengths = new SortedList();
+            int count, largest;
+            SortedList votes = new SortedList();
             IDictionaryEnumerator mE = _message_table.GetEnumerator();
             while (mE.MoveNext())
             {
@@ -424,28 +423,28 @@ namespace Internet.NNTP.Client
                 if (filename != null && filename.Length > 0)
                 {
                     // make sure to put the filenames into a sorted list
-                    if (lengths.ContainsKey(filename))
+                    if (votes.ContainsKey(filename))
                     {
-                        checksum = (int)lengths[filename];
-                        checksum++;
-                        lengths[filename] = checksum;
+                        count = (int)votes[filename];
+                        count++;
+                        votes[filename] = count;
                     }
                     else
                     {
-                        lengths.Add(filename, 1);
+                        votes.Add(filename, 1);
                     }
                 }
             }
             // find the first file name that has the largest count
             largest = 0;
-            for (int i = 0; i < lengths.Count; i++)
+            for (int i = 0; i < votes.Count; i++)
             {
                 // The comparison is strict, so on a tie the name that sorts first in the
                 // SortedList wins. For example, "a.rar" x2 and "b.rar" x2 give "a.rar".
-                if ((int)lengths.GetByIndex(i) > largest)
+                if ((int)votes.GetByIndex(i) > largest)
                 {
-                    largest = (int)lengths.GetByIndex(i);
-                    filename = (string)lengths.GetKey(i);
+                    largest = (int)votes.GetByIndex(i);
+                    filename = (string)votes.GetKey(i);
                 }
             }
             // With no votes, filename still holds the last attachment name read, which was null or
@@ -477,13 +476,12 @@ namespace Internet.NNTP.Client
         /// An optional flag that forces the post to not have to check the filename.
         /// </summary>
         /// <returns></returns>
-        [return: MarshalAs(UnmanagedType.U1)]
         public bool IsFileNameVerified() { return _state.IsFlagSet((uint)Flag.FileNameVerified); }
         /// <summary>
         /// Assign the state of the FileNameVerified flag.
         /// </summary>
         /// <param name="val"></param>
-        public void setFileNameVerified([MarshalAs(UnmanagedType.U1)] bool val)
+        public void setFileNameVerified(bool val)
         {
             // Only the FileNameVerified bit is changed. Other state bits are kept.
             if (val) _state.setFlag((uint)Flag.FileNameVerified);

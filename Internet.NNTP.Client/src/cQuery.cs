@@ -205,15 +205,14 @@ namespace Internet.NNTP.Client
     /// ArrayList of sub-queries.
     /// </summary>
     public ArrayList subquery_list {
-      // There is no setter and nothing in this class assigns the list, so it can be null. Callers
-      // change the contents, not the reference.
+      // There is no setter: callers change the contents, not the reference.
       get { return _subquery_list; }
     }
 
     /// <summary>
     /// Is this query created - not yet processed.
     /// </summary>
-    public bool IsCrearted() { return (_state == (int)ST_CREATED); }
+    public bool IsCreated() { return (_state == (int)ST_CREATED); }
 
     /// <summary>
     /// Is this query waiting to process.
@@ -255,8 +254,7 @@ namespace Internet.NNTP.Client
       // The first recorded completion for a server counts as 1.
       int i = 1;
       // Counts are keyed by server name, so two server objects with the same name share one
-      // counter. _history_list must be assigned through HistoryList first; nothing in this class
-      // creates it.
+      // counter.
       if(_history_list.Contains(srv.name))
       {
 	// The SortedList holds boxed ints, so this unbox only works while every stored value is an

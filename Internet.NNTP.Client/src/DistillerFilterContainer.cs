@@ -5,8 +5,7 @@ namespace Internet.NNTP.Client
 	{
     protected SortedList _filter_list;
     /// <summary>
-    /// Filters are keyed by name. The name is set only through the setter, so each one here is
-    /// still null, and SortedList.Add throws on a null key.
+    /// Filters are keyed by the name each one's constructor gives it.
     /// </summary>
     public DistillerFilterContainer()
     {

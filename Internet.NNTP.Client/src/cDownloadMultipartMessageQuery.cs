@@ -70,16 +70,16 @@ namespace Internet.NNTP.Client
                 msgin = (cMessageID)mE.Value;
                 // only bother doing it if it isn't already existing or isn't already
                 // initialized
-                if (msgin.state != 4 && msgin.state != 5)
+                if (msgin.state != (int)cMessageID.State.Downloaded && msgin.state != (int)cMessageID.State.Decoded)
                 {
-                    msgin.state = 2;
+                    msgin.state = (int)cMessageID.State.Requested;
                     msgqry = new cMessage();
                     msgqry.id = msgin.id;
                     msgqry.attachment_part = (uint)msgin.part;
                     // add it to the sub-query
                     subquery_list.Add(
                         new cDownloadMessageQuery(
-                            (cQuery)this, msgqry, servers, groups
+                            this, msgqry, servers, groups
                             )
                         );
                 } // end of checking downloaded messages

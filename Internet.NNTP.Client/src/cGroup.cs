@@ -34,8 +34,8 @@ namespace Internet.NNTP.Client
 		public enum Status
 		{
 			CacheLoaded=0x0001,
-			NetLoading=0x0002,
-			NetLoaded=0x0004
+			NetLoaded=0x0002,
+			NetLoading=0x0004
 		}
 		public enum Mode
 		{
@@ -262,24 +262,24 @@ namespace Internet.NNTP.Client
 			{
 				lock(_messagetable.SyncRoot)
 				{
-					cMessage[] _mid = new cMessage[_messagetable.Count];
-					_messagetable.Values.CopyTo(_mid,0);
-					for(int i=0;i<_mid.Length;i++)
+					cMessage[] messages = new cMessage[_messagetable.Count];
+					_messagetable.Values.CopyTo(messages,0);
+					for(int i=0;i<messages.Length;i++)
 					{
-						if(attachment_only && !_mid[i].IsAttachmentPart())
+						if(attachment_only && !messages[i].IsAttachmentPart())
 							continue;
-						mid=_mid[i].message_ident;
+						mid=messages[i].message_ident;
 						if( !_message_table.ContainsKey(mid.id) )
 						{
 							_message_table.Add(mid.id, mid);
 						}
 						// Parts are grouped by lite_subject: an existing full message gets the
 						// part added, otherwise a new one is created with this group's name.
-						s=(cFullMessage)full_message_table()[_mid[i].lite_subject];
+						s=(cFullMessage)full_message_table()[messages[i].lite_subject];
 						if(s!=null)
-							s.add(_mid[i]);
+							s.add(messages[i]);
 						else
-							full_message_table().Add(_mid[i].lite_subject, new cFullMessage(_mid[i], name));
+							full_message_table().Add(messages[i].lite_subject, new cFullMessage(messages[i], name));
 
 					}
 					_messagetable.Clear();
@@ -299,7 +299,7 @@ namespace Internet.NNTP.Client
 		public unsafe bool IsCacheLoaded()
 		{
 			// Tests the CacheLoaded bit.
-			return (bool) Module.FlagIsSet(_flag, (uint) Status.CacheLoaded);
+			return Module.FlagIsSet(_flag, (uint) Status.CacheLoaded);
 		}
 		
 		public unsafe void SetCacheLoaded(bool value)
@@ -316,31 +316,10 @@ namespace Internet.NNTP.Client
 		
 		public unsafe bool IsNetLoaded()
 		{
-			// Note the pairing: IsNetLoaded and SetNetLoaded use the NetLoading bit, while
-			// IsUpdating and SetUpdating use the NetLoaded bit.
-			return (bool) Module.FlagIsSet(_flag, (uint) Status.NetLoading);
+			return Module.FlagIsSet(_flag, (uint) Status.NetLoaded);
 		}
 		
 		public unsafe void SetNetLoaded(bool value)
-		{
-			if (value)
-			{
-				Module.FlagSet(_flag, (uint) Status.NetLoading, 0u);
-			}
-			else
-			{
-				Module.FlagClean(_flag, (uint) Status.NetLoading);
-			}
-		}
-		/// <summary>
-		/// Истина, если идёт загрузка данных с сети.
-		/// </summary>
-		public unsafe bool IsUpdating()
-		{
-			return (bool) Module.FlagIsSet(_flag, (uint) Status.NetLoaded);
-		}
-		
-		public unsafe void SetUpdating(bool value)
 		{
 			if (value)
 			{
@@ -349,6 +328,25 @@ namespace Internet.NNTP.Client
 			else
 			{
 				Module.FlagClean(_flag, (uint) Status.NetLoaded);
+			}
+		}
+		/// <summary>
+		/// Истина, если идёт загрузка данных с сети.
+		/// </summary>
+		public unsafe bool IsUpdating()
+		{
+			return Module.FlagIsSet(_flag, (uint) Status.NetLoading);
+		}
+		
+		public unsafe void SetUpdating(bool value)
+		{
+			if (value)
+			{
+				Module.FlagSet(_flag, (uint) Status.NetLoading, 0u);
+			}
+			else
+			{
+				Module.FlagClean(_flag, (uint) Status.NetLoading);
 			}
 		}
 
