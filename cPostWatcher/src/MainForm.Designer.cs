@@ -139,7 +139,7 @@ namespace cPostWatcher
 			this.splVertical = new System.Windows.Forms.Splitter();
 			this.panel2 = new System.Windows.Forms.Panel();
 			this.tabControlMain = new System.Windows.Forms.TabControl();
-			this.tbJobs = new System.Windows.Forms.TabPage();
+			this.tbScans = new System.Windows.Forms.TabPage();
 			this.trvScans = new System.Windows.Forms.TreeView();
 			this.cmScansPanel = new System.Windows.Forms.ContextMenu();
 			this.cmUpdateScans = new System.Windows.Forms.MenuItem();
@@ -153,7 +153,7 @@ namespace cPostWatcher
 			this.tbPost = new System.Windows.Forms.TabPage();
 			this.trvPosts = new System.Windows.Forms.TreeView();
 			this.cmPostsPanel = new System.Windows.Forms.ContextMenu();
-			this.miDownloadPost = new System.Windows.Forms.MenuItem();
+			this.cmiDownloadPost = new System.Windows.Forms.MenuItem();
 			this.menuItem17 = new System.Windows.Forms.MenuItem();
 			this.cmiUpdatePost = new System.Windows.Forms.MenuItem();
 			this.cmiVerifyFilenames = new System.Windows.Forms.MenuItem();
@@ -214,7 +214,7 @@ namespace cPostWatcher
 			this.groupBox4.SuspendLayout();
 			this.panel2.SuspendLayout();
 			this.tabControlMain.SuspendLayout();
-			this.tbJobs.SuspendLayout();
+			this.tbScans.SuspendLayout();
 			this.tbPost.SuspendLayout();
 			this.tabJobs.SuspendLayout();
 			this.panel3.SuspendLayout();
@@ -1123,7 +1123,7 @@ namespace cPostWatcher
 			// tabControlMain
 			// 
 			this.tabControlMain.Alignment = System.Windows.Forms.TabAlignment.Bottom;
-			this.tabControlMain.Controls.Add(this.tbJobs);
+			this.tabControlMain.Controls.Add(this.tbScans);
 			this.tabControlMain.Controls.Add(this.tbPost);
 			this.tabControlMain.Controls.Add(this.tabJobs);
 			this.tabControlMain.Dock = System.Windows.Forms.DockStyle.Fill;
@@ -1133,14 +1133,14 @@ namespace cPostWatcher
 			this.tabControlMain.Size = new System.Drawing.Size(200, 77);
 			this.tabControlMain.TabIndex = 3;
 			// 
-			// tbJobs
+			// tbScans
 			// 
-			this.tbJobs.Controls.Add(this.trvScans);
-			this.tbJobs.Location = new System.Drawing.Point(4, 4);
-			this.tbJobs.Name = "tbJobs";
-			this.tbJobs.Size = new System.Drawing.Size(192, 48);
-			this.tbJobs.TabIndex = 0;
-			this.tbJobs.Text = "Scan";
+			this.tbScans.Controls.Add(this.trvScans);
+			this.tbScans.Location = new System.Drawing.Point(4, 4);
+			this.tbScans.Name = "tbScans";
+			this.tbScans.Size = new System.Drawing.Size(192, 48);
+			this.tbScans.TabIndex = 0;
+			this.tbScans.Text = "Scan";
 			// 
 			// trvScans
 			// 
@@ -1252,7 +1252,7 @@ namespace cPostWatcher
 			// cmPostsPanel
 			// 
 			this.cmPostsPanel.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-																						 this.miDownloadPost,
+																						 this.cmiDownloadPost,
 																						 this.menuItem17,
 																						 this.cmiUpdatePost,
 																						 this.cmiVerifyFilenames,
@@ -1267,13 +1267,13 @@ namespace cPostWatcher
 																						 this.menuItem19,
 																						 this.menuItem18,
 																						 this.cmiRemoveAndCleanPost});
-			this.cmPostsPanel.Popup += new System.EventHandler(this.cmPostsView_Popup);
+			this.cmPostsPanel.Popup += new System.EventHandler(this.cmPostsPanel_Popup);
 			// 
-			// miDownloadPost
+			// cmiDownloadPost
 			// 
-			this.miDownloadPost.Index = 0;
-			this.miDownloadPost.Text = "Download";
-			this.miDownloadPost.Click += new System.EventHandler(this.cmiDownloadPost_Click);
+			this.cmiDownloadPost.Index = 0;
+			this.cmiDownloadPost.Text = "Download";
+			this.cmiDownloadPost.Click += new System.EventHandler(this.cmiDownloadPost_Click);
 			// 
 			// menuItem17
 			// 
@@ -1284,7 +1284,7 @@ namespace cPostWatcher
 			// 
 			this.cmiUpdatePost.Index = 2;
 			this.cmiUpdatePost.Text = "Update From Scan";
-			this.cmiUpdatePost.Click += new System.EventHandler(this.miUpdatePost_Click);
+			this.cmiUpdatePost.Click += new System.EventHandler(this.cmiUpdatePost_Click);
 			// 
 			// cmiVerifyFilenames
 			// 
@@ -1625,7 +1625,7 @@ namespace cPostWatcher
 			this.groupBox4.ResumeLayout(false);
 			this.panel2.ResumeLayout(false);
 			this.tabControlMain.ResumeLayout(false);
-			this.tbJobs.ResumeLayout(false);
+			this.tbScans.ResumeLayout(false);
 			this.tbPost.ResumeLayout(false);
 			this.tabJobs.ResumeLayout(false);
 			this.panel3.ResumeLayout(false);

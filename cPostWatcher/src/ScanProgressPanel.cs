@@ -396,7 +396,7 @@ namespace cPostWatcher
 			this.chkbKeepAttachmentOnly.Size = new System.Drawing.Size(160, 16);
 			this.chkbKeepAttachmentOnly.TabIndex = 7;
 			this.chkbKeepAttachmentOnly.Text = "With Attachments Only";
-			this.chkbKeepAttachmentOnly.Click += new System.EventHandler(this.chkbKeepAttachmentOnly_CheckedChanged);
+			this.chkbKeepAttachmentOnly.Click += new System.EventHandler(this.chkbKeepAttachmentOnly_Click);
 			// 
 			// rbAttVerSmart
 			// 
@@ -533,7 +533,7 @@ namespace cPostWatcher
 		}
 		private void InitializeScanGui()
 		{
-			Globals.log.write( 16,
+			Globals.log.write( (uint)Globals.LogLevel.GeneralDetails,
 				"ScanProgressPanel: New Scan - "+scan.name);
 
 			treeView.Nodes.Clear();
@@ -631,7 +631,7 @@ namespace cPostWatcher
 					{
 						int attachments_count = 0;
 						int verified_attachments_count = 0;
-						int accepted_atachments_count = 0;
+						int accepted_attachments_count = 0;
 						foreach(Internet.NNTP.Client.cFullMessage full_message in scan.message_pool)
 						{
 							// Messages with no attachment, or whose check failed, are left out of
@@ -643,7 +643,7 @@ namespace cPostWatcher
 									verified_attachments_count++;
 								else
 									if(full_message.IsAttachmentNameAccepted())
-									accepted_atachments_count++;
+									accepted_attachments_count++;
 							}
 						}
 						if(attachments_count > 0)
@@ -651,11 +651,11 @@ namespace cPostWatcher
 							// Verified and name-accepted attachments are counted separately, and
 							// both count as done. For example, 3 verified plus 2 accepted of 10
 							// gives 50.
-							percent = Math.Min(100,(verified_attachments_count + accepted_atachments_count)*100/attachments_count);
+							percent = Math.Min(100,(verified_attachments_count + accepted_attachments_count)*100/attachments_count);
 
 							this.lbAllAttachmentsCount.Text = attachments_count.ToString(); 
 							this.lbCheckedAttachmentsCount.Text = verified_attachments_count.ToString(); 
-							this.lbAcceptedAttachmentsCount.Text = accepted_atachments_count.ToString(); 
+							this.lbAcceptedAttachmentsCount.Text = accepted_attachments_count.ToString(); 
 
 							panelProgressAttachments.Show("%"+percent.ToString(),percent);
 						}
@@ -664,7 +664,7 @@ namespace cPostWatcher
 					}
 					// Clearing Tag after completion means the next update rebuilds the whole view,
 					// even for the same scan object.
-					if(scan.IsComplited())
+					if(scan.IsCompleted())
 						Tag = null;
 				}
 			}
@@ -818,7 +818,7 @@ namespace cPostWatcher
 				scan.attachment_control = Scan.AttachmentControl.Online;
 		}
 
-		private void chkbKeepAttachmentOnly_CheckedChanged(object sender, System.EventArgs e)
+		private void chkbKeepAttachmentOnly_Click(object sender, System.EventArgs e)
 		{
 			if(scan!=null)
 				scan.keep_attachment_only = chkbKeepAttachmentOnly.Checked;

@@ -74,11 +74,8 @@ namespace cPostWatcher
 			 get{return _message_number;}
 			 set {_message_number = value;}
 		 }
-		/// <summary>
-		/// Hides the base class state with this job's own states.
-		/// </summary>
-		private new State _state;
-		 public 	new State state{
+		private State _state;
+		 public 	State state{
 			 get{return _state;}
 			 set {_state = value;}
 		 }

@@ -76,7 +76,7 @@ namespace cPostWatcher
 		{							
 			if( this.lvMessage.Tag == null)
 			{
-				MainForm.MessageBeep(0);
+				System.Media.SystemSounds.Beep.Play();
 				return;
 			}
 			
@@ -123,7 +123,7 @@ namespace cPostWatcher
 		{
 			// Returns when the form or the log list is gone, so late log calls from job threads
 			// during shutdown are dropped.
-			if( this == null || this.IsDisposed || this.lbLog.IsDisposed )
+			if( this.IsDisposed || this.lbLog.IsDisposed )
 				return;
 
 			lock( this.lbLog )
@@ -163,41 +163,41 @@ namespace cPostWatcher
 		private void cbxNntpErrors_CheckedChanged(object sender, System.EventArgs e)
 		{
 			if( this.cbxNntpErrors.Checked )
-				this.setLogLevel( (int)MessagLevelNames.NNTP_error, 0);
+				this.setLogLevel( (int)MessageLevelNames.NNTP_error, 0);
 			else
-				this.setLogLevel( 0, (int)MessagLevelNames.NNTP_error);
+				this.setLogLevel( 0, (int)MessageLevelNames.NNTP_error);
 		}
 
 		private void cbxNntpSession_CheckedChanged(object sender, System.EventArgs e)
 		{
 			if( this.cbxNntpSession.Checked )
-				this.setLogLevel( (int)MessagLevelNames.NNTP_session, 0);
+				this.setLogLevel( (int)MessageLevelNames.NNTP_session, 0);
 			else
-				this.setLogLevel( 0, (int)MessagLevelNames.NNTP_session);
+				this.setLogLevel( 0, (int)MessageLevelNames.NNTP_session);
 		}
 
 		private void cbxNntpDetails_CheckedChanged(object sender, System.EventArgs e)
 		{
 			if( this.cbxNntpDetails.Checked )
-				this.setLogLevel( (int)MessagLevelNames.NNTP_details, 0);
+				this.setLogLevel( (int)MessageLevelNames.NNTP_details, 0);
 			else
-				this.setLogLevel( 0, (int)MessagLevelNames.NNTP_details);
+				this.setLogLevel( 0, (int)MessageLevelNames.NNTP_details);
 		}
 
 		private void cbxGeneralErrors_CheckedChanged(object sender, System.EventArgs e)
 		{
 			if( this.cbxGeneralErrors.Checked )
-				this.setLogLevel( (int)MessagLevelNames.General_error, 0);
+				this.setLogLevel( (int)MessageLevelNames.General_error, 0);
 			else
-				this.setLogLevel( 0, (int)MessagLevelNames.General_error);
+				this.setLogLevel( 0, (int)MessageLevelNames.General_error);
 		}
 
 		private void cbxGeneralDetails_CheckedChanged(object sender, System.EventArgs e)
 		{
 			if( this.cbxGeneralDetails.Checked )
-				this.setLogLevel( (int)MessagLevelNames.General_details, 0);
+				this.setLogLevel( (int)MessageLevelNames.General_details, 0);
 			else
-				this.setLogLevel( 0, (int)MessagLevelNames.General_details);
+				this.setLogLevel( 0, (int)MessageLevelNames.General_details);
 		}
 
 		
@@ -237,21 +237,21 @@ namespace cPostWatcher
 
 		private void btnLogFolderSelect_Click(object sender, System.EventArgs e)
 		{
-			this.FolderBrowserStorePath = new CP.Windows.Forms.ShellFolderBrowser();
+			this.folderBrowserLogPath = new CP.Windows.Forms.ShellFolderBrowser();
 
-			if(this.FolderBrowserStorePath.ShowDialog() != DialogResult.OK)
+			if(this.folderBrowserLogPath.ShowDialog() != DialogResult.OK)
 			{
-				this.FolderBrowserStorePath.Dispose();
+				this.folderBrowserLogPath.Dispose();
 				return;
 			}
 			
-			this.txtLogFileName.Text = this.FolderBrowserStorePath.FolderPath + "/postchatcher.log";
+			this.txtLogFileName.Text = this.folderBrowserLogPath.FolderPath + "/postchatcher.log";
 			// Backslashes become forward slashes and doubled slashes are collapsed. This covers a
 			// root folder path ending in a slash.
 			this.txtLogFileName.Text = this.txtLogFileName.Text.Replace( '\\', '/').Replace("//", "/");
 			this._logfile_name = this.txtLogFileName.Text;
 
-			this.FolderBrowserStorePath.Dispose();
+			this.folderBrowserLogPath.Dispose();
 		}
 
 		private void btnLogClear_Click(object sender, System.EventArgs e)
@@ -276,12 +276,10 @@ namespace cPostWatcher
 		{
 			if ( this.lbLog == null )
 			{
-				MainForm.MessageBeep(0);
+				System.Media.SystemSounds.Beep.Play();
 				return;
 			}
 			
-			ArrayList mfile = (ArrayList)this.lvMessage.Tag;
-
 			SaveFileDialog saveFileDialog = new SaveFileDialog();
 			saveFileDialog.InitialDirectory = ".";
 			saveFileDialog.Filter = "log files (*.log)|*.log|txt files (*.txt)|*.txt|All files (*.*)|*.*" ;
@@ -403,7 +401,7 @@ namespace cPostWatcher
 		{
 			object[] parameters = new object[1];
 			parameters[0] = panel;	
-			if ( this.tpProgress.IsHandleCreated == true )
+			if ( this.tpProgress.IsHandleCreated )
 				this.tpProgress.Invoke( new GuiDelegateSetProgressPanel(this.setProgressPanelGui), parameters);
 			else
 				this.setProgressPanelGui(panel);
@@ -424,7 +422,7 @@ namespace cPostWatcher
 		private void start_next_job()
 		{
 				System.Diagnostics.Trace.WriteLine("Entry of start_next_job function");
-				Globals.log.write((uint)MessagLevelNames.General_details, "Start Next Job entry");
+				Globals.log.write((uint)MessageLevelNames.General_details, "Start Next Job entry");
 
 				// A busy job must keep running, so this returns before touching the finished-job
 				// cleanup below.
@@ -529,7 +527,7 @@ namespace cPostWatcher
 				}
 				else if( current_job.job.GetType() == typeof(PostWatch) )
 				{
-					Globals.log.write((uint)MessagLevelNames.General_details, "Start Post Watch Job");
+					Globals.log.write((uint)MessageLevelNames.General_details, "Start Post Watch Job");
 					PostWatch job = (PostWatch)current_job.job;
 					job.state = (PostWatch.State)current_job.status;
 					switch (job.state)
@@ -586,14 +584,14 @@ namespace cPostWatcher
 							break;			
 
 						case PostWatch.State.RequestVerification :
-							Globals.log.write((uint)MessagLevelNames.General_details, "Verification");
+							Globals.log.write((uint)MessageLevelNames.General_details, "Verification");
 							this.current_job.status = (int)PostWatch.State.ProcessVerification;
 							job.post_event += new postEventHandler(this.postEvent_Handler);
 							job.start_online_verification();
 							break;
 
 						case PostWatch.State.RequestFilenameCheck :
-							Globals.log.write((uint)MessagLevelNames.General_details, "Filename Check");
+							Globals.log.write((uint)MessageLevelNames.General_details, "Filename Check");
 							this.current_job.status = (int)PostWatch.State.ProcessFilenameCheck;
 							job.post_event += new postEventHandler(this.postEvent_Handler);
 							job.start_filename_check();
@@ -641,14 +639,14 @@ namespace cPostWatcher
 			this.cbxJobWordFilter.Items.AddRange( this.config.wordFilterItems );
 			this.cbxJobWordFilter.Text = this.config.wordFilterActive;
 
-			this.nmUDPartsMin.Value = (decimal)this.config.filterPartsMin;
-			this.nmUDPartsMax.Value = (decimal)this.config.filterPartMax;
+			this.nmUDPartsMin.Value = this.config.filterPartsMin;
+			this.nmUDPartsMax.Value = this.config.filterPartMax;
 
 			this.txtFilterSize.Text = this.config.filterSize.ToString();
 			// A stored value of zero or less selects Less, and a positive value selects More.
 			// save_gui_config writes back only 0 or 1.
-			this.rbLess.Checked = (this.config.filterSizeMoreLess <= 0 ? true : false);
-			this.rbMore.Checked = (this.config.filterSizeMoreLess > 0 ? true : false);
+			this.rbLess.Checked = this.config.filterSizeMoreLess <= 0;
+			this.rbMore.Checked = this.config.filterSizeMoreLess > 0;
 
 			this.cbxNewUpdated.Checked = this.config.filterShowNew;
 
@@ -706,7 +704,7 @@ namespace cPostWatcher
 			try	{ this.config.filterSize				= long.Parse(this.txtFilterSize.Text);}
 			catch	{this.config.filterSize				= 0;}
 			
-			this.config.filterSizeMoreLess				= (this.rbLess.Checked == true ? 0 : 1 );
+			this.config.filterSizeMoreLess				= (this.rbLess.Checked ? 0 : 1 );
 
 			this.config.filterShowNew					= this.cbxNewUpdated.Checked;
 
@@ -739,8 +737,8 @@ namespace cPostWatcher
 
 		private void show_message_tip(ListViewItem item)
 		{
-			if(item == null && this.postToolTip != null)
-				this.postToolTip.RemoveAll();
+			if(item == null && this.postListToolTip != null)
+				this.postListToolTip.RemoveAll();
 			
 			// A null item, or an item whose Tag is null, leaves no tip.
 			cFullMessage msg = (item != null ? (cFullMessage)item.Tag : null);
@@ -748,17 +746,17 @@ namespace cPostWatcher
 			if( msg == null )
 				return;
 			
-			if ( this.postToolTip != null) 
+			if ( this.postListToolTip != null) 
 			{
-				this.postToolTip.RemoveAll();
+				this.postListToolTip.RemoveAll();
 			}
 			else
 			{
-				this.postToolTip = new ToolTip();
-				this.postToolTip.AutoPopDelay = 12000;
-				this.postToolTip.InitialDelay = 1000;
-				this.postToolTip.ReshowDelay = 10;
-				this.postToolTip.ShowAlways = false;
+				this.postListToolTip = new ToolTip();
+				this.postListToolTip.AutoPopDelay = 12000;
+				this.postListToolTip.InitialDelay = 1000;
+				this.postListToolTip.ReshowDelay = 10;
+				this.postListToolTip.ShowAlways = false;
 			}
 			int i, j;
 			cServer server;
@@ -797,31 +795,31 @@ namespace cPostWatcher
 				" - " + msg.address + 
 				"\nPosted " + msg.post_time.ToString();
 
-			postToolTip.SetToolTip(this.listViewPost, tip);
+			postListToolTip.SetToolTip(this.listViewPost, tip);
 		}
 
 
 		private void show_post_tip(ListViewItem item )
 		{
-			if(item == null && this.jobToolTip != null)
-				this.jobToolTip.RemoveAll();
+			if(item == null && this.jobListToolTip != null)
+				this.jobListToolTip.RemoveAll();
 			
 			cPostItem msg = (item != null ? (cPostItem)item.Tag : null);
 
 			if( msg == null )
 				return;
 			
-			if ( this.jobToolTip != null) 
+			if ( this.jobListToolTip != null) 
 			{
-				this.jobToolTip.RemoveAll();
+				this.jobListToolTip.RemoveAll();
 			}
 			else
 			{
-				this.jobToolTip = new ToolTip();
-				this.jobToolTip.AutoPopDelay = 12000;
-				this.jobToolTip.InitialDelay = 1000;
-				this.jobToolTip.ReshowDelay = 10;
-				this.jobToolTip.ShowAlways = false;
+				this.jobListToolTip = new ToolTip();
+				this.jobListToolTip.AutoPopDelay = 12000;
+				this.jobListToolTip.InitialDelay = 1000;
+				this.jobListToolTip.ReshowDelay = 10;
+				this.jobListToolTip.ShowAlways = false;
 			}
 			
 			string tip = msg.subject +
@@ -834,7 +832,7 @@ namespace cPostWatcher
 				"\nGroups - " + msg.groups +
 				"\nPosted " + msg.post_time.ToString();
 
-			jobToolTip.SetToolTip(listViewJob, tip);
+			jobListToolTip.SetToolTip(listViewJob, tip);
 		}
 
 

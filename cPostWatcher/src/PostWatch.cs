@@ -15,10 +15,6 @@ namespace cPostWatcher
 {
 	public class PostWatch : Job
 	{
-        public static Int32 MessageBeep(uint n)
-        {
-            return MainForm.MessageBeep(n);
-        }
         public enum State { Created, RequestWatch, ProcessWatch, RequestDownload, ProcessDownload, RequestWatch_Download, ProcessWatch_Download,
                            RequestFilenameCheck,ProcessFilenameCheck, RequestVerification, ProcessVerification, Success, Error, Aborted };
         // properties
@@ -151,7 +147,7 @@ namespace cPostWatcher
         public SortedList post_servers()
         {
             return post.get_server_list();
-        } // servers
+        } // post_servers
 
         public cGroup[] groups
         {
@@ -181,7 +177,7 @@ namespace cPostWatcher
         public SortedList groups_list()
         {
             return post.get_group_list();
-        } // groups
+        } // groups_list
 
         // methods
         public PostWatch()
@@ -937,20 +933,20 @@ namespace cPostWatcher
 			server._event_progress_messages_list_update -= messagesUpdate_Progress;
 			server._event_finish_messages_list_update -= messagesUpdate_Finish;
 			server._event_verify_message_list -= messages_Verify;
-		} // unsusbscribe_handlers
+		} // unsubscribe_handlers
 
         private void attachmentProbeProgress(object sender, eventArgsProgressAttachmentProbe e)
         {
             _event_time = DateTime.Now;
             int total = (e.count_done + e.count_all);
-            int percent_complite = (e.count_done * 100) / total;
+            int percent_complete = (e.count_done * 100) / total;
             if (state == State.ProcessWatch)
             {
-                invoke_update_event(new PostUpdateEventArg(PostUpdateEventArg.State.InProgress, "Checked " + percent_complite.ToString("d") + "% of " + total.ToString() + " attachments ...", percent_complite));
+                invoke_update_event(new PostUpdateEventArg(PostUpdateEventArg.State.InProgress, "Checked " + percent_complete.ToString("d") + "% of " + total.ToString() + " attachments ...", percent_complete));
             }
             else if (state == State.ProcessFilenameCheck)
             {
-                invoke_post_event(new postEventArg(postEventArg.State.InProgress, "Checked " + percent_complite.ToString("d") + "% of " + total.ToString() + " attachments ...", percent_complite));
+                invoke_post_event(new postEventArg(postEventArg.State.InProgress, "Checked " + percent_complete.ToString("d") + "% of " + total.ToString() + " attachments ...", percent_complete));
             } // if
          } // attachmentProbeProgress
         
@@ -966,7 +962,7 @@ namespace cPostWatcher
 			{
 				invoke_update_event(new PostUpdateEventArg(PostUpdateEventArg.State.InProgress, "Error updating group " + e.group.name + " : " + e.message));
 			} // if
-		} // startMessagesList
+		} // messagesUpdate_Started
 
 		public void messagesUpdate_Progress(object sender, eventArgsProgressMessagesList e)
 		{
@@ -992,7 +988,7 @@ namespace cPostWatcher
 				invoke_update_event(new PostUpdateEventArg(PostUpdateEventArg.State.InProgress, "Error updating group " + e.group.name + " : " + e.message));
 			} // if
 			
-		} // progressMessagesList
+		} // messagesUpdate_Progress
 
 		public void messagesUpdate_Finish(object sender, eventArgsFinishMessagesList e)
 		{
@@ -1018,15 +1014,15 @@ namespace cPostWatcher
 				} // if
 			} // foreach
 			if (done_count + aborted_count + error_count == _queue_array.Count) _done_event.Set();
-		} // finishMessagesList
+		} // messagesUpdate_Finish
 
 		public void mpMessageDownload_Started(object sender, eventArgsStartDownloadMultipartMessage e)
 		{
-		} // startmpMessageDownload
+		} // mpMessageDownload_Started
 
 		public void mpMessageDownload_Progress(object sender, eventArgsProgressDownloadMultipartMessage e)
 		{
-		} // progressmpMessageDownload
+		} // mpMessageDownload_Progress
 
 		public bool assemble_incomplete { get { return _assemble_incomplete; } set { _assemble_incomplete = value; } }
 
@@ -1070,24 +1066,24 @@ namespace cPostWatcher
 			}
 			if (_download_list != null && idx >= _download_list.Count) _done_event.Set ();
 			Monitor.Exit (this);
-		} // finishmpMessageDownload
+		} // mpMessageDownload_Finished
 
 		public void messageDownload_Started(object sender, eventArgsStartDownloadMessage e)
 		{
-		} // startMessageDownload
+		} // messageDownload_Started
 
 		public void messageDownload_Progress(object sender, eventArgsProgressDownloadMessage e)
 
 		{
             invoke_updated_event(null);
-		} // progressMessageDownload
+		} // messageDownload_Progress
 
 		public void messageDownload_Finished(object sender, eventArgsFinishDownloadMessage e)
 		{
 			Monitor.Enter(this);
 			_event_time = DateTime.Now;
 			cDownloadMultipartMessageQuery q = (cDownloadMultipartMessageQuery)e.query.creator_query;
-			string dir = store_path + "/" + ((cDownloadMultipartMessageQuery)e.query.creator_query).file.id + ".temp";
+			string dir = store_path + "/" + q.file.id + ".temp";
 			if (e.query.state == (int)cQuery.ST_DONE && e.query.body.Count > 0)
 			{
 				if (!Directory.Exists(dir))
@@ -1108,7 +1104,7 @@ namespace cPostWatcher
                 { 
                     attachment_name = attachment_file_name(attachment_name);
                     if (attachment_name != null && attachment_name.Length > 0)
-                         ((cDownloadMultipartMessageQuery)e.query.creator_query).file.attachment_name = attachment_name;
+                         q.file.attachment_name = attachment_name;
                     try
                     {
                         string dec_file_path = dir + "/" + e.query.article.id + ".dec";
@@ -1126,8 +1122,8 @@ namespace cPostWatcher
                         return;
                     } // try-catch
                     ((cMessageID)q.file.message_table()[e.query.article.id]).state = (int)cMessageID.State.Decoded;
-                    ulong procent_complite = (q.file.parts_decoded() * 100) / q.file.parts;
-                    invoke_download_event(new PostDownloadEventArg(progressReport.State.InProgress, q.file.attachment_name + "   - " + procent_complite.ToString() + "%", q.file));
+                    ulong percent_complete = (q.file.parts_decoded() * 100) / q.file.parts;
+                    invoke_download_event(new PostDownloadEventArg(progressReport.State.InProgress, q.file.attachment_name + "   - " + percent_complete.ToString() + "%", q.file));
                 } 
 				else if (e.query.retry_attempts <= 0)
 				{
@@ -1146,7 +1142,7 @@ namespace cPostWatcher
 			{
                 // failed to read from server, try to shift load to other server now;
                 if (e.query.server != null)
-                    Globals.log.write(256, "ERROR: Fail to download Part #" + e.query.article.attachment_part + " of file " + ((cDownloadMultipartMessageQuery)e.query.creator_query).file.attachment_name + " on server " + e.query.server.name);
+                    Globals.log.write((uint)cServer.LOG_MASK.NNTP_ERROR, "ERROR: Fail to download Part #" + e.query.article.attachment_part + " of file " + q.file.attachment_name + " on server " + e.query.server.name);
                 cServer newserver = null;
                 if (e.query.retry_attempts > 0)
                 {
@@ -1165,8 +1161,8 @@ namespace cPostWatcher
                 }
                 if (newserver != null)
                 {
-                    Globals.log.write(256, "ERROR: Will retry download Part #" + e.query.article.attachment_part + " of file " + ((cDownloadMultipartMessageQuery)e.query.creator_query).file.attachment_name + " on server " + newserver.name);
-                    ((cMessageID)q.file.message_table()[e.query.article.id]).state = 2;
+                    Globals.log.write((uint)cServer.LOG_MASK.NNTP_ERROR, "ERROR: Will retry download Part #" + e.query.article.attachment_part + " of file " + q.file.attachment_name + " on server " + newserver.name);
+                    ((cMessageID)q.file.message_table()[e.query.article.id]).state = (int)cMessageID.State.Requested;
                     newserver.retryQuery(e.query);
                 }
                 else
@@ -1175,7 +1171,7 @@ namespace cPostWatcher
                     ((cMessageID)q.file.message_table()[e.query.article.id]).state = (int)cMessageID.State.Error;
                     invoke_download_event(new PostDownloadEventArg(progressReport.State.InProgress, "Error happens in file '" + q.file.attachment_name + "'", q.file));
                 }
-            } // if (e.query.state == cQuery.ERROR)
+            } // if (e.query.state == cQuery.ST_ERROR)
 			q.file.verify_state ();
 			if (q.file.IsDone () || q.file.IsDecoded ()) ((cServer)sender).invoke_event (new eventArgsFinishDownloadMultipartMessage(q));
             SortedList select = VirtualServer.GetServerListByPriority(-1);
@@ -1193,7 +1189,7 @@ namespace cPostWatcher
                 
 			} // foreach
 			Monitor.Exit (this);
-		} // finishMessageDownload
+		} // messageDownload_Finished
         public static XmlSerializer serializer = new XmlSerializer(typeof(PostWatch));
         public static PostWatch Load(string filePath) // load serialized data from path
         {

@@ -3,7 +3,7 @@ namespace cPostWatcher
 	/// <summary>
 	/// The log levels as the log view names them; the values are those of Globals.LogLevel.
 	/// </summary>
-	public enum MessagLevelNames : uint
+	public enum MessageLevelNames : uint
 	{
 		NNTP_error = (uint)Globals.LogLevel.NntpError,
 		NNTP_session = (uint)Globals.LogLevel.NntpSession,

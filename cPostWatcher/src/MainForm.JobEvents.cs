@@ -120,7 +120,7 @@ namespace cPostWatcher
                 ((firstIndex >= 0) &&
                  (trvJobs.Nodes[firstIndex] == trSelectedNode)))
             {
-                MessageBeep(0); // Just say not OK
+                System.Media.SystemSounds.Beep.Play(); // Just say not OK
                 return;
             }
             int n = this.trvJobs.Nodes.IndexOf(trSelectedNode);
@@ -250,8 +250,8 @@ namespace cPostWatcher
             mw.name = "Message From " + work_post.from_name + " " + work_post.from_address;
             mw.choose_message(work_post);
             mw.servers = Globals.servers;
-            // The Message tab comes up empty now, when asked for, not when the queue reaches the
-            // read; it shows only the article of the last read asked for.
+            // The Message tab comes up empty at once; it shows only the article of the last read
+            // asked for.
             this.tpMessage.Tag = mw;
             this.lvMessage.Items.Clear();
             this.lvMessage.Tag = null;
@@ -311,7 +311,7 @@ namespace cPostWatcher
 
         #region Posts View Panel
 
-        private void cmPostsView_Popup(object sender, System.EventArgs e)
+        private void cmPostsPanel_Popup(object sender, System.EventArgs e)
         {
             if (cmPostsPanel == null)
             {
@@ -329,14 +329,14 @@ namespace cPostWatcher
             }
             else if (this.trvPosts.SelectedNode.Parent == null)
             {
-                miDownloadPost.Enabled = true;
+                cmiDownloadPost.Enabled = true;
                 cmiUpdatePost.Enabled = true;
                 cmiConfigurePost.Enabled = true;
                 cmiVerifyFilenames.Enabled = true;
             }
             else
             {
-                miDownloadPost.Enabled = false;
+                cmiDownloadPost.Enabled = false;
                 cmiUpdatePost.Enabled = false;
                 cmiConfigurePost.Enabled = false;
                 cmiVerifyFilenames.Enabled = false;
@@ -445,7 +445,7 @@ namespace cPostWatcher
         public void Scan_EventHandler(object sender, JobEventArg e)
         {
             if (this.InvokeRequired) { this.BeginInvoke(new JobEventHandler(this.Scan_EventHandler), new object[] { sender, e }); return; }
-            int i = 0;
+            int percent = 0;
             string msg = "";
             try
             {
@@ -470,9 +470,9 @@ namespace cPostWatcher
                             this.listViewPost.Hide();
                             this.sbpOps.Text = "Messages Update";
                             grp = (cGroup)e.tag;
-                            i = (int)(grp.message_table().Count * 100 / grp.server_info.messages_count);
-                            msg = grp.name + " - " + i.ToString() + "% of " + grp.server_info.messages_count.ToString();
-                            this.show_group_update_progress((Scan)sender, grp, i);
+                            percent = (int)(grp.message_table().Count * 100 / grp.server_info.messages_count);
+                            msg = grp.name + " - " + percent.ToString() + "% of " + grp.server_info.messages_count.ToString();
+                            this.show_group_update_progress((Scan)sender, grp, percent);
                             break;
                         }
                     case JobEventArg.State.ProgressMessagesUpdate:
@@ -480,19 +480,19 @@ namespace cPostWatcher
                             cGroup grp;
                             this.sbpOps.Text = "Messages Update";
                             grp = (cGroup)e.tag;
-                            i = (int)(grp.message_table().Count * 100 / grp.server_info.messages_count);
-                            msg = grp.name + " - " + i.ToString() + "% of " + grp.server_info.messages_count.ToString();
-                            this.show_group_update_progress((Scan)sender, grp, i);
+                            percent = (int)(grp.message_table().Count * 100 / grp.server_info.messages_count);
+                            msg = grp.name + " - " + percent.ToString() + "% of " + grp.server_info.messages_count.ToString();
+                            this.show_group_update_progress((Scan)sender, grp, percent);
                             break;
                         }
                     case JobEventArg.State.FinishGroupUpdate:
                         {
                             cGroup grp;
                             this.sbpOps.Text = "Messages Update";
-                            i = 100;
+                            percent = 100;
                             grp = (cGroup)e.tag;
-                            msg = grp.name + " - " + i.ToString() + "% of " + grp.server_info.messages_count.ToString();
-                            this.show_group_update_progress((Scan)sender, grp, i);
+                            msg = grp.name + " - " + percent.ToString() + "% of " + grp.server_info.messages_count.ToString();
+                            this.show_group_update_progress((Scan)sender, grp, percent);
                             break;
                         }
                     case JobEventArg.State.FinishMessagesUpdate:
@@ -526,9 +526,9 @@ namespace cPostWatcher
                             grp = (cGroup)e.tag;
                             if (((Scan)sender).state == Scan.State.ProcessFullLoad)
                             {
-                                i = 100;
+                                percent = 100;
                             }
-                            this.show_group_update_progress((Scan)sender, grp, i);
+                            this.show_group_update_progress((Scan)sender, grp, percent);
                             break;
                         }
                     case JobEventArg.State.StartedAssemblingMessages:
@@ -555,8 +555,8 @@ namespace cPostWatcher
                         {
                             this.sbpOps.Text = "Verifying attachments ...";
                             int[] progress = (int[])e.tag;
-                            i = (int)(progress[0]);
-                            msg = "Checked " + i.ToString() + "% of "  + progress[1] + " attachments";
+                            percent = progress[0];
+                            msg = "Checked " + percent.ToString() + "% of "  + progress[1] + " attachments";
                             break;
                         }
                     case JobEventArg.State.FinishAttachmentProbe:
@@ -570,7 +570,7 @@ namespace cPostWatcher
                         {
                             if (sender == this.current_job.job)
                             {
-                                this.current_job.status = JobRequest.job_status_enum.finished;
+                                this.current_job.status = (int)Scan.State.Success;
                             }
                             this.sbpOps.Text = "Scan Done";
                             Trace.WriteLine("Scan Finished message Scan_EventHandler scan: " +
@@ -581,7 +581,7 @@ namespace cPostWatcher
                         {
                             if (sender == this.current_job.job)
                             {
-                                this.current_job.status = JobRequest.job_status_enum.finished_OK;
+                                this.current_job.status = (int)Scan.State.Error;
                             }
                             this.sbpOps.Text = "Scan Failed";
                             msg = e.message;
@@ -592,7 +592,7 @@ namespace cPostWatcher
                         {
                             if (sender == this.current_job.job)
                             {
-                                this.current_job.status = JobRequest.job_status_enum.finished_error;
+                                this.current_job.status = (int)Scan.State.Aborted;
                             }
                             Trace.WriteLine("Scan Aborted message Scan_EventHandler scan: " + ((Scan)sender).name);
                             this.sbpOps.Text = "Scan Aborted";
@@ -605,7 +605,7 @@ namespace cPostWatcher
                             break;
                         }
                 }
-                this.show_progress_ops(msg, i);
+                this.show_progress_ops(msg, percent);
             }
             catch (Exception exc)
             {
@@ -761,7 +761,7 @@ namespace cPostWatcher
                 PostWatch pw = (PostWatch)sender;
                 cFullMessage fWork = null;
                 this.show_progress_job(pw.name, 0);
-                int i = 0;
+                int percent = 0;
                 switch (e.state)
                 {
                     case progressReport.State.InProgress:
@@ -778,7 +778,7 @@ namespace cPostWatcher
                                     fWork.setWanted(false);
                                 }
                                 this.show_file_watch(fWork, pw, false);
-                                i = (int)(fWork.parts_decoded() * 100 / fWork.parts);
+                                percent = (int)(fWork.parts_decoded() * 100 / fWork.parts);
                             }
                             break;
                         }
@@ -821,7 +821,7 @@ namespace cPostWatcher
                             break;
                         }
                 }
-                this.show_progress_ops(e.message, i);
+                this.show_progress_ops(e.message, percent);
             }
             catch (Exception exc)
             {
@@ -1008,8 +1008,8 @@ namespace cPostWatcher
             int i;
 
             string word = this.cbxJobWordFilter.Text.ToUpper();
-            int part_less = (int)this.nmUDPartsMin.Value;
-            int part_more = (int)this.nmUDPartsMax.Value;
+            int parts_min = (int)this.nmUDPartsMin.Value;
+            int parts_max = (int)this.nmUDPartsMax.Value;
 
             this.lblName.Tag = job;
             this.lblName.Text = job.name;
@@ -1045,11 +1045,11 @@ namespace cPostWatcher
                     {
                         show = false;
                     }
-                    else if ((part_less > 0) && (pi.parts < part_less))
+                    else if ((parts_min > 0) && (pi.parts < parts_min))
                     {
                         show = false;
                     }
-                    else if ((part_more > 0) && (pi.parts > part_more))
+                    else if ((parts_max > 0) && (pi.parts > parts_max))
                     {
                         show = false;
                     }

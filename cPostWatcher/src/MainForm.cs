@@ -12,15 +12,6 @@ namespace cPostWatcher
 {
 	public partial class MainForm : System.Windows.Forms.Form
 	{
-		/// <summary>
-		/// Plays the system beep; the argument, which picks the sound under Win32, is not used.
-		/// </summary>
-		public static int MessageBeep( uint n )
-		{
-			System.Media.SystemSounds.Beep.Play();
-			return 1;
-		}
-
 		private System.Windows.Forms.MainMenu mainMenu1;
 		private System.Windows.Forms.MenuItem menuItem1;
 		private System.Windows.Forms.MenuItem menuItem3;
@@ -80,7 +71,7 @@ namespace cPostWatcher
 		private System.Windows.Forms.TextBox txtFilterSize;
 		private System.Windows.Forms.NumericUpDown nmUDPartsMax;
 		private System.Windows.Forms.NumericUpDown nmUDPartsMin;
-		private CP.Windows.Forms.ShellFolderBrowser FolderBrowserStorePath;
+		private CP.Windows.Forms.ShellFolderBrowser folderBrowserLogPath;
 		private System.Windows.Forms.MenuItem miFullLoad;
 		private System.Windows.Forms.MenuItem miPurgeAllRecords;
 		private System.Windows.Forms.Button btnFilter;
@@ -90,12 +81,12 @@ namespace cPostWatcher
 		private System.Windows.Forms.Splitter splHorizontal;
 		private System.Windows.Forms.Splitter splVertical;
 		private System.Windows.Forms.CheckBox cbxNewUpdated;
-		private System.Windows.Forms.TabPage tbJobs;
+		private System.Windows.Forms.TabPage tbScans;
 		private System.Windows.Forms.TabPage tbPost;
 		private System.Windows.Forms.MenuItem miWatchPost;
 		private System.Windows.Forms.MenuItem miPostConfig;
 		private System.Windows.Forms.TreeView trvPosts;
-		private System.Windows.Forms.MenuItem miDownloadPost;
+		private System.Windows.Forms.MenuItem cmiDownloadPost;
 		private System.Windows.Forms.MenuItem miDownloadPostMain;
 		private System.Windows.Forms.ToolBarButton tbbAddPost;
 		private System.Windows.Forms.ToolBarButton tbbSeparator3;
@@ -253,9 +244,9 @@ namespace cPostWatcher
 		Queue log_queue;
 		string[] _command_line;
 		#endregion
-		private System.Windows.Forms.ToolTip jobToolTip;
+		private System.Windows.Forms.ToolTip jobListToolTip;
 		private System.Windows.Forms.ListViewItem jobListTipsItem;
-		private System.Windows.Forms.ToolTip postToolTip;
+		private System.Windows.Forms.ToolTip postListToolTip;
 		private System.Windows.Forms.ListViewItem postListTipsItem;
 		private System.Windows.Forms.ToolTip postwatchToolTip;
 		private System.Windows.Forms.TreeNode postwatchTipsNode;

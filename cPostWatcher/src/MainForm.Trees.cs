@@ -210,19 +210,19 @@ namespace cPostWatcher {
             !dragSizeBox.Contains(e.X, e.Y) &&
             listViewItemUnderMouseToDrag != null) {
                 if(tabControlMain.SelectedTab != tbPost)tabControlMain.SelectedTab = tbPost;
-                ArrayList selected_magsgs = new ArrayList();
+                ArrayList selected_messages = new ArrayList();
                 // If the item grabbed is selected, the whole selection is dragged; otherwise only
                 // the grabbed item is, even when other items are selected.
                 if(listViewItemUnderMouseToDrag.Selected) {
                     for(int i = 0; i < listViewPost.SelectedItems.Count; i++) {
-                        selected_magsgs.Add(listViewPost.SelectedItems[i].Tag);
+                        selected_messages.Add(listViewPost.SelectedItems[i].Tag);
                     }
                 } else {
-                    selected_magsgs.Add(listViewItemUnderMouseToDrag.Tag);
+                    selected_messages.Add(listViewItemUnderMouseToDrag.Tag);
                 }
                 // The data is an ArrayList of message Tags, the type the post tree's DragOver and
                 // DragDrop check for.
-                listViewPost.DoDragDrop(selected_magsgs, DragDropEffects.Copy | DragDropEffects.Move | DragDropEffects.Scroll);
+                listViewPost.DoDragDrop(selected_messages, DragDropEffects.Copy | DragDropEffects.Move | DragDropEffects.Scroll);
             }
         }
 
@@ -351,7 +351,7 @@ namespace cPostWatcher {
                     for(int i = 0; i < drop_list.Count; i++) {
                         message = (Internet.NNTP.Client.cFullMessage)drop_list[i];
                         if(message == null)continue;
-                        post.add((Internet.NNTP.Client.cFullMessage)drop_list[i]);
+                        post.add(message);
                     }
                     post.file_name = post.choose_filename();
                     post.set_server_list(Globals.servers, true);
@@ -386,7 +386,7 @@ namespace cPostWatcher {
                 e.Node.Nodes.RemoveAt(0);
                 show_post_watch(postwatch, true);
             } catch(Exception ex) {
-                Globals.log.write(8, "Exception in MainForm.trvPosts_AfterExpand. Message - " + ex.Message + " Location - " + ex.StackTrace.ToString());
+                Globals.log.write((uint)MessageLevelNames.General_error, "Exception in MainForm.trvPosts_AfterExpand. Message - " + ex.Message + " Location - " + ex.StackTrace.ToString());
             }
         }
 
@@ -645,22 +645,21 @@ namespace cPostWatcher {
                     + "\n Post is watching since " + postw.created_time.ToString()
                     + "\n Post updated at " + postw.updated_time.ToString();
             } else {
-                // Part states are counted by their raw numbers: 5 downloaded, 7 error, 6 not
-                // found; other states are not counted.
+                // Parts are counted as decoded, error or not found; other states are not counted.
                 foreach(Internet.NNTP.Client.cMessageID messagei in message.message_table().Values) {
                     switch(messagei.state) {
-                        case 5:
+                        case (int)Internet.NNTP.Client.cMessageID.State.Decoded:
                             {
                                 downloaded++;
                                 break;
                             }
-                        case 7:
+                        case (int)Internet.NNTP.Client.cMessageID.State.Error:
                             {
                                 with_error++;
                                 break;
                             }
 
-                        case 6:
+                        case (int)Internet.NNTP.Client.cMessageID.State.NotFound:
                             {
                                 missing++;
                                 break;
@@ -708,7 +707,7 @@ namespace cPostWatcher {
         private void trvScans_AfterCheck(object sender, System.Windows.Forms.TreeViewEventArgs e) {
             // Only server and group nodes hold a stored flag; the scan root is skipped. The owning
             // scan is the parent for a server node and the grandparent for a group node.
-            if(e.Node == null || e.Node == null || e.Node.Parent == null)return;
+            if(e.Node == null || e.Node.Parent == null)return;
             BririVik.cSortedTreeNode node = (BririVik.cSortedTreeNode)e.Node.Tag;
             if(node != null) {
                 node.tag = e.Node.Checked;
@@ -737,38 +736,37 @@ namespace cPostWatcher {
             if(request.job == null)return;
 
             node.BackColor = Color.White;
-            // Status numbers mean different things per job type; for example 10 is done for a scan
-            // but verify for a post watch.
+            // The status is a State of the job's own type.
             if(request.job.GetType() == typeof(Scan)) {
                 switch(request.status) {
-                    case 1:
-                    case 2: {
+                    case (int)Scan.State.RequestFullLoad:
+                    case (int)Scan.State.ProcessFullLoad: {
                             node.Text = request.job.name + " - offline reload";
                             break;
                         }
-                    case 5:
-                    case 6: {
+                    case (int)Scan.State.RequestNetReload:
+                    case (int)Scan.State.ProcessNetReload: {
                             node.Text = request.job.name + " - read all headers";
                             break;
                         }
-                    case 3:
-                    case 4: {
+                    case (int)Scan.State.RequestNetUpdate:
+                    case (int)Scan.State.ProcessNetUpdate: {
                             node.Text = request.job.name + " - read new headers";
                             break;
                         }
                     // Final states add a suffix to the current text instead of rebuilding it, so
                     // the earlier step label stays in front.
-                    case 10: {
+                    case (int)Scan.State.Success: {
                             node.Text = node.Text + " - done";
                             node.BackColor = Color.LightGreen;
                             break;
                         }
-                    case 12: {
+                    case (int)Scan.State.Aborted: {
                             node.Text = node.Text + " - aborted";
                             node.BackColor = Color.LightPink;
                             break;
                         }
-                    case 11: {
+                    case (int)Scan.State.Error: {
                             node.Text = node.Text + " - error";
                             node.BackColor = Color.Purple;
                             break;
@@ -777,32 +775,32 @@ namespace cPostWatcher {
             }
             if(request.job.GetType() == typeof(PostWatch)) {
                 switch(request.status) {
-                    case 9:
-                    case 10: {
+                    case (int)PostWatch.State.RequestVerification:
+                    case (int)PostWatch.State.ProcessVerification: {
                             node.Text = request.job.name + "  - verify";
                             break;
                         }
-                    case 3:
-                    case 4: {
+                    case (int)PostWatch.State.RequestDownload:
+                    case (int)PostWatch.State.ProcessDownload: {
                             node.Text = request.job.name + "  - download";
                             break;
                         }
-                    case 1:
-                    case 2: {
+                    case (int)PostWatch.State.RequestWatch:
+                    case (int)PostWatch.State.ProcessWatch: {
                             node.Text = request.job.name + " - update";
                             break;
                         }
-                    case 13: {
+                    case (int)PostWatch.State.Aborted: {
                             node.Text = node.Text + " - aborted";
                             node.BackColor = Color.LightPink;
                             break;
                         }
-                    case 12: {
+                    case (int)PostWatch.State.Error: {
                             node.Text = node.Text + " - error";
                             node.BackColor = Color.Purple;
                             break;
                         }
-                    case 11: {
+                    case (int)PostWatch.State.Success: {
                             node.Text = node.Text + " - done";
                             node.BackColor = Color.LightGreen;
                             break;
@@ -811,22 +809,22 @@ namespace cPostWatcher {
             }
             if(request.job.GetType() == typeof(MessageWatch)) {
                 switch(request.status) {
-                    case 1:
-                    case 2: {
+                    case (int)MessageWatch.State.RequestReadMessage:
+                    case (int)MessageWatch.State.ProcessReadMessage: {
                             node.Text = request.job.name + "  - read";
                             break;
                         }
-                    case 5: {
+                    case (int)MessageWatch.State.Aborted: {
                             node.Text = node.Text + " - aborted";
                             node.BackColor = Color.LightPink;
                             break;
                         }
-                    case 4: {
+                    case (int)MessageWatch.State.Error: {
                             node.Text = node.Text + " - error";
                             node.BackColor = Color.Purple;
                             break;
                         }
-                    case 3: {
+                    case (int)MessageWatch.State.Success: {
                             node.Text = node.Text + " - done";
                             node.BackColor = Color.LightGreen;
                             break;

@@ -26,12 +26,11 @@ namespace cPostWatcher
 		}
 
 		/// <summary>
-		/// Final status numbers. A scan ends in 10 (done), 11 (error) or 12 (aborted), a post
-		/// watch in 11, 12 or 13 (done, error, aborted): the job list reads them per job type.
+		/// Final status numbers of a post watch and of a message read; a scan's are its own
+		/// Scan.State values. The job list reads them per job type.
 		/// </summary>
 		public static class job_status_enum
 		{
-			public const int finished = (int)Scan.State.Success;
 			public const int finished_OK = (int)PostWatch.State.Success;
 			public const int finished_error = (int)PostWatch.State.Error;
 			public const int finished_aborted = (int)PostWatch.State.Aborted;
@@ -222,18 +221,18 @@ namespace cPostWatcher
 		/// <summary>
 		/// Конструктор объекта с указанием параметров 
 		/// </summary>
-		public Job(Job orignal_job)
+		public Job(Job original_job)
 		{
 
-			original = orignal_job;
+			original = original_job;
 			_done_event = new System.Threading.AutoResetEvent(false);
 			_servers = new SortedList();
 
-			name = orignal_job.name;
+			name = original_job.name;
 			// This assigns the original's list, but the next statement replaces it with a fresh
 			// clone of the global list, so the copy never keeps the original's servers.
-			servers =  orignal_job.servers;
-			paused =  orignal_job.paused;
+			servers =  original_job.servers;
+			paused =  original_job.paused;
 
 			_servers = (SortedList)Globals.servers.Clone();
 
@@ -307,7 +306,7 @@ namespace cPostWatcher
 		}
 
 		public virtual 
-		  bool  IsComplited()
+		  bool  IsCompleted()
 		{
 			return true;
 		}

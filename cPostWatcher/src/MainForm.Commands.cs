@@ -32,16 +32,16 @@ namespace cPostWatcher {
 			_log_level |= set_flag;
 			_log_level &= ~clear_flag;
 			int flags=0; 
-			if( (_log_level & 1) > 0)
-				flags |= 256;
-			if( (_log_level & 2) > 0)
-				flags |= 512;
-			if( (_log_level & 4) > 0)
-				flags |= 1024;
-			if( (_log_level & 8) > 0)
-				flags |= 4096;
-			if( (_log_level & 16) > 0)
-				flags |= 16384;
+			if( (_log_level & (int)Globals.LogLevel.NntpError) > 0)
+				flags |= (int)cServer.LOG_MASK.NNTP_ERROR;
+			if( (_log_level & (int)Globals.LogLevel.NntpSession) > 0)
+				flags |= (int)cServer.LOG_MASK.NNTP_SESSION;
+			if( (_log_level & (int)Globals.LogLevel.NntpDetails) > 0)
+				flags |= (int)cServer.LOG_MASK.NNTP_DETAIL;
+			if( (_log_level & (int)Globals.LogLevel.GeneralError) > 0)
+				flags |= (int)cServer.LOG_MASK.QUERY_ERROR;
+			if( (_log_level & (int)Globals.LogLevel.GeneralDetails) > 0)
+				flags |= (int)cServer.LOG_MASK.QUERY_DETAIL;
 
 			for(int i=0; i<Globals.servers.Count; i++) {
 				((cServer)Globals.servers.GetByIndex(i)).log().mask = (uint)flags;			
@@ -178,8 +178,8 @@ namespace cPostWatcher {
 
 			tabControlResult.TabPages.Remove(this.tpMessage);
 
-			setLogLevel(1, 0);
-			setLogLevel(8, 0);
+			setLogLevel((int)MessageLevelNames.NNTP_error, 0);
+			setLogLevel((int)MessageLevelNames.General_error, 0);
 			
 			pBarExOpsProgress.Parent = statusBarMain;
 			pBarExOpsProgress.Name = "OpsProgressBar";
@@ -222,16 +222,13 @@ namespace cPostWatcher {
 			sbpOps.Text="";
 
 
-			TimerCallback TimerDelegate = new TimerCallback(bandwidth_update);
-			bandwidth_timer = new System.Threading.Timer( TimerDelegate, this, 1000, 1000);
+			bandwidth_timer = new System.Threading.Timer( new TimerCallback(bandwidth_update), this, 1000, 1000);
 		}
 
 		private void MainForm_Closed(object sender, System.EventArgs e) {
 
 			Dispose(true);
-			{
-				Application.Exit();
-			}
+			Application.Exit();
 		}
 
 		private void MainForm_Closing(object sender, System.ComponentModel.CancelEventArgs e)
@@ -241,7 +238,7 @@ namespace cPostWatcher {
 			if(current_job!=null)
 				current_job.job.abort();
 
-			// the stopping threads' last log lines find no window
+			// log lines of the stopping threads must not reach the closing window
 			Globals.log._event_log -= new eventHandlerLog(this.formLogEventHandler);
 			for(int i=0; i<Globals.servers.Count; i++) {
 				((cServer)Globals.servers.GetByIndex(i)).log()._event_log -= new eventHandlerLog(this.formLogEventHandler);
@@ -249,9 +246,7 @@ namespace cPostWatcher {
 			}
 
 			bandwidth_timer.Dispose();
-			{
-				bandwidth_timer = null;
-			}
+			bandwidth_timer = null;
 		}
 
 
@@ -331,8 +326,8 @@ namespace cPostWatcher {
 						miResume_Click(null, null);
 					break;
 				case 10: 
-					if(this.toolBarMain.Buttons[15].Pushed)
-						this.toolBarMain.Buttons[15].Pushed=false;
+					if(this.tbbPause.Pushed)
+						this.tbbPause.Pushed=false;
 					miResume_Click(null, null);
 					break;
 				case 11: 
@@ -385,7 +380,7 @@ namespace cPostWatcher {
 						if(jobs_list.Contains(s))
 							continue;
 
-						add_job(s, 3);
+						add_job(s, (int)Scan.State.RequestNetUpdate);
 					}
 				}
 			}	
@@ -406,7 +401,7 @@ namespace cPostWatcher {
 						if(jobs_list.Contains(s))
 							continue;
 
-						add_job(s, 5);
+						add_job(s, (int)Scan.State.RequestNetReload);
 					}
 				}
 			}		
@@ -448,7 +443,7 @@ namespace cPostWatcher {
 			
 			lock(jobs_list) {
 				if(!jobs_list.Contains(s))
-					add_job(s, 1);
+					add_job(s, (int)Scan.State.RequestFullLoad);
 			}		
 			this.start_next_job();
 		}
@@ -491,14 +486,14 @@ namespace cPostWatcher {
 			miPostConfig_Click(null, null);
 		}
 
-		private void miUpdatePost_Click(object sender, System.EventArgs e) {
+		private void cmiUpdatePost_Click(object sender, System.EventArgs e) {
 
 			if( this.trvPosts.SelectedNode==null
 				|| trvPosts.SelectedNode.Tag==null
 				|| trvPosts.SelectedNode.Parent!=null )
 				return;
 
-			add_job((PostWatch)this.trvPosts.SelectedNode.Tag, 1);
+			add_job((PostWatch)this.trvPosts.SelectedNode.Tag, (int)PostWatch.State.RequestWatch);
 			start_next_job();
 		}
 
@@ -516,7 +511,7 @@ namespace cPostWatcher {
 					continue;
 
 				PostWatch pw = (PostWatch)this.trvPosts.Nodes[i].Tag;
-				add_job(pw, 3);
+				add_job(pw, (int)PostWatch.State.RequestDownload);
 			}
 
 			if(count<=0) {
@@ -526,7 +521,7 @@ namespace cPostWatcher {
 					return;
 
 				PostWatch pw = (PostWatch)this.trvPosts.SelectedNode.Tag;
-				add_job(pw, 3);
+				add_job(pw, (int)PostWatch.State.RequestDownload);
 			}
 
 			start_next_job();		
@@ -563,7 +558,7 @@ namespace cPostWatcher {
 					continue;
 
 				PostWatch pw = (PostWatch)this.trvPosts.Nodes[i].Tag;
-				add_job(pw, 1);
+				add_job(pw, (int)PostWatch.State.RequestWatch);
 			}
 
 			if(count<=0) {
@@ -573,7 +568,7 @@ namespace cPostWatcher {
 					return;
 
 				PostWatch pw = (PostWatch)this.trvPosts.SelectedNode.Tag;
-				add_job(pw, 1);
+				add_job(pw, (int)PostWatch.State.RequestWatch);
 
 			}
 			start_next_job();			
@@ -593,7 +588,7 @@ namespace cPostWatcher {
 					continue;
 
 				PostWatch pw = (PostWatch)this.trvPosts.Nodes[i].Tag;
-				add_job(pw, 7);
+				add_job(pw, (int)PostWatch.State.RequestFilenameCheck);
 			}
 
 			if(count<=0) {
@@ -603,7 +598,7 @@ namespace cPostWatcher {
 					return;
 
 				PostWatch pw = (PostWatch)this.trvPosts.SelectedNode.Tag;
-				add_job(pw, 7);
+				add_job(pw, (int)PostWatch.State.RequestFilenameCheck);
 			}
 
 			start_next_job();			
@@ -623,7 +618,7 @@ namespace cPostWatcher {
 					continue;
 
 				PostWatch pw = (PostWatch)this.trvPosts.Nodes[i].Tag;
-				add_job(pw, 9);
+				add_job(pw, (int)PostWatch.State.RequestVerification);
 			}
 
 			if(count<=0) {
@@ -633,7 +628,7 @@ namespace cPostWatcher {
 					return;
 
 				PostWatch pw = (PostWatch)this.trvPosts.SelectedNode.Tag;
-				add_job(pw, 9);
+				add_job(pw, (int)PostWatch.State.RequestVerification);
 			}
 
 			start_next_job();			
@@ -757,7 +752,7 @@ namespace cPostWatcher {
 				|| this.trvScans.SelectedNode.Tag==null)
 				return;
 
-			add_job((Scan)this.trvScans.SelectedNode.Tag, 3);
+			add_job((Scan)this.trvScans.SelectedNode.Tag, (int)Scan.State.RequestNetUpdate);
 			this.start_next_job();
 		}
 
@@ -766,7 +761,7 @@ namespace cPostWatcher {
 				|| this.trvScans.SelectedNode.Tag==null)
 				return;
 
-			add_job((Scan)this.trvScans.SelectedNode.Tag, 5);
+			add_job((Scan)this.trvScans.SelectedNode.Tag, (int)Scan.State.RequestNetReload);
 			this.start_next_job();		
 		}
 
@@ -779,7 +774,7 @@ namespace cPostWatcher {
 				|| this.trvScans.SelectedNode.Tag==null)
 				return;
 
-			add_job((Scan)this.trvScans.SelectedNode.Tag, 1);
+			add_job((Scan)this.trvScans.SelectedNode.Tag, (int)Scan.State.RequestFullLoad);
 			this.start_next_job();
 		}
 
@@ -825,7 +820,7 @@ namespace cPostWatcher {
 				|| trvPosts.SelectedNode.Parent!=null )
 				return;
 
-			add_job((PostWatch)this.trvPosts.SelectedNode.Tag, 3);
+			add_job((PostWatch)this.trvPosts.SelectedNode.Tag, (int)PostWatch.State.RequestDownload);
 			start_next_job();		
 		}
 
@@ -836,7 +831,7 @@ namespace cPostWatcher {
 				|| (PostWatch)this.trvPosts.SelectedNode.Tag==null )
 				return;
 
-			add_job((PostWatch)this.trvPosts.SelectedNode.Tag, 7);
+			add_job((PostWatch)this.trvPosts.SelectedNode.Tag, (int)PostWatch.State.RequestFilenameCheck);
 			start_next_job();		
 		}
 
@@ -847,7 +842,7 @@ namespace cPostWatcher {
 				|| (PostWatch)this.trvPosts.SelectedNode.Tag==null )
 				return;
 
-			add_job((PostWatch)this.trvPosts.SelectedNode.Tag, 9);
+			add_job((PostWatch)this.trvPosts.SelectedNode.Tag, (int)PostWatch.State.RequestVerification);
 			start_next_job();		
 		}
 
@@ -980,7 +975,7 @@ namespace cPostWatcher {
 			show_progress_job(pw.name, 0);
 			this.sbpOps.Text="Remove & Clean";
 			
-			this.statusBarMain.Panels[2].Text = (fail>0)? "Error happend while cleaning files" : "Done";
+			this.sbpOps.Text = (fail>0)? "Error happend while cleaning files" : "Done";
 		}
 
 		private void cmiReset_Click(object sender, System.EventArgs e) {
@@ -1015,7 +1010,7 @@ namespace cPostWatcher {
 
 			if(this.trvPosts.SelectedNode==null
 				|| this.trvPosts.SelectedNode.Tag==null) {
-				MessageBeep(0);
+				System.Media.SystemSounds.Beep.Play();
 				return;
 			}
 
@@ -1039,9 +1034,9 @@ namespace cPostWatcher {
 						myProcess.StartInfo.FileName = path;
 						myProcess.Start();
 					} else
-						MessageBeep(0);
+						System.Media.SystemSounds.Beep.Play();
 				} else
-					MessageBeep(0);
+					System.Media.SystemSounds.Beep.Play();
 
 			} catch(Exception e1) {
 				Trace.WriteLine("Exception : " + e1.Message + "\nStack: " + e1.StackTrace.ToString());

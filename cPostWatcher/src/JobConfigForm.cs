@@ -607,39 +607,39 @@ namespace cPostWatcher
 		private void groupUpdate_Started(object sender, eventArgsStartGroupsUpdate e)
 		{
 			if (this.InvokeRequired) { this.BeginInvoke(new eventHandlerStartGroupsUpdate(this.groupUpdate_Started), new object[] { sender, e }); return; }
-			statusBarJobConfig.Panels[0].Text=((cServer)sender).name;
+			statusBarPanelServer.Text=((cServer)sender).name;
 			if(e.status!=0)
 			{
-				statusBarJobConfig.Panels[1].Text="Groups update";
-				statusBarJobConfig.Panels[2].Text="FAILED - "+e.message;
+				statusBarPanelOperation.Text="Groups update";
+				statusBarPanelProgress.Text="FAILED - "+e.message;
 			}
 			else
 			{
-				statusBarJobConfig.Panels[1].Text="Groups update";
-				statusBarJobConfig.Panels[2].Text="STARTED";
+				statusBarPanelOperation.Text="Groups update";
+				statusBarPanelProgress.Text="STARTED";
 			}
 		}
 
 		private void groupUpdate_Progress(object sender, eventArgsProgressGroupsUpdate e)
 		{
 			if (this.InvokeRequired) { this.BeginInvoke(new eventHandlerProgressGroupsUpdate(this.groupUpdate_Progress), new object[] { sender, e }); return; }
-			statusBarJobConfig.Panels[0].Text=((cServer)sender).name;
-			statusBarJobConfig.Panels[1].Text="Groups update";
-			statusBarJobConfig.Panels[2].Text=e.groups.ToString("d")+" groups readed. Current - "+e.group.name;
+			statusBarPanelServer.Text=((cServer)sender).name;
+			statusBarPanelOperation.Text="Groups update";
+			statusBarPanelProgress.Text=e.groups.ToString("d")+" groups readed. Current - "+e.group.name;
 		}
 
 		private void groupUpdate_Finish(object sender, eventArgsFinishGroupsUpdate e)
 		{
 			if (this.InvokeRequired) { this.BeginInvoke(new eventHandlerFinishGroupsUpdate(this.groupUpdate_Finish), new object[] { sender, e }); return; }
-			statusBarJobConfig.Panels[0].Text=((cServer)sender).name;
+			statusBarPanelServer.Text=((cServer)sender).name;
 
 			if(e.code!=0)
 			{
-				statusBarJobConfig.Panels[2].Text="FAILED - "+e.message;
+				statusBarPanelProgress.Text="FAILED - "+e.message;
 				return;
 			}
 			
-			statusBarJobConfig.Panels[2].Text="SUCCESS - readed "+e.new_groups.Count.ToString("d")+" groups. Saving list now ...";
+			statusBarPanelProgress.Text="SUCCESS - readed "+e.new_groups.Count.ToString("d")+" groups. Saving list now ...";
 
 			cServer srv=(cServer)sender;
 			cGroup tmp_group;
@@ -655,16 +655,16 @@ namespace cPostWatcher
 			
 			gl.Save("config/"+srv.name+".groups.list");
 
-			statusBarJobConfig.Panels[1].Text="Updating view";
-			statusBarJobConfig.Panels[2].Text="Groups list in "+e.new_groups.Count.ToString("d")+" groups Saved. Updating view...";
+			statusBarPanelOperation.Text="Updating view";
+			statusBarPanelProgress.Text="Groups list in "+e.new_groups.Count.ToString("d")+" groups Saved. Updating view...";
 			Object[] controls=new Object[2];
 			controls[0]=lvAllGroups;
 			controls[1]=srv;
 			lvAllGroups.Invoke(groupListUpdate,controls);
 
 
-			statusBarJobConfig.Panels[1].Text="Done";
-			statusBarJobConfig.Panels[2].Text="Groups list in "+e.new_groups.Count.ToString("d")+" groups Complited";
+			statusBarPanelOperation.Text="Done";
+			statusBarPanelProgress.Text="Groups list in "+e.new_groups.Count.ToString("d")+" groups Complited";
 		}
 
 		private static void updateGroupList(System.Windows.Forms.ListView lv,cServer srv)
@@ -722,8 +722,8 @@ namespace cPostWatcher
 		{
 			String find_what=txtFilter.Text;
 
-			statusBarJobConfig.Panels[1].Text="Filtering";
-			statusBarJobConfig.Panels[2].Text="Looking for groups with '"+find_what+"' in groups's name";
+			statusBarPanelOperation.Text="Filtering";
+			statusBarPanelProgress.Text="Looking for groups with '"+find_what+"' in groups's name";
 
 			lvAllGroups.BeginUpdate();
 
@@ -749,8 +749,8 @@ namespace cPostWatcher
 
 			lvAllGroups.EndUpdate();
 
-			statusBarJobConfig.Panels[1].Text="Done";
-			statusBarJobConfig.Panels[2].Text="Found "+lvAllGroups.Items.Count.ToString()+" groups with '"+find_what+"' in groups's name";
+			statusBarPanelOperation.Text="Done";
+			statusBarPanelProgress.Text="Found "+lvAllGroups.Items.Count.ToString()+" groups with '"+find_what+"' in groups's name";
 		}
 
 		private void btUpdateGroups_Click(object sender, EventArgs e)
@@ -881,9 +881,9 @@ namespace cPostWatcher
 				srv=(cServer)serverList.GetByIndex(i);
 				if(srv!=null)
 				{
-					statusBarJobConfig.Panels[0].Text=srv.name;
-					statusBarJobConfig.Panels[1].Text="Loading groups";
-					statusBarJobConfig.Panels[2].Text="Reading groups list from disk...";
+					statusBarPanelServer.Text=srv.name;
+					statusBarPanelOperation.Text="Loading groups";
+					statusBarPanelProgress.Text="Reading groups list from disk...";
 										
 					if(srv.groups_table().Count <= 0)
 					{
@@ -894,11 +894,11 @@ namespace cPostWatcher
 							srv.updateGroups();
 
 					}
-					statusBarJobConfig.Panels[2].Text="Readed "+srv.groups_table().Count.ToString("d")+" groups";
+					statusBarPanelProgress.Text="Readed "+srv.groups_table().Count.ToString("d")+" groups";
 				}
 			}
 			
-			statusBarJobConfig.Panels[2].Text="Updating view...";
+			statusBarPanelProgress.Text="Updating view...";
 			SortedList sl=combine_group_list(false);
 			
 			String[] gp_items=new String[2];
@@ -917,8 +917,8 @@ namespace cPostWatcher
 			lvAllGroups.Items.AddRange(allItems);
 			lvAllGroups.EndUpdate();
 
-			statusBarJobConfig.Panels[1].Text="Done";
-			statusBarJobConfig.Panels[2].Text="Readed "+sl.Count.ToString("d")+" groups";
+			statusBarPanelOperation.Text="Done";
+			statusBarPanelProgress.Text="Readed "+sl.Count.ToString("d")+" groups";
 
 
 			String[] files=System.IO.Directory.GetFiles("./config");

@@ -61,7 +61,7 @@ namespace  cPostWatcher
         private DateTime _event_time;
 
         private ArrayList _queue_array;
-        private JobEventHandler j;
+        private JobEventHandler _job_event;
         private DistillerFilterContainer _filters;
 
         private ArrayList _post_list;
@@ -215,10 +215,10 @@ namespace  cPostWatcher
             // Synchronized accessors lock the instance while subscribers are added or removed on
             // one thread as events fire from another.
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { j += value; }
+            add { _job_event += value; }
 
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { j -= value; }
+            remove { _job_event -= value; }
         }
 
         public bool keep_attachment_only
@@ -378,10 +378,7 @@ namespace  cPostWatcher
         {
             base.cleanup();
             unsubscribe_handlers();
-            if (j != null)
-            {
-                j = null;
-            }
+            _job_event = null;
             if (_queue_array != null)
             {
                 _queue_array.Clear();
@@ -400,7 +397,7 @@ namespace  cPostWatcher
                 state == State.LocalReload;
         }
 
-        public override bool IsComplited()
+        public override bool IsCompleted()
         {
             return state == State.Success ||
                 state == State.Error ||
@@ -514,7 +511,7 @@ namespace  cPostWatcher
             _event_time = DateTime.Now;
             // After cleanup has cleared the handler or the queue, late events from a server are
             // ignored.
-            if (j == null || _queue_array == null)
+            if (_job_event == null || _queue_array == null)
             {
                 return;
             }
@@ -533,23 +530,24 @@ namespace  cPostWatcher
                     JobEventArg.Type.Error,
                     e.message));
             }
-            bool is_rady = true;
+            bool is_ready = true;
             cQuery query;
             // Each group update that finishes checks the whole queue; only when no query is left
-            // outside states 1004 to 1006 is the worker thread released through _done_event.
+            // outside ST_DONE, ST_ERROR and ST_ABORTED is the worker thread released through
+            // _done_event.
             for (int i = 0; i < _queue_array.Count; i += 1)
             {
                 query = (cQuery)_queue_array[i];
                 if ((query != null) &&
-                    (query.state != 1004) &&
-                    (query.state != 1005) &&
-                    (query.state != 1006))
+                    (query.state != (int)cQuery.ST_DONE) &&
+                    (query.state != (int)cQuery.ST_ERROR) &&
+                    (query.state != (int)cQuery.ST_ABORTED))
                 {
-                    is_rady = false;
+                    is_ready = false;
                     break;
                 }
             }
-            if (is_rady)
+            if (is_ready)
             {
                 invoke_job_event(new JobEventArg(JobEventArg.State.FinishMessagesUpdate));
                 _done_event.Set();
@@ -559,7 +557,7 @@ namespace  cPostWatcher
         private void attachmentProbeProgress(object sender, eventArgsProgressAttachmentProbe e)
         {
             _event_time = DateTime.Now;
-            if (j == null)
+            if (_job_event == null)
                 return;
 
             int[] progress = new int[2];
@@ -635,7 +633,7 @@ namespace  cPostWatcher
             modified_time = scan.modified_time;
             previous_modified_time = scan.previous_modified_time;
             // Detaches every job event subscriber after a lite load.
-            j = null;
+            _job_event = null;
             return true;
         }
 
@@ -759,7 +757,7 @@ namespace  cPostWatcher
         {
             time_started = DateTime.Now;
             // Keeps the starting operation, because state is overwritten with the outcome before
-            // set_complation_time runs.
+            // set_completion_time runs.
             State on_compilation = state;
             _message_pool = new ArrayList();
 
@@ -857,13 +855,13 @@ namespace  cPostWatcher
                 _done_event.Set();
                 foreach (cQueryMessagesList query_item in _queue_array)
                 {
-                    // Query states 1004, 1005 and 1006 are the ones treated as finished here; the
-                    // same three values are checked in messagesUpdate_Finish and both checks must
-                    // stay in step.
+                    // ST_DONE, ST_ERROR and ST_ABORTED are the states treated as finished here; the
+                    // same three are checked in messagesUpdate_Finish and both checks must stay in
+                    // step.
                     if ((query_item != null) &&
-                        (query_item.state != 1004) &&
-                        (query_item.state != 1005) &&
-                        (query_item.state != 1006))
+                        (query_item.state != (int)cQuery.ST_DONE) &&
+                        (query_item.state != (int)cQuery.ST_ERROR) &&
+                        (query_item.state != (int)cQuery.ST_ABORTED))
                     {
                         _done_event.Reset();
                         break;
@@ -939,7 +937,7 @@ namespace  cPostWatcher
                 // modified_time is the start of this run, not its end, so the next run's
                 // previous_modified_time marks the moment this scan began.
                 modified_time = time_started;
-                set_complation_time(time_started, on_compilation, State.Success);
+                set_completion_time(time_started, on_compilation, State.Success);
 
                 // The result file is written only on success; the catch blocks below leave the
                 // last saved result in place.
@@ -986,7 +984,7 @@ namespace  cPostWatcher
                 {
                     server.shutdown();
                 }
-                set_complation_time(time_started, on_compilation, state);
+                set_completion_time(time_started, on_compilation, state);
                 _message_pool.Clear();
                 cleanup();
             }
@@ -1454,9 +1452,9 @@ namespace  cPostWatcher
             // raised on every call, even when nobody subscribed.
             try
             {
-                if (j != null)
+                if (_job_event != null)
                 {
-                    j(this, arg);
+                    _job_event(this, arg);
                 }
             }
             catch (Exception e)
@@ -1466,19 +1464,19 @@ namespace  cPostWatcher
             invoke_updated_event(new System.EventArgs());
         }
 
-        private void set_complation_time(DateTime start, State operation_state, State complition_state)
+        private void set_completion_time(DateTime start, State operation_state, State completion_state)
         {
             if (operation_state == State.ProcessNetReload)
             {
                 reload_span = TimeSpan.FromTicks(DateTime.Now.Ticks - start.Ticks);
                 reload_time = start;
-                reload_state = complition_state;
+                reload_state = completion_state;
             }
             else
             {
                 update_span = TimeSpan.FromTicks(DateTime.Now.Ticks - start.Ticks);
                 update_time = start;
-                update_state = complition_state;
+                update_state = completion_state;
             }
         }
 
